@@ -1,0 +1,119 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+
+/// <summary>
+/// Shows a number with up to five sprites: a leading slot, two digits, one more digit or a point,
+/// and a suffix.
+/// </summary>
+public class NumberComp : MonoBehaviour
+{
+    /// <summary>
+    /// Sprites 0 to 9 are digits, 10 to 14 are the suffixes, 15 is the point.
+    /// </summary>
+    [SerializeField] private Sprite[] m_ResSprites;
+    [SerializeField] private SpriteRenderer[] m_Numbers;
+    
+    private long K;
+    private long M;
+    private long B;
+    private long G;
+    private long T;
+    List<int> res = new List<int>(5);
+
+    private const int K_Index = 10;
+    private const int M_Index = 11;
+    private const int B_Index = 12;
+    private const int G_Index = 13;
+    private const int T_Index = 14;
+    
+    private const int Point_Index = 15;
+    
+    
+    private void Awake()
+    {
+        K = 1000;
+        // T equals 10^15, which fits in a long but not in an int.
+        M = 1000 * K;
+        B = 1000 * M;
+        G = 1000 * B;
+        T = 1000 * G;
+        
+        SetNum(106);
+    }
+
+    public void SetNum(int num)
+    {
+        res.Clear();
+        int sixIndex = -1;
+        int LWeiIndex = 0, RWeiIndex = 0; // 左右两位
+        int next = 0;
+
+        int sixIndexIdx = -1;
+
+        // num is an int, so only K ever applies; for example 106 gives k = 0, and 25300 gives k =
+        // 25.
+        long k = num / K;
+
+        if (k > 0)
+        {
+            sixIndex = -1;
+            // For k = 25 this gives digits 0, 0 and 2 with suffix K.
+            LWeiIndex = (int)(k / 1000);
+            RWeiIndex = (int)(k % 1000 / 100);
+            next = (int)(k % 100 / 10);
+            
+            
+            // k is never negative for a non-negative num, so this branch only runs for negative
+            // input.
+            if (LWeiIndex < 0)
+            {
+                LWeiIndex = RWeiIndex;
+                RWeiIndex = next;
+                next = Point_Index;
+            }
+
+            sixIndexIdx = K_Index;
+        }
+        else
+        {
+            sixIndex = -1;
+            // For 106 the digits are 1, 0 and 6.
+            LWeiIndex = (int)(num / 100);
+            RWeiIndex = (int)(num % 100) / 10;
+            next = (int)(num % 100) % 10;
+            sixIndexIdx = -1;
+        }
+
+        res.Add(sixIndex);
+        res.Add(LWeiIndex);
+        res.Add(RWeiIndex);
+        res.Add(next);
+        res.Add(sixIndexIdx);
+
+
+        int _resetNum = 0;
+        for (int i = 0; i < 5; i++)
+        {
+            // A negative index hides the slot and counts it as leading.
+            if (res[i] < 0)
+            {
+                m_Numbers[i].enabled = false;
+                _resetNum++;
+            }
+            else
+            {
+                if (res[i] == 0)
+                {
+                    _resetNum++;
+                    // A zero stays visible only when the count of blank slots so far matches its
+                    // own position.
+                    m_Numbers[i].enabled = _resetNum == i ? true : false;
+                }
+
+                m_Numbers[i].sprite = m_ResSprites[res[i]];
+                
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+public class TableConfig : BaseTable
+{
+    /// <summary>
+    /// Names of the tables this config lists.
+    /// </summary>
+    public string[] tables;
+}
