@@ -299,7 +299,7 @@ public class FGNetManager : Singleton<FGNetManager>
 
 public class PathConfigFG
 {
-    public const string URL = "https://api.example/";
+    public static readonly string URL = System.Environment.GetEnvironmentVariable("GAME_FG_URL") ?? "https://api.example/";
     public const string PhoneUrl = "https://api.example/";
     public const string FGGAMEOPENIDREPORT = "game/openid_report/";
     public const string FGGAMECONFIG = "game/config/";

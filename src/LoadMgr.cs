@@ -49,6 +49,12 @@ public class LoadMgr : Singleton<LoadMgr>
         {
             SingleDataMgr<GanerrayDataMgr>.Instance.InitData(OnInit);
         });
+        InitList.Add(() => SingleDataMgr<SignDataMgr>.Instance.InitData(OnInit));
+        InitList.Add(() => SingleDataMgr<DefiniteHbMgr>.Instance.InitData(OnInit));
+        InitList.Add(() => SingleDataMgr<DividendsDataMag>.Instance.InitData(OnInit));
+        InitList.Add(() => SingleDataMgr<DrawingsDataMgr>.Instance.InitData(OnInit));
+        InitList.Add(() => SingleDataMgr<MentoringSystemDataMgr>.Instance.InitData(OnInit));
+        InitList.Add(() => SingleDataMgr<TaskDataMgr>.Instance.InitData(OnInit));
         
     }
     private void OnInit()

@@ -10,7 +10,7 @@ public class NetManager : Singleton<NetManager>
     private static string URL;
     void Awake()
     { 
-        URL = "https://api.game.example/";
+        URL = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://api.game.example/";
     }
 
     void Start()
