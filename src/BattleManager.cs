@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Table;
-using Excel;
 using System;
 using System.Linq;
 /// <summary>
@@ -355,17 +353,18 @@ public class BattleManager : Singleton<BattleManager>
         }
     }
     /// <summary>
-    /// Picks a level from the RandomLevel array of the table row for the highest unlocked cannon.
-    /// Falls back to 1 when there is no row.
+    /// Picks a level from the RandomLevel list ("1,2,3") of the table row for the highest unlocked
+    /// normal cannon. Falls back to 1 when there is no row.
     /// </summary>
     private int RandomCannonLevel()
     {
-        CannonTable cannonTable = SingleDataMgr<WordManager>.Instance.GetCannonTableByLv(SingleDataMgr<WordManager>.Instance.CurPlayer.CannonMax);
+        CannonTable cannonTable = SingleDataMgr<WordManager>.Instance.GetCannonTableByLv(SingleDataMgr<WordManager>.Instance.CurPlayer.CannonMax, 1);
         if (cannonTable != null)
         {
-            int count = cannonTable.RandomLevel.Length;
+            string[] levels = cannonTable.RandomLevel.Split(new[] { ',', ';', '|' }, StringSplitOptions.RemoveEmptyEntries);
+            int count = levels.Length;
             int randomRange = UnityEngine.Random.Range(0, count);
-            return cannonTable.RandomLevel[randomRange];
+            return int.Parse(levels[randomRange]);
         }
         return 1;
     }
@@ -848,7 +847,7 @@ public class BattleManager : Singleton<BattleManager>
     public void GenerateEmptyGridCannon(GridEntity entity)
     {
         //生成以解锁最高大炮等级为参考的大炮
-        var actor = SingleDataMgr<WordManager>.Instance.GenerateCannon(CurRandomCannonLevel, entity.Index, 0);
+        var actor = SingleDataMgr<WordManager>.Instance.GenerateCannon(CurRandomCannonLevel, 1, entity.Index);
         if (actor != null)
         {
             GenerateCannonEntity(actor, m_CannonRoot);

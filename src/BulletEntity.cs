@@ -1,5 +1,4 @@
 using DG.Tweening;
-using GalbeTroTools;
 using UnityEngine;
 
 /// <summary>
@@ -39,7 +38,7 @@ public abstract class BulletEntity : NoActorEntity
     protected override void Init()
     {
         base.Init();
-        SortingLayer = SortingLayer.NameToID(GlobalEnum.EntityLayer.ButtleUp.ToString());
+        SortingLayer = UnityEngine.SortingLayer.NameToID(GlobalEnum.EntityLayer.ButtleUp.ToString());
         m_Box = GetComponent<BoxCollider2D>();
         if (m_Box)
         {

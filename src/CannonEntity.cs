@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using GalbeTroTools;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Object = System.Object;
@@ -503,7 +502,7 @@ public class CannonEntity : Entity
             }
         }
 
-        SortingLayer = SortingLayer.NameToID(GlobalEnum.EntityLayer.Cannon.ToString());
+        SortingLayer = UnityEngine.SortingLayer.NameToID(GlobalEnum.EntityLayer.Cannon.ToString());
         Singleton<BattleManager>.Instance.OnGameFailNotify += OnGameFail;
 
         // Staggers the first shot by spawn time so cannons fire out of phase. With AtkInterval 2
@@ -708,7 +707,7 @@ public class CannonEntity : Entity
     protected virtual void OnBeginDrag(PointerEventData data)
     {
         Draging = true;
-        SortingLayer = SortingLayer.NameToID(GlobalEnum.EntityLayer.CannonDragging.ToString());
+        SortingLayer = UnityEngine.SortingLayer.NameToID(GlobalEnum.EntityLayer.CannonDragging.ToString());
         // Assumes InitData created the level label; it is hidden during the drag and shown again
         // by UpdateLevelPos.
         m_LevelEntity.gameObject.SetActive(false);
@@ -750,7 +749,7 @@ public class CannonEntity : Entity
         else
         {
             ReleaseGrid();
-            SortingLayer = SortingLayer.NameToID(GlobalEnum.EntityLayer.Cannon.ToString());
+            SortingLayer = UnityEngine.SortingLayer.NameToID(GlobalEnum.EntityLayer.Cannon.ToString());
             // The slot under the drop handles the swap, including an occupied slot.
             GridEntity gridEntity = Singleton<BattleManager>.Instance.GetGrids()[index];
             if (gridEntity != null)

@@ -1,4 +1,3 @@
-using GalbeTroTools;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using GalbeTroTools;
 using Spine.Unity;
 
 /// <summary>

@@ -1,4 +1,4 @@
-using GlobalEnum;
+using static GlobalEnum;
 using UnityEngine;
 using Spine.Unity;
 

@@ -98,7 +98,9 @@ public class GlobalEnum
         Attack_Skill,//攻击技能
         Click,//点击
         Show,//出现
-        UpIdle
+        UpIdle,
+        AttackUpOn,
+        OpenLimitEffect
     }
     /// <summary>
     /// 调试颜色

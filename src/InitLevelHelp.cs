@@ -202,7 +202,7 @@ public class InitLevelHelp : NoActorEntity
         {
             // Disposal waits for the given animation to end, and finish is called before the
             // entities go back to the pool.
-            _mSceneSpineEntity.PlayAnim(anim, callBack: () =>
+            _mSceneSpineEntity.PlayAnim(anim, finish: () =>
             {
                 Tools.Notify(finish);
                 PoolManager.Instance.DisposeEntity(_mSceneSpineEntity);
@@ -251,7 +251,7 @@ public class InitLevelHelp : NoActorEntity
                // missing property leaves the out value null and the next read throws.
                string sortingLayer = sortingLayerName.m_Value;
                SpriteRenderer spriteRender= spr.transform.GetChild(0).GetChild(0).GetComponent<SpriteRenderer>();
-               spriteRender.sortingLayerID = SortingLayer.NameToID(sortingLayer);
+               spriteRender.sortingLayerID = UnityEngine.SortingLayer.NameToID(sortingLayer);
                // The tile sprite is hidden and the pooled grass entity, parented to it, draws in
                // its place on the same sorting layer and order.
                spriteRender.enabled = false;
@@ -266,7 +266,7 @@ public class InitLevelHelp : NoActorEntity
                entity.InitData(resTable.Path, spriteRender.transform);
                entity.LocalPosition = new Vector3(0.6f, 0.6f, 0);
 
-               entity.SortingLayer = SortingLayer.NameToID(sortingLayer);
+               entity.SortingLayer = UnityEngine.SortingLayer.NameToID(sortingLayer);
                entity.OrderInlayer = spriteRender.sortingOrder;
 
                entity.Layer = GlobalEnum.Layer.Grass;
@@ -295,7 +295,7 @@ public class InitLevelHelp : NoActorEntity
 
         foreach (var data in m_RandomGrass)
         {
-            m_GrassEntitys[data].PlayAnim();
+            m_GrassEntitys[data].PlayAnim(GlobalEnum.AniState.Idle);
         }
     }
 
@@ -314,7 +314,7 @@ public class InitLevelHelp : NoActorEntity
 
             props.TryGetCustomProperty("unity:sortingLayerName", out SuperTiled2Unity.CustomProperty sortingLayerName);
             fish.InitData("Prefabs/Spine/Fish", props.transform);
-            fish.SortingLayer = SortingLayer.NameToID(sortingLayerName.m_Value);
+            fish.SortingLayer = UnityEngine.SortingLayer.NameToID(sortingLayerName.m_Value);
             fish.OrderInlayer = 1;
 
             props.TryGetCustomProperty("FishType", out SuperTiled2Unity.CustomProperty fishType);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using GalbeTroTools;
 using Spine.Unity;
 
 /// <summary>
@@ -15,7 +14,7 @@ public class LightBulletEntity : BulletEntity
     protected override void Init()
     {
         base.Init();
-        SortingLayer = SortingLayer.NameToID(GlobalEnum.EntityLayer.ButtleUp.ToString());
+        SortingLayer = UnityEngine.SortingLayer.NameToID(GlobalEnum.EntityLayer.ButtleUp.ToString());
         m_ScaleEffectComp = gameObject.GetComponent<ScaleEffectComp>();
         m_ScaleEffectComp =
             m_ScaleEffectComp == null ? gameObject.AddComponent<ScaleEffectComp>() : m_ScaleEffectComp;

@@ -1,9 +1,7 @@
 using DG.Tweening;
-using UITween2022;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using LimitThriller.Network;
 using UnityEngine.Events;
 
 

@@ -23,7 +23,7 @@ public class NormalSpineCannonEnity : CannonEntity
     public override void InitData(Actor actor, Transform parent, Vector3 position)
     {
         // The Spine is set up before the base init, which may already touch the skeleton.
-        InitSpine();
+        InitSpine(false);
         base.InitData(actor, parent, position);
         // Spine cannons draw on the Cannon sorting layer like other cannons.
         SortingLayer = UnityEngine.SortingLayer.NameToID(GlobalEnum.EntityLayer.Cannon.ToString());

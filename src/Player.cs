@@ -359,7 +359,7 @@ public class Player
         // Days equal to 0 is taken as a first session and spawns one starting cannon; otherwise
         // saved cannons are rebuilt.
         if (PlayerInfo.Days == 0) SingleDataMgr<WordManager>.Instance.GenerateCannon(1, 1, 0);
-        else m_CannonDatas.ForEach(x => SingleDataMgr<WordManager>.Instance.GenerateCannon(x.Level, x.Index, 0));
+        else m_CannonDatas.ForEach(x => SingleDataMgr<WordManager>.Instance.GenerateCannon(x.Level, x.Type, x.Index));
         m_HbDatas.ForEach(x => SingleDataMgr<WordManager>.Instance.GenerateHbActor(x.Type, x.Index));
         // Checks for a day change every 10 ticks rather than every tick.
         Singleton<TimeMgr>.Instance.AddTask(10, true, TimeTick);

@@ -1,4 +1,4 @@
-using GlobalEnum;
+using static GlobalEnum;
 using Spine.Unity;
 using UnityEngine;
 

@@ -1,0 +1,8 @@
+/// <summary>
+/// 加载方式
+/// </summary>
+public enum LoadType
+{
+    Resource,
+    AssetBundle
+}

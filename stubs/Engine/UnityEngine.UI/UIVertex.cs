@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine's UIVertex (the Unity engine is not here): the vertex type of UI meshes, which are not built here.
+namespace UnityEngine
+{
+    public struct UIVertex
+    {
+        public Vector3 position;
+        public Vector3 normal;
+        public Vector2 uv0;
+    }
+}

@@ -1,0 +1,125 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
+using System.Threading;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test plays a fresh game: the game, the engine stand-in, the host and this assembly are loaded
+/// into their own load context, so every static starts new, as in a new process; the game server
+/// stand-in runs once for the whole test run on a free loopback port.
+/// </summary>
+public static class GameRun
+{
+    static Process s_Server;
+    public static string ServerUrl;
+    static int s_Device;
+
+    /// <summary>Runs body(host, output) inside a new game booted to the login screen.</summary>
+    public static void Play(string body, string device = null)
+    {
+        StartServer();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", ServerUrl);
+        Environment.SetEnvironmentVariable("GAME_FG_URL", ServerUrl);
+        Environment.SetEnvironmentVariable("GAME_DEVICE_ID", device ?? "test-device-" + Interlocked.Increment(ref s_Device) + "-" + Guid.NewGuid().ToString("N").Substring(0, 6));
+        var context = new GameContext();
+        try
+        {
+            var self = context.LoadFromAssemblyPath(typeof(GameRun).Assembly.Location);
+            var inside = self.GetType(typeof(GameRun).FullName).GetMethod(nameof(Inside), BindingFlags.NonPublic | BindingFlags.Static);
+            inside.Invoke(null, new object[] { body });
+        }
+        catch (TargetInvocationException e)
+        {
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+        }
+        finally
+        {
+            context.Unload();
+        }
+    }
+
+    static void Inside(string body)
+    {
+        var output = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            var host = new Host(output);
+            host.Boot();
+            FindBody(body).Invoke(null, new object[] { new Session(host, output) });
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+    }
+
+    static MethodInfo FindBody(string name)
+    {
+        foreach (var type in typeof(GameRun).Assembly.GetTypes())
+        {
+            var m = type.GetMethod(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
+            if (m != null) return m;
+        }
+        throw new MissingMethodException(name);
+    }
+
+    static void StartServer()
+    {
+        if (s_Server != null) return;
+        var dll = Path.Combine(AppContext.BaseDirectory, "GameServer.dll");
+        var info = new ProcessStartInfo("dotnet", "\"" + dll + "\" 0") { RedirectStandardOutput = true, UseShellExecute = false };
+        s_Server = Process.Start(info);
+        string line;
+        while ((line = s_Server.StandardOutput.ReadLine()) != null && !line.StartsWith("listening ")) { }
+        ServerUrl = line.Substring("listening ".Length).Trim();
+        s_Server.OutputDataReceived += (s, e) => { };
+        s_Server.BeginOutputReadLine();
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { s_Server.Kill(); } catch { } };
+    }
+
+    class GameContext : AssemblyLoadContext
+    {
+        static readonly string[] s_Own = { "Game", "UnityEngine", "Start", "Game.Tests", "Newtonsoft.Json" };
+
+        public GameContext() : base("game", true) { }
+
+        protected override Assembly Load(AssemblyName name)
+        {
+            if (Array.IndexOf(s_Own, name.Name) < 0) return null;
+            return LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll"));
+        }
+    }
+}
+
+/// <summary>The player's side of a test game: typed lines, and what the screen and the logs showed.</summary>
+public class Session
+{
+    public readonly Host Host;
+    readonly StringWriter m_Output;
+
+    public Session(Host host, StringWriter output)
+    {
+        Host = host;
+        m_Output = output;
+    }
+
+    /// <summary>Plays the lines and returns what they printed.</summary>
+    public string Do(params string[] lines)
+    {
+        int from = m_Output.GetStringBuilder().Length;
+        foreach (var line in lines) Host.Run(line);
+        return m_Output.ToString().Substring(from);
+    }
+
+    public string Screen()
+    {
+        return Do("screen");
+    }
+}
