@@ -79,8 +79,8 @@ public static class GameRun
         string line;
         while ((line = s_Server.StandardOutput.ReadLine()) != null && !line.StartsWith("listening ")) { }
         ServerUrl = line.Substring("listening ".Length).Trim();
-        s_Server.OutputDataReceived += (s, e) => { };
-        s_Server.BeginOutputReadLine();
+        var drain = new Thread(() => { while (s_Server.StandardOutput.ReadLine() != null) { } }) { IsBackground = true };
+        drain.Start();
         AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { s_Server.Kill(); } catch { } };
     }
 

@@ -25,7 +25,7 @@ public class LoginTests
     static void OtherVersion(Session s)
     {
         Assert.Null(s.Host.Find("GuestLoginBtn"));
-        Assert.Contains("OpenURL: " + GameRun.ServerUrl + "apk", s.Do("tap Update/UpdateBtn"));
+        Assert.Contains("OpenURL: " + Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "apk", s.Do("tap Update/UpdateBtn"));
     }
 
     [Fact]
