@@ -83,6 +83,7 @@ public class BattleManager : Singleton<BattleManager>
             m_TreeItems.Add(Tools.GetComponent<TreeItem>(m_TreeRoot.GetChild(i).gameObject));
         }
         SingleDataMgr<WordManager>.Instance.InitData();
+        CurRandomCannonLevel = RandomCannonLevel();
         SingleDataMgr<OfflineDataMgr>.Instance.InitData();
         SingleDataMgr<OnlineDataMgr>.Instance.InitData();
         SingleDataMgr<TurntableDataMgr>.Instance.InitData();
@@ -156,10 +157,12 @@ public class BattleManager : Singleton<BattleManager>
     private void RegisterEvents()
     {
         SingleDataMgr<WordManager>.Instance.OnLevelChangeNotify += OnLevelChange;
+        SingleDataMgr<WordManager>.Instance.OnInitDropHbNotify += OnInitDropHb;
     }
     private void UnRegisterEvents()
     {
         SingleDataMgr<WordManager>.Instance.OnLevelChangeNotify -= OnLevelChange;
+        SingleDataMgr<WordManager>.Instance.OnInitDropHbNotify -= OnInitDropHb;
     }
     #endregion
 
@@ -361,7 +364,7 @@ public class BattleManager : Singleton<BattleManager>
         CannonTable cannonTable = SingleDataMgr<WordManager>.Instance.GetCannonTableByLv(SingleDataMgr<WordManager>.Instance.CurPlayer.CannonMax, 1);
         if (cannonTable != null)
         {
-            string[] levels = cannonTable.RandomLevel.Split(new[] { ',', ';', '|' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] levels = cannonTable.RandomLevel.Split(',');
             int count = levels.Length;
             int randomRange = UnityEngine.Random.Range(0, count);
             return int.Parse(levels[randomRange]);
@@ -1028,6 +1031,7 @@ public class BattleManager : Singleton<BattleManager>
         SingleDataMgr<WordManager>.Instance.SavePlayerInfo();
         SingleDataMgr<SelectTreeDataMgr>.Instance.SaveTreeData();
         SingleDataMgr<GanerrayDataMgr>.Instance.SaveGanerrayData();
+        SingleDataMgr<TaskDataMgr>.Instance.SendDayTskLig();
         Singleton<FGNetManager>.Instance.OnlineTimeReport();
         Debug.Log("===========下线了===================");
     }

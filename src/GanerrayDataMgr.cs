@@ -82,6 +82,8 @@ public class GanerrayDataMgr : SingleDataMgr<GanerrayDataMgr>
         for (int i=0;i< GanerrayList.Count;i++)
         {
             var data = GanerrayList[i];
+            if (!data.IsGot)
+                continue;
             var item = new GanerrayInfo(data.ID,data.Rank);
             info.CurPlayeGanerrayInfos.Add(item);
         }

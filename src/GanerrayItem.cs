@@ -26,7 +26,7 @@ public class GanerrayItem : MonoBehaviour
         icon.sprite = ResourceMgr.GetManager(LoadType.Resource).Load<Sprite>(data.ItemPath, AssetType.Atlas);
         id.text ="编号："+ data.ID;
         name.text = "名字：" + data.Name;
-        if (data.Rank == -1)
+        if (!data.IsGot)
         {
             icon.color = new Color(1, 1, 1, .5f);
         }

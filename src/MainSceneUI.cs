@@ -10,9 +10,15 @@ public  class MainSceneUI : MonoBehaviour
 
     void Start()
     {
+        SingleDataMgr<WordManager>.Instance.OnLevelChangeNotify += OnLevelChange;
         // The level text is only set when a level is loaded.
         if(SingleDataMgr<WordManager>.Instance.CurLevelData != null)            
             m_GameLevel.text = SingleDataMgr<WordManager>.Instance.CurLevelData.Reveal;
+    }
+
+    void OnDestroy()
+    {
+        SingleDataMgr<WordManager>.Instance.OnLevelChangeNotify -= OnLevelChange;
     }
 
     /// <summary>

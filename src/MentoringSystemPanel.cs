@@ -74,6 +74,7 @@ public class MentoringSystemPanel : CenterScaleOpenPanel
         UIEvent.RemoveListener(m_QuitBtn.gameObject, EventTriggerType.PointerDown, OnQuitBtn);
         UIEvent.RemoveListener(m_ShareBtn.gameObject, EventTriggerType.PointerDown, ShareWX);
         UIEvent.RemoveListener(m_showDrawingsPanelBtn.gameObject, EventTriggerType.PointerDown, ShowDrawingsPanel);
+        UIEvent.RemoveListener(m_ReceiveBtn.gameObject, EventTriggerType.PointerDown, Receive);
         UIEvent.RemoveListener(m_UnknownBtn.gameObject, EventTriggerType.PointerDown, ShowDescription);
         UIEvent.RemoveListener(m_DescriptionBtn.gameObject, EventTriggerType.PointerDown, ShowDescription);
         UIEvent.RemoveListener(m_ShowDescriptionBtn.gameObject, EventTriggerType.PointerDown, DisDescription);

@@ -23,9 +23,8 @@ public class NoMoveSpineCannonEntity : NormalSpineCannonEnity
 
     private void UpdateUpAtkState(bool state)
     {
-        // Hurt is multiplied in place, so each true notification compounds the boost: 10 becomes
-        // 15, then 22 with AttackUp 1.5.
-        Hurt = state ? (int)(Hurt * AttackUp) : Hurt;
+        // The boost scales the actor's base attack, so it never compounds and ends with the state.
+        Hurt = (int)((BaseActor as CannonActor).Hurt * (state ? AttackUp : 1));
     }
 
 

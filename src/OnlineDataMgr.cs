@@ -22,6 +22,7 @@ public class OnlineDataMgr : SingleDataMgr<OnlineDataMgr>
         private set
         {
             m_HaveOnLineCoins = value;
+            SingleDataMgr<WordManager>.Instance.CurPlayer.PlayerInfo.OnlineCoins = value;
             Tools.Notify(OnlineCoinsNotify, value);
 
         }

@@ -95,8 +95,7 @@ public class Player
     /// <param name="onlineCoins"></param>
     public void TakeOnlineCoins(int onlineCoins)
     {
-        // Moves the whole amount from the online pool into coins; no check keeps OnlineCoins from
-        // going negative.
+        // Moves the whole amount from the online pool into coins.
         OnlineCoins -=onlineCoins;
         Coins += onlineCoins;
     }

@@ -40,8 +40,8 @@ public class TimingMoneyPanel : CenterScaleOpenPanel
                 Close(() =>
                 {
                     var Panel = Singleton<UIManager>.Instance.GetPanel<EndTipPanel>();
-                    // The tip shows twice the packet, e.g. 50 becomes 100; it is display only,
-                    // since no currency is added here.
+                    // The tip shows twice the packet, e.g. 50 becomes 100; EndTipPanel adds it to
+                    // the balance when it closes.
                     Panel.InitData(m_HbCount * 2);
                     Panel.Open();
                     SingleDataMgr<WordManager>.Instance.AddAds(1);

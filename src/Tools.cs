@@ -135,7 +135,7 @@ namespace EventFrameWork
     {
         public static void Notify(this Action action)
         {
-            if (action != null) action();
+            Tools.Notify(action);
         }
     }
 }

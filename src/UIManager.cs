@@ -59,8 +59,8 @@ public class UIManager : Singleton<UIManager>
             // UIBasePanel.Awake reads the Canvas, so it comes first.
             Tools.GetComponent<Canvas>(go);
             t = Tools.GetComponent<T>(go);
+            // Left active on the DisUI layer (not drawn): InitData before the first Open walks awake content.
             go.layer = LayerMask.NameToLayer(GlobalEnum.CanvasType.DisUI.ToString());
-            go.SetActive(false);
         }
         m_Panels[typeof(T)] = t;
         return t;

@@ -4,10 +4,11 @@ set -euo pipefail
 here="$(cd "$(dirname "$0")" && pwd)"
 dotnet build "$here/Start.csproj" -v q -nologo >&2
 dotnet build "$here/../stubs/GameServer/GameServer.csproj" -v q -nologo >&2
-log="$(mktemp)"
+log="${GAME_SERVER_LOG:-$(mktemp -t gameserver.XXXX.log)}"
+echo "server log: $log" >&2
 dotnet "$here/../stubs/GameServer/bin/Debug/net10.0/GameServer.dll" 0 >"$log" 2>&1 &
 server=$!
-trap 'kill $server 2>/dev/null; rm -f "$log"' EXIT
+trap 'kill $server 2>/dev/null' EXIT
 for _ in $(seq 100); do grep -q "^listening " "$log" && break; sleep 0.1; done
 url="$(sed -n 's/^listening \(.*\)$/\1/p' "$log" | head -1)"
 [ -n "$url" ] || { cat "$log" >&2; exit 1; }

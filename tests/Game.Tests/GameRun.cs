@@ -60,6 +60,12 @@ public static class GameRun
         }
     }
 
+    /// <summary>What the server stand-in has logged so far (its requests and the FG reports).</summary>
+    public static string ServerLog()
+    {
+        return string.Join("\n", (System.Collections.Concurrent.ConcurrentQueue<string>)AppDomain.CurrentDomain.GetData("GameServerLines"));
+    }
+
     static MethodInfo FindBody(string name)
     {
         foreach (var type in typeof(GameRun).Assembly.GetTypes())
@@ -79,7 +85,9 @@ public static class GameRun
         string line;
         while ((line = s_Server.StandardOutput.ReadLine()) != null && !line.StartsWith("listening ")) { }
         ServerUrl = line.Substring("listening ".Length).Trim();
-        var drain = new Thread(() => { while (s_Server.StandardOutput.ReadLine() != null) { } }) { IsBackground = true };
+        var lines = new System.Collections.Concurrent.ConcurrentQueue<string>();
+        AppDomain.CurrentDomain.SetData("GameServerLines", lines);
+        var drain = new Thread(() => { string l; while ((l = s_Server.StandardOutput.ReadLine()) != null) lines.Enqueue(l); }) { IsBackground = true };
         drain.Start();
         AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { s_Server.Kill(); } catch { } };
     }

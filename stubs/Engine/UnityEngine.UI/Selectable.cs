@@ -13,10 +13,10 @@ namespace UnityEngine.UI
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 
-        // The target graphic; unset, the object's own Graphic (what Unity's editor assigns).
+        // The target graphic; unset, the object's own Image (what Unity's editor assigns to a button).
         public Image image
         {
-            get { if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>(); return m_TargetGraphic as Image; }
+            get { if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Image>(); return m_TargetGraphic as Image; }
             set { m_TargetGraphic = value; }
         }
 
