@@ -1032,6 +1032,8 @@ public class BattleManager : Singleton<BattleManager>
         SingleDataMgr<SelectTreeDataMgr>.Instance.SaveTreeData();
         SingleDataMgr<GanerrayDataMgr>.Instance.SaveGanerrayData();
         SingleDataMgr<TaskDataMgr>.Instance.SendDayTskLig();
+        SingleDataMgr<SignDataMgr>.Instance.SaveData();
+        SingleDataMgr<DefiniteHbMgr>.Instance.SaveData();
         Singleton<FGNetManager>.Instance.OnlineTimeReport();
         Debug.Log("===========下线了===================");
     }

@@ -30,6 +30,9 @@ public class GetCoinPanel: CenterScaleOpenPanel
     {
         base.PreClose();
         UnRegisterEvents();
+        // Any close pays the reward (UnlockFruitPanel closes this panel too), once.
+        SingleDataMgr<SelectTreeDataMgr>.Instance.AddCoin(coin);
+        coin = 0;
     }
     public override void InitData(object objet)
     {
@@ -54,11 +57,9 @@ public class GetCoinPanel: CenterScaleOpenPanel
     // 关闭面板 
     private void ClosePanel(PointerEventData data)
     {
-        // The popup closes first and the coin animation starts before the balance is credited. OK
-        // and close both lead here, so either one grants the coins.
+        // OK and close both lead here; closing grants the coins, then the coin animation starts.
         Close();
         GetCoinsTween().Open();
-        SingleDataMgr<SelectTreeDataMgr>.Instance.AddCoin(coin);
     }
 
 }

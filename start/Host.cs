@@ -120,7 +120,7 @@ public class Host
     {
         // Open panels: those on UIManager's stack, and the scene's own (LoginPanel, the MainUIPanel HUD).
         var ui = UIManager.Instance;
-        foreach (var panel in UnityEngine.Object.FindObjectsOfType<UIBasePanel>().Where(p => p.gameObject.activeInHierarchy && (ui.IsOpen(p) || !p.transform.IsChildOf(ui.transform))))
+        foreach (var panel in UnityEngine.Object.FindObjectsOfType<UIBasePanel>().Where(p => p.gameObject.activeInHierarchy && (ui.IsOpen(p) || p.transform.parent == null)))
             m_Out.WriteLine("[panel] " + panel.GetType().Name);
         foreach (var t in Objects().Where(t => t.gameObject.activeInHierarchy))
         {

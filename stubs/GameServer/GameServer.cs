@@ -242,7 +242,7 @@ static class GameServer
             case "api/user/TreeInfos/get/": return Find(id).Rec["trees"];
             case "api/user/TreeInfos/set/": Save(post, "trees", null); return empty;
             case "api/user/Ganerray/get/": return Find(id).Rec["ganerray"];
-            case "api/user/Ganerray/set/": Save(post, "ganerray", null); return empty;
+            case "api/user/Ganerray/set/": RankFinds(post); Save(post, "ganerray", null); return empty;
             case "api/user/Cannon/get/": return Find(id).Rec["cannons"];
             case "api/user/Cannon/set/": Save(post, "cannons", null); return empty;
             case "api/user/Online/get/": return Find(id).Rec["online"];
@@ -332,6 +332,14 @@ static class GameServer
         Player p = Find(guid ?? S(post, "Guid"));
         p.Rec[kind] = post;
         return p;
+    }
+
+    // A find without a world rank gets one: after every other player who found that item before.
+    static void RankFinds(JsonObject post)
+    {
+        foreach (JsonObject item in post["CurPlayeGanerrayInfos"].AsArray())
+            if ((int)item["Rank"] <= 0)
+                item["Rank"] = 1 + Players.Values.Count(p => p.Guid != S(post, "Guid") && p.Rec["ganerray"]["CurPlayeGanerrayInfos"].AsArray().Any(i => (int)i["ItemId"] == (int)item["ItemId"]));
     }
 
     static void Win(Player p)

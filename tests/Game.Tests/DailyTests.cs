@@ -217,6 +217,27 @@ public class DailyTests
     }
 
     [Fact]
+    public void TodaysSignInStaysTakenAfterTheNextLogin()
+    {
+        string device = "sign-" + Guid.NewGuid().ToString("N");
+        GameRun.Play(nameof(SignAndLeave), device);
+        GameRun.Play(nameof(SignedAlready), device);
+    }
+
+    static void SignAndLeave(Session s)
+    {
+        Login(s);
+        s.Do("tap MainUIPanel/m_AttendanceBtn", "wait 1", "tap SignInPanel/m_SignInBtn", "wait 1", "focus off");
+    }
+
+    static void SignedAlready(Session s)
+    {
+        Login(s);
+        Assert.Equal(1, Sign.SignDays);
+        Assert.False(Sign.SignState);
+    }
+
+    [Fact]
     public void OnlinePacketsUnlockAtTheirOnlineTimes() => GameRun.Play(nameof(OnlineTimes));
 
     static void OnlineTimes(Session s)

@@ -15,16 +15,18 @@ using Xunit;
 /// </summary>
 public static class GameRun
 {
-    static Process s_Server;
-    public static string ServerUrl;
+    static readonly System.Collections.Generic.Dictionary<string, string> s_Servers = new System.Collections.Generic.Dictionary<string, string>();
     static int s_Device;
 
-    /// <summary>Runs body(host, output) inside a new game booted to the login screen.</summary>
-    public static void Play(string body, string device = null)
+    /// <summary>
+    /// Runs body(session) inside a new game booted to the login screen; serverSetting ("NAME=value")
+    /// plays against a server stand-in of its own started with that setting.
+    /// </summary>
+    public static void Play(string body, string device = null, string serverSetting = "")
     {
-        StartServer();
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", ServerUrl);
-        Environment.SetEnvironmentVariable("GAME_FG_URL", ServerUrl);
+        string url = StartServer(serverSetting);
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+        Environment.SetEnvironmentVariable("GAME_FG_URL", url);
         Environment.SetEnvironmentVariable("GAME_DEVICE_ID", device ?? "test-device-" + Interlocked.Increment(ref s_Device) + "-" + Guid.NewGuid().ToString("N").Substring(0, 6));
         var context = new GameContext();
         try
@@ -76,20 +78,21 @@ public static class GameRun
         throw new MissingMethodException(name);
     }
 
-    static void StartServer()
+    static string StartServer(string setting)
     {
-        if (s_Server != null) return;
+        if (s_Servers.TryGetValue(setting, out var url)) return url;
         var dll = Path.Combine(AppContext.BaseDirectory, "GameServer.dll");
         var info = new ProcessStartInfo("dotnet", "\"" + dll + "\" 0") { RedirectStandardOutput = true, UseShellExecute = false };
-        s_Server = Process.Start(info);
+        if (setting != "") info.Environment[setting.Split('=')[0]] = setting.Split('=')[1];
+        var server = Process.Start(info);
         string line;
-        while ((line = s_Server.StandardOutput.ReadLine()) != null && !line.StartsWith("listening ")) { }
-        ServerUrl = line.Substring("listening ".Length).Trim();
+        while ((line = server.StandardOutput.ReadLine()) != null && !line.StartsWith("listening ")) { }
+        url = s_Servers[setting] = line.Substring("listening ".Length).Trim();
         var lines = new System.Collections.Concurrent.ConcurrentQueue<string>();
-        AppDomain.CurrentDomain.SetData("GameServerLines", lines);
-        var drain = new Thread(() => { string l; while ((l = s_Server.StandardOutput.ReadLine()) != null) lines.Enqueue(l); }) { IsBackground = true };
-        drain.Start();
-        AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { s_Server.Kill(); } catch { } };
+        if (setting == "") AppDomain.CurrentDomain.SetData("GameServerLines", lines);
+        new Thread(() => { string l; while ((l = server.StandardOutput.ReadLine()) != null) lines.Enqueue(l); }) { IsBackground = true }.Start();
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { server.Kill(); } catch { } };
+        return url;
     }
 
     class GameContext : AssemblyLoadContext

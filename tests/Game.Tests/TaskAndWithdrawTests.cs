@@ -1,7 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -144,22 +141,7 @@ public class TaskAndWithdrawTests
     }
 
     [Fact]
-    public void AutoApprovedWithdrawalIsDone()
-    {
-        typeof(GameRun).GetMethod("StartServer", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-        string shared = GameRun.ServerUrl;
-        var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + "\" 0") { RedirectStandardOutput = true, UseShellExecute = false };
-        info.Environment["GAME_DRAWINGS_AUTO_APPROVE"] = "1";
-        using (var server = Process.Start(info))
-        {
-            string line;
-            while ((line = server.StandardOutput.ReadLine()) != null && !line.StartsWith("listening ")) { }
-            new System.Threading.Thread(() => { while (server.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
-            GameRun.ServerUrl = line.Substring("listening ".Length).Trim();
-            try { GameRun.Play(nameof(Done)); }
-            finally { GameRun.ServerUrl = shared; server.Kill(); }
-        }
-    }
+    public void AutoApprovedWithdrawalIsDone() => GameRun.Play(nameof(Done), serverSetting: "GAME_DRAWINGS_AUTO_APPROVE=1");
 
     static void Done(Session s)
     {
