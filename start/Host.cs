@@ -58,9 +58,10 @@ public class Host
         return Objects().FirstOrDefault(t => t.gameObject.activeInHierarchy && (PathOf(t) == path || PathOf(t).EndsWith("/" + path)))?.gameObject;
     }
 
+    /// <summary>What the phone shows: not the closed panels kept under UIManager's DisUI root.</summary>
     static IEnumerable<Transform> Objects()
     {
-        return UnityEngine.Object.FindObjectsOfType<Transform>();
+        return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => !PathOf(t).Contains("/DisUI/"));
     }
 
     static string PathOf(Transform t)

@@ -9,14 +9,15 @@ public class BattleTests
 {
     static WordManager World => SingleDataMgr<WordManager>.Instance;
 
-    // Logs in and starts a level. Until the tree screen and level select carry a player there, the
-    // body plants the first apple tree and starts the level as SelectLevelPanel.InieLevel does.
+    // A returning player (past the tutorial, level reached) plants the apple tree and picks chapter 1, level N.
     static BattleManager Enter(Session s, int level)
     {
-        s.Do("tap GuestLoginBtn", "wait 5");
-        BattleManager.Instance.m_NeedGuide = false;
-        SingleDataMgr<SelectTreeDataMgr>.Instance.SetSelectTree(1, 11);
-        World.ChangeSeceneLevel(level);
+        s.Do("tap GuestLoginBtn");
+        World.CurPlayer.GuideState = 1;
+        World.CurPlayer.SencenLv = level;
+        s.Do("wait 5", "tap Item_0/Tree0/11", "tap SelectTreePanel/startBtn", "tap SectionPanel/itemParent/1");
+        if (level > 0) s.Do("tap SelectLevelPanel/itemParent/" + level);
+        else { Singleton<UIManager>.Instance.GetPanel<SelectLevelPanel>().Close(); World.ChangeSeceneLevel(0); } // level 0 has no button: started as InieLevel does in the guide
         s.Do("wait 0.2");
         return BattleManager.Instance;
     }
