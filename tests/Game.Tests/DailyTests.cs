@@ -217,12 +217,7 @@ public class DailyTests
     }
 
     [Fact]
-    public void TodaysSignInStaysTakenAfterTheNextLogin()
-    {
-        string device = "sign-" + Guid.NewGuid().ToString("N");
-        GameRun.Play(nameof(SignAndLeave), device);
-        GameRun.Play(nameof(SignedAlready), device);
-    }
+    public void TodaysSignInStaysTakenAfterTheNextLogin() => GameRun.PlayAsOnePlayer(nameof(SignAndLeave), nameof(SignedAlready));
 
     static void SignAndLeave(Session s)
     {

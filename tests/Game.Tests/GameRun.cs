@@ -62,6 +62,13 @@ public static class GameRun
         }
     }
 
+    /// <summary>Plays the bodies one after another as the same player (one device), each a new game.</summary>
+    public static void PlayAsOnePlayer(params string[] bodies)
+    {
+        string device = "player-" + Guid.NewGuid().ToString("N");
+        foreach (var body in bodies) Play(body, device);
+    }
+
     /// <summary>What the server stand-in has logged so far (its requests and the FG reports).</summary>
     public static string ServerLog()
     {

@@ -152,12 +152,7 @@ public class TaskAndWithdrawTests
     }
 
     [Fact]
-    public void ClaimedTaskStaysClaimedAfterLogin()
-    {
-        string device = "claimed-" + Guid.NewGuid().ToString("N");
-        GameRun.Play(nameof(ClaimAndLeave), device);
-        GameRun.Play(nameof(BackAgain), device);
-    }
+    public void ClaimedTaskStaysClaimedAfterLogin() => GameRun.PlayAsOnePlayer(nameof(ClaimAndLeave), nameof(BackAgain));
 
     static void ClaimAndLeave(Session s)
     {

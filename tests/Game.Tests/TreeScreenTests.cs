@@ -177,12 +177,7 @@ public class TreeScreenTests
     }
 
     [Fact]
-    public void FocusLossSavesPlayerTreesAndCollection()
-    {
-        string device = "ts-save-" + Guid.NewGuid().ToString("N");
-        GameRun.Play(nameof(SaveOnFocusLoss), device);
-        GameRun.Play(nameof(LoginGetsThemBack), device);
-    }
+    public void FocusLossSavesPlayerTreesAndCollection() => GameRun.PlayAsOnePlayer(nameof(SaveOnFocusLoss), nameof(LoginGetsThemBack));
 
     static void SaveOnFocusLoss(Session s)
     {
@@ -244,12 +239,7 @@ public class TreeScreenTests
     }
 
     [Fact]
-    public void UnclaimedOnlineCoinsSurviveALogin()
-    {
-        string device = "ts-online-" + Guid.NewGuid().ToString("N");
-        GameRun.Play(nameof(EarnAndLeave), device);
-        GameRun.Play(nameof(ClaimAfterLogin), device);
-    }
+    public void UnclaimedOnlineCoinsSurviveALogin() => GameRun.PlayAsOnePlayer(nameof(EarnAndLeave), nameof(ClaimAfterLogin));
 
     static void EarnAndLeave(Session s)
     {

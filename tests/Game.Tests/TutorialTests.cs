@@ -23,12 +23,7 @@ public class TutorialTests
     }
 
     [Fact]
-    public void NewPlayerIsGuidedOnceToTheEnd()
-    {
-        string device = "tutorial-" + Guid.NewGuid().ToString("N");
-        GameRun.Play(nameof(WholeGuide), device);
-        GameRun.Play(nameof(SecondLogin), device);
-    }
+    public void NewPlayerIsGuidedOnceToTheEnd() => GameRun.PlayAsOnePlayer(nameof(WholeGuide), nameof(SecondLogin));
 
     static void WholeGuide(Session s)
     {
