@@ -48,8 +48,9 @@ public static class GameRun
     static void Inside(string body)
     {
         var output = new StringWriter();
-        var console = Console.Out;
+        TextWriter console = Console.Out, errors = Console.Error;
         Console.SetOut(output);
+        Console.SetError(output);
         try
         {
             var host = new Host(output);
@@ -59,7 +60,11 @@ public static class GameRun
         finally
         {
             Console.SetOut(console);
+            Console.SetError(errors);
         }
+        // The engine logs an exception a script threw, as Unity does, and plays on: here it fails the game.
+        var thrown = System.Text.RegularExpressions.Regex.Match(output.ToString(), @"^\S+Exception: .*$", System.Text.RegularExpressions.RegexOptions.Multiline);
+        Assert.False(thrown.Success, thrown.Value);
     }
 
     /// <summary>Plays the bodies one after another as the same player (one device), each a new game.</summary>

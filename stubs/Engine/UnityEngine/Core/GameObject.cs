@@ -78,8 +78,18 @@ namespace UnityEngine
             old.m_Destroyed = true;
         }
 
-        static bool Addable(Type t) => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters
-            && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour);
+        bool Addable(Type t) => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters
+            && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour) && !PlaysAnotherKind(t);
+
+        // A placeholder stands for one designed object: one that already carries a game script of
+        // t's family (say a cannon entity) is not also given t (a monster entity) by a type check.
+        bool PlaysAnotherKind(Type t)
+        {
+            foreach (var c in m_Components)
+                for (var b = c.GetType().BaseType; b != null && b.Assembly != typeof(MonoBehaviour).Assembly; b = b.BaseType)
+                    if (b.IsAssignableFrom(t)) return true;
+            return false;
+        }
 
         public Component GetComponent(Type type)
         {
