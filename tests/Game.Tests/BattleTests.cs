@@ -12,10 +12,8 @@ public class BattleTests
     // A returning player (past the tutorial, level reached) plants the apple tree and picks chapter 1, level N.
     static BattleManager Enter(Session s, int level)
     {
-        s.Do("tap GuestLoginBtn");
-        World.CurPlayer.GuideState = 1;
-        World.CurPlayer.SencenLv = level;
-        s.Do("wait 5", "tap Item_0/Tree0/11", "tap SelectTreePanel/startBtn", "tap SectionPanel/itemParent/1");
+        s.LogInReturning(level);
+        s.Do("tap Item_0/Tree0/11", "tap SelectTreePanel/startBtn", "tap SectionPanel/itemParent/1");
         if (level > 0) s.Do("tap SelectLevelPanel/itemParent/" + level);
         else { Singleton<UIManager>.Instance.GetPanel<SelectLevelPanel>().Close(); World.ChangeSeceneLevel(0); } // level 0 has no button: started as InieLevel does in the guide
         s.Do("wait 0.2");

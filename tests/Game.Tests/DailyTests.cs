@@ -13,7 +13,7 @@ public class DailyTests
     static TurntableDataMgr Wheel => SingleDataMgr<TurntableDataMgr>.Instance;
     const string Ok = "发送成功: {\"code\":200,\"msg\":\"ok\"}";
 
-    static void Login(Session s) => s.Do("tap GuestLoginBtn", "wait 5");
+    static void Login(Session s) => s.LogInReturning();
 
     static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 

@@ -145,4 +145,18 @@ public class Session
     {
         return Do("screen");
     }
+
+    /// <summary>
+    /// A guest login as a returning player: past the tutorial (GuideState 1) at the level reached, as
+    /// the player's saved record has them, set before the Main scene starts.
+    /// </summary>
+    public Player LogInReturning(int level = 0)
+    {
+        Do("tap GuestLoginBtn");
+        var player = SingleDataMgr<WordManager>.Instance.CurPlayer;
+        player.GuideState = 1;
+        player.SencenLv = level;
+        Do("wait 5");
+        return player;
+    }
 }

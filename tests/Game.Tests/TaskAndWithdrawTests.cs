@@ -8,7 +8,11 @@ public class TaskAndWithdrawTests
     static Player Me => SingleDataMgr<WordManager>.Instance.CurPlayer;
 
     // Logs in; the task panel is made once so it counts the player's events from then on.
-    static void Enter(Session s) => s.Do("tap GuestLoginBtn", "wait 5", "tap MainUIPanel/m_TaskBtn", "wait 1", "tap TaskPanel/QuitBtn", "wait 1");
+    static void Enter(Session s)
+    {
+        s.LogInReturning();
+        s.Do("tap MainUIPanel/m_TaskBtn", "wait 1", "tap TaskPanel/QuitBtn", "wait 1");
+    }
 
     static void Share(Session s) => s.Do("tap MainUIPanel/m_dividends", "wait 1", "tap m_ShareBtn", "tap m_QuitBtn", "wait 1");
 
@@ -94,7 +98,8 @@ public class TaskAndWithdrawTests
 
     static void Mentoring(Session s)
     {
-        s.Do("tap GuestLoginBtn", "wait 5", "tap MainUIPanel/m_InvitateTakeMoneyBtn", "wait 1");
+        s.LogInReturning();
+        s.Do("tap MainUIPanel/m_InvitateTakeMoneyBtn", "wait 1");
         Assert.Contains("WXShare: " + Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "apk", s.Do("tap m_ShareBtn"));
         Assert.Contains("\"ShareTimes\":1,\"CurShareTime\":1", s.Do("tap m_ReceiveBtn", "tap m_QuitBtn", "wait 1"));
         Assert.Equal(610, Me.CurCannonCount);
@@ -107,7 +112,8 @@ public class TaskAndWithdrawTests
     // Day 1 sign-in doubled by ad: 4000, saved on focus loss; then the withdrawal sign-in by ad on tier 1.
     static void EarnAndSignIn(Session s)
     {
-        s.Do("tap GuestLoginBtn", "wait 5", "tap MainUIPanel/m_AttendanceBtn", "wait 1", "tap SignInPanel/m_SignInBtn", "wait 1",
+        s.LogInReturning();
+        s.Do("tap MainUIPanel/m_AttendanceBtn", "wait 1", "tap SignInPanel/m_SignInBtn", "wait 1",
             "tap m_AD_stimulateBtn", "wait 3", "tap EndTipPanel/m_YesBtn", "wait 2", "tap SignInPanel/m_QuitBtn", "wait 1",
             "focus off", "focus on", "tap MainUIPanel/m_DrawingsBtn", "wait 1", "tap Items/Item1", "tap m_SignInBtn", "wait 3");
     }
@@ -130,7 +136,8 @@ public class TaskAndWithdrawTests
 
     static void Conditions(Session s)
     {
-        s.Do("tap GuestLoginBtn", "wait 5", "tap MainUIPanel/m_DrawingsBtn", "wait 1");
+        s.LogInReturning();
+        s.Do("tap MainUIPanel/m_DrawingsBtn", "wait 1");
         Assert.Contains("m_Tip: 请先选择提现金额", s.Do("tap DrawingsPanel/m_DrawingsBtn", "screen"));
         Assert.Contains("m_Tip: 您的贡献值不足！", s.Do("wait 3", "tap Items/Item1", "tap DrawingsPanel/m_DrawingsBtn", "screen"));
         // tier 1 signed in, but the server holds no balance: refused

@@ -11,15 +11,7 @@ using Xunit;
 /// </summary>
 public class TreeScreenTests
 {
-    static Player Enter(Session s, int level = 2)
-    {
-        s.Do("tap GuestLoginBtn");
-        var p = SingleDataMgr<WordManager>.Instance.CurPlayer;
-        p.GuideState = 1;
-        p.SencenLv = level;
-        s.Do("wait 5");
-        return p;
-    }
+    static Player Enter(Session s, int level = 2) => s.LogInReturning(level);
 
     static SelectTreeDataMgr Trees => SingleDataMgr<SelectTreeDataMgr>.Instance;
 
