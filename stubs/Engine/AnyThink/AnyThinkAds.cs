@@ -42,12 +42,6 @@ namespace AnyThinkAds.Api
 
         class Pending { public float wait; public int frame; public Action action; }
 
-        // A new game (EngineLoop.Reset) drops the listener and the pending callbacks.
-        static ATRewardedVideo()
-        {
-            EngineLoop.Resetting += () => { if (s_Instance != null) EngineLoop.Ticking -= s_Instance.Tick; s_Instance = null; };
-        }
-
         public static ATRewardedVideo Instance { get { return s_Instance ?? (s_Instance = new ATRewardedVideo()); } }
 
         public void setListener(ATRewardedVideoListener listener) { m_Listener = listener; }

@@ -135,9 +135,6 @@ namespace DG.Tweening
     {
         static readonly List<Tween> s_Tweens = new List<Tween>();
 
-        // A new game (EngineLoop.Reset) starts with no tweens.
-        static DOTween() { EngineLoop.Resetting += () => { foreach (Tween t in s_Tweens) Kill(t); s_Tweens.Clear(); }; }
-
         public static Sequence Sequence() { return new Sequence(); }
 
         public static Tweener To(DG.Tweening.Core.DOGetter<float> getter, DG.Tweening.Core.DOSetter<float> setter, float endValue, float duration)

@@ -8,8 +8,6 @@ namespace UnityEngine.UI
     {
         private static Material s_DefaultMaterial;
 
-        static Graphic() { EngineLoop.Resetting += () => s_DefaultMaterial = null; }
-
         [SerializeField] protected Color m_Color = Color.white;
         [SerializeField] private bool m_RaycastTarget = true;
         protected Material m_Material;

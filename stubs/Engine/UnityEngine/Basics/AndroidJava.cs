@@ -44,18 +44,16 @@ namespace UnityEngine
         private static void SendLater(string method, string value)
         {
             int frame = EngineLoop.FrameCount;
-            Action tick = null, drop = null;
-            drop = () => { EngineLoop.Ticking -= tick; EngineLoop.Resetting -= drop; };
+            Action tick = null;
             tick = () =>
             {
                 if (EngineLoop.FrameCount <= frame) return;
-                drop();
+                EngineLoop.Ticking -= tick;
                 GameObject go = GameObject.Find("UnityWX");
                 if (go == null) Debug.LogWarning("UnitySendMessage: no GameObject UnityWX for " + method);
                 else go.SendMessage(method, value);
             };
             EngineLoop.Ticking += tick;
-            EngineLoop.Resetting += drop;
         }
     }
 

@@ -53,7 +53,6 @@ namespace UnityEngine
                 if (c.m_Owner == (object)owner && (co == null || c == co) && (routine == null || c.m_Routine == routine)) c.m_Done = true;
         }
 
-        internal static void Clear() => s_All.Clear();
 
         static void Advance(Coroutine co)
         {

@@ -16,7 +16,6 @@ namespace UnityEngine
         static float s_FixedAccum;
 
         public static event Action Ticking;
-        public static event Action Resetting;   // raised first in Reset (plug-ins drop their static state)
         public static int FrameCount { get; private set; }
         public static string ResourcesRoot { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static void RegisterScene(string name, Action build) => s_Scenes[name] = build;
@@ -63,32 +62,6 @@ namespace UnityEngine
         {
             foreach (var mb in Lifecycle.s_Behaviours.ToArray())
                 if (!mb.m_Destroyed && mb.m_Awoken && mb.isActiveAndEnabled) Messages.Send(mb, "OnApplicationFocus", focus);
-        }
-
-        public static void Reset()
-        {
-            if (Resetting != null)
-                foreach (Action a in Resetting.GetInvocationList())
-                    try { a(); } catch (Exception e) { Log.Exception(e); }
-            for (int i = 0; i < 10 && Lifecycle.s_Objects.Exists(g => !g.m_Destroyed); i++)
-                foreach (var go in Lifecycle.SceneObjects())
-                    if ((object)go.m_Transform.m_Parent == null) Lifecycle.DestroyNow(go);
-            foreach (var go in Lifecycle.s_Objects.ToArray()) Lifecycle.DestroyNow(go);
-            Resources.Clear();
-            Lifecycle.s_Objects.Clear();
-            Lifecycle.s_Behaviours.Clear();
-            Lifecycle.s_PendingStart.Clear();
-            Lifecycle.s_Suspend = 0;
-            Coroutines.Clear();
-            Triggers.Clear();
-            s_DestroyQueue.Clear();
-            s_Scenes.Clear();
-            s_SceneOps.Clear();
-            s_PendingScene = null;
-            s_FixedAccum = 0;
-            FrameCount = 0;
-            Time.Reset();
-            Random.InitState(0);
         }
 
         static void RunStarts()
@@ -145,12 +118,6 @@ namespace UnityEngine
             unscaledTime += dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
-        }
-        internal static void Reset()
-        {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = 0;
-            timeScale = 1f;
-            fixedDeltaTime = 0.02f;
         }
     }
 

@@ -41,7 +41,6 @@ namespace UnityEngine
     {
         static HashSet<(Collider2D, Collider2D)> s_Touching = new HashSet<(Collider2D, Collider2D)>();
 
-        internal static void Clear() => s_Touching.Clear();
 
         internal static void Check()
         {

@@ -102,12 +102,6 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true, progress = 1f };
 
         internal static string LastSegment(string path) { int i = path.LastIndexOf('/'); return i < 0 ? path : path.Substring(i + 1); }
-
-        internal static void Clear()
-        {
-            foreach (var o in s_Cache.Values) if (o is GameObject go) Lifecycle.DestroyNow(go); else o.m_Destroyed = true;
-            s_Cache.Clear();
-        }
     }
 }
 
