@@ -138,14 +138,14 @@ namespace DG.Tweening
             return new ValueTweener<Vector3>(target, () => target.localScale, v => target.localScale = v, Lerp3, endValue, duration);
         }
 
-        // The *AxisAdd modes add endValue (euler degrees) to the rotation the tween starts from.
+        // LocalAxisAdd adds endValue (euler degrees) to the rotation the tween starts from.
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            if (mode != RotateMode.LocalAxisAdd && mode != RotateMode.WorldAxisAdd)
+            if (mode != RotateMode.LocalAxisAdd)
                 return new ValueTweener<Vector3>(target, () => target.eulerAngles, v => target.eulerAngles = v, Lerp3, endValue, duration);
             Quaternion q0 = Quaternion.identity;
             return new ValueTweener<Vector3>(target, () => { q0 = target.rotation; return Vector3.zero; },
-                v => target.rotation = mode == RotateMode.LocalAxisAdd ? q0 * Quaternion.Euler(v) : Quaternion.Euler(v) * q0,
+                v => target.rotation = q0 * Quaternion.Euler(v),
                 Lerp3, endValue, duration);
         }
     }

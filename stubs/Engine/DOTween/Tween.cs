@@ -13,9 +13,9 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InQuad, OutQuad, InOutQuad, InQuart, OutQuint, InCirc, OutCirc, InBack, OutBack, OutBounce }
-    public enum LoopType { Restart, Yoyo, Incremental }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum Ease { Linear, OutQuad, InQuart, OutQuint, InCirc, OutCirc, OutBack }
+    public enum LoopType { Restart, Yoyo }
+    public enum RotateMode { Fast, LocalAxisAdd }
 
     public abstract class Tween
     {
@@ -82,7 +82,6 @@ namespace DG.Tweening
         {
             if (loopType == LoopType.Yoyo && loop % 2 == 1) t = 1f - t;
             float e = DOTween.Evaluate(ease, t);
-            if (loopType == LoopType.Incremental) e += loop;
             m_Set(m_Lerp(m_Start, m_End, e));
         }
 
@@ -195,19 +194,11 @@ namespace DG.Tweening
             switch (ease)
             {
                 case Ease.Linear: return t;
-                case Ease.InQuad: return t * t;
-                case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : -1 + (4 - 2 * t) * t;
                 case Ease.InQuart: return t * t * t * t;
                 case Ease.OutQuint: { float u = t - 1; return u * u * u * u * u + 1; }
                 case Ease.InCirc: return 1 - Mathf.Sqrt(1 - t * t);
                 case Ease.OutCirc: { float u = t - 1; return Mathf.Sqrt(1 - u * u); }
-                case Ease.InBack: return t * t * ((s + 1) * t - s);
                 case Ease.OutBack: { float u = t - 1; return u * u * ((s + 1) * u + s) + 1; }
-                case Ease.OutBounce:
-                    if (t < 1 / 2.75f) return 7.5625f * t * t;
-                    if (t < 2 / 2.75f) { t -= 1.5f / 2.75f; return 7.5625f * t * t + 0.75f; }
-                    if (t < 2.5f / 2.75f) { t -= 2.25f / 2.75f; return 7.5625f * t * t + 0.9375f; }
-                    t -= 2.625f / 2.75f; return 7.5625f * t * t + 0.984375f;
                 default: return t * (2 - t); // OutQuad, DOTween's default
             }
         }

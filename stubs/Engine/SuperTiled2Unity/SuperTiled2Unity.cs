@@ -21,7 +21,6 @@ namespace SuperTiled2Unity
     public class CustomProperty
     {
         public string m_Name;
-        public string m_Type;
         public string m_Value;
     }
 

@@ -29,18 +29,15 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public enum InputButton { Left = 0 }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-        public GameObject pointerEnter { get; set; }
         // The object whose pointer-down handler took the press (the click goes to it).
         public GameObject pointerPress { get; set; }
         // The object that takes drag events; src reads it as the tapped object.
         public GameObject pointerDrag { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
         public InputButton button { get; set; }
-        public int clickCount { get; set; }
     }
 }

@@ -30,7 +30,6 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Post(string uri, WWWForm formData) { return new UnityWebRequest(uri, "POST", formData); }
 
         public DownloadHandler downloadHandler { get; set; }
-        public string url { get { return m_Url; } }
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }

@@ -38,13 +38,11 @@ namespace UnityEngine
             m_Request.SendWebRequest();
         }
 
-        public bool isDone { get { return m_Request.isDone; } }
         public override bool keepWaiting { get { return !m_Request.isDone; } }
 
         // Null while loading or on success; an HTTP error status counts as an error, as Unity's WWW does.
         public string error { get { return m_Request.isDone && (m_Request.isNetworkError || m_Request.isHttpError) ? m_Request.error : null; } }
         public byte[] bytes { get { return m_Request.isDone ? m_Request.downloadHandler.data : Array.Empty<byte>(); } }
-        public string text { get { return m_Request.isDone ? m_Request.downloadHandler.text : ""; } }
         // A new texture on each read, as Unity's WWW does.
         public Texture2D texture { get { return DownloadHandlerTexture.Decode(bytes); } }
 

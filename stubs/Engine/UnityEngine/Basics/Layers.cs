@@ -8,8 +8,6 @@ namespace UnityEngine
         private static readonly List<string> s_Names = new List<string>
             { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
 
-        public int value;
-
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName)) return -1;
@@ -19,11 +17,6 @@ namespace UnityEngine
                 if (i < 0) { s_Names.Add(layerName); i = s_Names.Count - 1; }
                 return i;
             }
-        }
-
-        public static string LayerToName(int layer)
-        {
-            lock (s_Names) return layer >= 0 && layer < s_Names.Count ? s_Names[layer] ?? "" : "";
         }
     }
 

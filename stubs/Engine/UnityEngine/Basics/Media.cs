@@ -20,7 +20,6 @@ namespace UnityEngine
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-        public bool isPlaying { get { return m_Playing; } }
         public void Play() { m_Playing = true; }
         public void Pause() { m_Playing = false; }
         public void UnPause() { m_Playing = true; }

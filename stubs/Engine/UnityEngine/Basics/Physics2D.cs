@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public class CompositeCollider2D : Collider2D
     {
-        public enum GenerationType { Synchronous = 0, Manual = 1 }
+        public enum GenerationType { Synchronous = 0 }
 
         private GenerationType m_GenerationType;
         public GenerationType generationType { get { return m_GenerationType; } set { m_GenerationType = value; } }

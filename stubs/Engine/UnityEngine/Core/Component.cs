@@ -11,8 +11,6 @@ namespace UnityEngine
 
         public GameObject gameObject => m_GameObject;
         public Transform transform => m_GameObject?.m_Transform;
-        public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
-        public bool CompareTag(string t) => m_GameObject.CompareTag(t);
         public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
@@ -21,8 +19,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName, null);
-        public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -53,8 +49,5 @@ namespace UnityEngine
             }
             return Coroutines.Start(this, routine);
         }
-        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, routine, null);
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, null, routine);
-        public void StopAllCoroutines() => Coroutines.Stop(this, null, null);
     }
 }

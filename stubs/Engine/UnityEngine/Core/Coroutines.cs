@@ -33,8 +33,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
     internal static class Coroutines
     {
         static readonly List<Coroutine> s_All = new List<Coroutine>();
@@ -92,7 +90,6 @@ namespace UnityEngine
             if (EngineLoop.FrameCount < co.m_WaitFrame || Time.time < co.m_WaitUntil) return false;
             switch (co.m_Wait)
             {
-                case WaitForEndOfFrame _: return false;
                 case Coroutine c: return c.m_Done;
                 case AsyncOperation op: return op.isDone;
                 case CustomYieldInstruction cy: return !cy.keepWaiting;
@@ -100,14 +97,14 @@ namespace UnityEngine
             }
         }
 
-        // endOfFrame: resume the WaitForEndOfFrame ones; else the others that are ready.
-        internal static void Run(bool endOfFrame)
+        // Resumes the coroutines that are ready.
+        internal static void Run()
         {
             foreach (var co in s_All.ToArray())
             {
                 if (co.m_Done) continue;
                 if (!Alive(co)) { co.m_Done = true; continue; }
-                if (endOfFrame ? co.m_Wait is WaitForEndOfFrame : Ready(co)) Advance(co);
+                if (Ready(co)) Advance(co);
             }
             s_All.RemoveAll(c => c.m_Done);
         }

@@ -38,13 +38,12 @@ namespace UnityEngine
                 }
                 Time.deltaTime = dt;
                 Broadcast("Update");
-                Coroutines.Run(false);
+                Coroutines.Run();
                 if (Ticking != null)
                     foreach (Action a in Ticking.GetInvocationList())
                         try { a(); } catch (Exception e) { Log.Exception(e); }
                 Broadcast("LateUpdate");
                 Triggers.Check();
-                Coroutines.Run(true);
                 ProcessDestroyQueue();
                 SceneManager.Process();
                 Lifecycle.Purge();
@@ -109,8 +108,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static int frameCount => EngineLoop.FrameCount;
+        public static float fixedDeltaTime { get; } = 0.02f;
 
         internal static void Advance(float dt)
         {

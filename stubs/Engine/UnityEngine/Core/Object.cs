@@ -73,7 +73,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.All)]
     public sealed class HideInInspector : Attribute { }
 
-    public enum Space { World = 0, Self = 1 }
+    public enum Space { Self = 1 }
 
     internal static class Log
     {

@@ -26,15 +26,12 @@ namespace UnityEngine
         }
     }
 
-    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
+    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1 }
 
     public sealed class Rigidbody2D : Component
     {
         public RigidbodyType2D bodyType { get; set; }
         public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        public float gravityScale { get; set; } = 1f;
-        public bool simulated { get; set; } = true;
-        public Vector2 velocity { get; set; }
     }
 
     internal static class Triggers

@@ -12,7 +12,6 @@ namespace UnityEngine
         public TextAsset() : this("") { }
         public TextAsset(string text) { m_Text = text ?? ""; }
         public string text => m_Text;
-        public byte[] bytes => Encoding.UTF8.GetBytes(m_Text);
         public override string ToString() => m_Text;
     }
 
@@ -62,9 +61,7 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public float GetFloat(string name) => m_Props.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public void SetFloat(string name, float value) => m_Props[name] = value;
-        public int GetInt(string name) => m_Props.TryGetValue(name, out var v) && v is int i ? i : 0;
         public void SetInt(string name, int value) => m_Props[name] = value;
-        public Vector4 GetVector(string name) => m_Props.TryGetValue(name, out var v) && v is Vector4 x ? x : Vector4.zero;
         public void SetVector(string name, Vector4 value) => m_Props[name] = value;
     }
 
