@@ -52,10 +52,19 @@ public class Host
         return true;
     }
 
-    /// <summary>The active object whose path ends with the given one.</summary>
+    /// <summary>The active object whose path ends with the given one, the one on the topmost canvas first.</summary>
     public GameObject Find(string path)
     {
-        return Objects().FirstOrDefault(t => t.gameObject.activeInHierarchy && (PathOf(t) == path || PathOf(t).EndsWith("/" + path)))?.gameObject;
+        return Objects().Where(t => t.gameObject.activeInHierarchy && (PathOf(t) == path || PathOf(t).EndsWith("/" + path)))
+            .OrderByDescending(SortingOrder).FirstOrDefault()?.gameObject;
+    }
+
+    // The sorting order of the canvas the object is drawn on; scene objects lie below every canvas.
+    static int SortingOrder(Transform t)
+    {
+        for (; t != null; t = t.parent)
+            foreach (var canvas in t.GetComponents<Canvas>()) return canvas.sortingOrder;
+        return int.MinValue;
     }
 
     /// <summary>What the phone shows: not the closed panels kept under UIManager's DisUI root.</summary>
