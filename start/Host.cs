@@ -55,8 +55,9 @@ public class Host
     /// <summary>The active object whose path ends with the given one, the one on the topmost canvas first.</summary>
     public GameObject Find(string path)
     {
-        return Objects().Where(t => t.gameObject.activeInHierarchy && (PathOf(t) == path || PathOf(t).EndsWith("/" + path)))
-            .OrderByDescending(SortingOrder).FirstOrDefault()?.gameObject;
+        string tail = "/" + path;
+        return Objects().Where(o => o.t.gameObject.activeInHierarchy && (o.path == path || o.path.EndsWith(tail)))
+            .OrderByDescending(o => SortingOrder(o.t)).FirstOrDefault().t?.gameObject;
     }
 
     // The sorting order of the canvas the object is drawn on; scene objects lie below every canvas.
@@ -68,9 +69,9 @@ public class Host
     }
 
     /// <summary>What the phone shows: not the closed panels kept under UIManager's DisUI root.</summary>
-    static IEnumerable<Transform> Objects()
+    static IEnumerable<(Transform t, string path)> Objects()
     {
-        return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => !PathOf(t).Contains("/DisUI/"));
+        return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => (t, path: PathOf(t))).Where(o => !o.path.Contains("/DisUI/"));
     }
 
     static string PathOf(Transform t)
@@ -132,11 +133,11 @@ public class Host
         var ui = UIManager.Instance;
         foreach (var panel in UnityEngine.Object.FindObjectsOfType<UIBasePanel>().Where(p => p.gameObject.activeInHierarchy && (ui.IsOpen(p) || p.transform.parent == null)))
             m_Out.WriteLine("[panel] " + panel.GetType().Name);
-        foreach (var t in Objects().Where(t => t.gameObject.activeInHierarchy))
+        foreach (var (t, path) in Objects().Where(o => o.t.gameObject.activeInHierarchy))
         {
             var comps = t.GetComponents<Component>();
             string text = comps.OfType<Text>().FirstOrDefault()?.text ?? comps.OfType<TMP_Text>().FirstOrDefault()?.text;
-            if (!string.IsNullOrEmpty(text)) m_Out.WriteLine(PathOf(t) + ": " + text);
+            if (!string.IsNullOrEmpty(text)) m_Out.WriteLine(path + ": " + text);
         }
     }
 }

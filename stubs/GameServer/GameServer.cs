@@ -265,7 +265,7 @@ static class GameServer
             }
             case "api/bonus/Daily":
             {
-                if (WinDay != DateTime.Now.Date) { WinDay = DateTime.Now.Date; WinsToday = 0; }
+                NewWinDay();
                 JsonNode[] list = Winners.Take(WinnerListMax)
                     .Select(w => (JsonNode)new JsonObject { ["name"] = w.Key, ["time"] = w.Value }).ToArray();
                 return new JsonObject { ["Always"] = Players.Count, ["gunKing"] = WinnerGuids.Count,
@@ -337,17 +337,24 @@ static class GameServer
     // A find without a world rank gets one: after every other player who found that item before.
     static void RankFinds(JsonObject post)
     {
+        string guid = S(post, "Guid");
         foreach (JsonObject item in post["CurPlayeGanerrayInfos"].AsArray())
             if ((int)item["Rank"] <= 0)
-                item["Rank"] = 1 + Players.Values.Count(p => p.Guid != S(post, "Guid") && p.Rec["ganerray"]["CurPlayeGanerrayInfos"].AsArray().Any(i => (int)i["ItemId"] == (int)item["ItemId"]));
+                item["Rank"] = 1 + Players.Values.Count(p => p.Guid != guid && p.Rec["ganerray"]["CurPlayeGanerrayInfos"].AsArray().Any(i => (int)i["ItemId"] == (int)item["ItemId"]));
     }
 
     static void Win(Player p)
     {
         Winners.Insert(0, new KeyValuePair<string, int>(S(p.Rec["info"], "Name"), Now()));
         WinnerGuids.Add(p.Guid);
-        if (WinDay != DateTime.Now.Date) { WinDay = DateTime.Now.Date; WinsToday = 0; }
+        NewWinDay();
         WinsToday++;
+    }
+
+    // the day's win count starts again on a new day
+    static void NewWinDay()
+    {
+        if (WinDay != DateTime.Now.Date) { WinDay = DateTime.Now.Date; WinsToday = 0; }
     }
 
     // daily counters start again on a new day (LoginTime is always today, so the client does not reset at login)

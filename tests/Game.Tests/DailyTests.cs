@@ -185,10 +185,9 @@ public class DailyTests
         Assert.Equal(6, Count(s.Do("tap GuestLoginBtn", "wait 5"), Ok));
         Assert.Equal(1, Count(s.Do("focus off"), Ok));
         string log = GameRun.ServerLog();
-        foreach (var path in new[] { "game/login_record/", "game/openid_report/", "game/online_time/" })
+        foreach (var path in new[] { "game/login_record/", "game/openid_report/", "game/config/", "client/report/",
+            "kuaishou/client_report/", "toutiao/client_report/", "game/online_time/" })
             Assert.Contains("FG " + path, log);
-        Assert.Contains("kuaishou/client_report/", log);
-        Assert.Contains("toutiao/client_report/", log);
         Assert.DoesNotContain("sign MISMATCH", log);
     }
 

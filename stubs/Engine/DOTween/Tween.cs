@@ -43,11 +43,11 @@ namespace DG.Tweening
             DOTween.Call(onUpdate);
         }
 
-        internal bool IsTargetGone() { return target is UnityEngine.Object o && o == null; }
+        // The target is an engine object that has been destroyed.
+        internal virtual bool HasGoneTarget() { return target is UnityEngine.Object o && o == null; }
 
         internal virtual void Startup() { }
         internal abstract void Render(float t, int loop);
-        internal abstract bool HasGoneTarget();
     }
 
     public abstract class Tweener : Tween
@@ -84,8 +84,6 @@ namespace DG.Tweening
             float e = DOTween.Evaluate(ease, t);
             m_Set(m_Lerp(m_Start, m_End, e));
         }
-
-        internal override bool HasGoneTarget() { return IsTargetGone(); }
     }
 
     public sealed class Sequence : Tween
@@ -124,7 +122,7 @@ namespace DG.Tweening
 
         internal override bool HasGoneTarget()
         {
-            if (IsTargetGone()) return true;
+            if (base.HasGoneTarget()) return true;
             foreach (Tween c in items) if (c.HasGoneTarget()) return true;
             return false;
         }

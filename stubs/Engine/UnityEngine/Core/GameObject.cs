@@ -78,7 +78,8 @@ namespace UnityEngine
             old.m_Destroyed = true;
         }
 
-        bool Addable(Type t) => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters
+        // A live placeholder makes a component it is asked for and lacks.
+        bool Addable(Type t) => IsPlaceholder && !m_Destroyed && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters
             && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour) && !PlaysAnotherKind(t);
 
         // A placeholder stands for one designed object: one that already carries a game script of
@@ -94,15 +95,9 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (var c in m_Components) if (type.IsInstanceOfType(c)) return c;
-            if (IsPlaceholder && !m_Destroyed && Addable(type)) return AddComponent(type);
-            return null;
+            return Addable(type) ? AddComponent(type) : null;
         }
-        public T GetComponent<T>()
-        {
-            foreach (var c in m_Components) if (c is T t) return t;
-            if (IsPlaceholder && !m_Destroyed && Addable(typeof(T))) return (T)(object)AddComponent(typeof(T));
-            return default(T);
-        }
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -113,7 +108,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             var found = Search<T>(m_Transform, includeInactive, true, null);
-            if (found == null && IsPlaceholder && !m_Destroyed && Addable(typeof(T))) return (T)(object)AddComponent(typeof(T));
+            if (found == null && Addable(typeof(T))) return (T)(object)AddComponent(typeof(T));
             return found;
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);

@@ -94,8 +94,14 @@ namespace UnityEngine
         static void SendTree(GameObject go, string msg)
         {
             if (!go.activeInHierarchy) return;
-            foreach (var c in go.m_Components.ToArray()) if (c is MonoBehaviour mb && mb.m_Awoken && !mb.m_Destroyed) Messages.Send(mb, msg);
+            SendToAwoken(go, msg);
             foreach (var ch in go.m_Transform.m_Children.ToArray()) SendTree(ch.m_GameObject, msg);
+        }
+
+        // A message to the object's scripts that have woken and are not destroyed.
+        internal static void SendToAwoken(GameObject go, string msg, object arg = null)
+        {
+            foreach (var c in go.m_Components.ToArray()) if (c is MonoBehaviour mb && mb.m_Awoken && !mb.m_Destroyed) Messages.Send(mb, msg, arg);
         }
 
         internal static void DestroyNow(Object o)
@@ -109,8 +115,11 @@ namespace UnityEngine
 
         static void DestroyObject(GameObject go)
         {
-            if (!go.m_Asset) SleepTree(go);
-            if (!go.m_Asset) SendDestroy(go);
+            if (!go.m_Asset)
+            {
+                SleepTree(go);
+                SendDestroy(go);
+            }
             var t = go.m_Transform;
             t.m_Parent?.m_Children.Remove(t);
             t.m_Parent = null;
@@ -119,8 +128,7 @@ namespace UnityEngine
 
         static void SendDestroy(GameObject go)
         {
-            foreach (var c in go.m_Components.ToArray())
-                if (c is MonoBehaviour mb && mb.m_Awoken && !mb.m_Destroyed) Messages.Send(mb, "OnDestroy");
+            SendToAwoken(go, "OnDestroy");
             foreach (var ch in go.m_Transform.m_Children.ToArray()) SendDestroy(ch.m_GameObject);
         }
 

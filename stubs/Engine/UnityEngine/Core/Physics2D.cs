@@ -42,12 +42,10 @@ namespace UnityEngine
         internal static void Check()
         {
             var boxes = new List<(Collider2D c, Vector2 min, Vector2 max)>();
+            // activeInHierarchy walks the parents: asked only of objects that carry an enabled collider
             foreach (var go in Lifecycle.SceneObjects())
-            {
-                if (!go.activeInHierarchy) continue;
                 foreach (var c in go.m_Components)
-                    if (c is Collider2D col && col.m_Enabled && col.GetWorldBox(out var mn, out var mx)) boxes.Add((col, mn, mx));
-            }
+                    if (c is Collider2D col && col.m_Enabled && go.activeInHierarchy && col.GetWorldBox(out var mn, out var mx)) boxes.Add((col, mn, mx));
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < boxes.Count; i++)
                 for (int j = i + 1; j < boxes.Count; j++)
@@ -69,8 +67,7 @@ namespace UnityEngine
         {
             var go = self.m_GameObject;
             if (go.m_Destroyed || !go.activeInHierarchy) return;
-            foreach (var c in go.m_Components.ToArray())
-                if (c is MonoBehaviour mb && !mb.m_Destroyed && mb.m_Awoken) Messages.Send(mb, msg, other);
+            Lifecycle.SendToAwoken(go, msg, other);
         }
     }
 }

@@ -8,26 +8,27 @@ namespace UnityEngine
 {
     internal static class Messages
     {
-        static readonly Dictionary<(Type, string), MethodInfo> s_Cache = new Dictionary<(Type, string), MethodInfo>();
-        const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        // The method and whether it takes the argument (GetParameters copies an array on every call).
+        static readonly Dictionary<(Type, string), (MethodInfo m, bool hasArg)> s_Cache = new Dictionary<(Type, string), (MethodInfo, bool)>();
 
         // Most-derived declaration of that name wins, as Unity finds messages.
-        static MethodInfo Find(Type type, string name)
+        static (MethodInfo m, bool hasArg) Find(Type type, string name)
         {
-            if (s_Cache.TryGetValue((type, name), out var m)) return m;
+            if (s_Cache.TryGetValue((type, name), out var found)) return found;
+            MethodInfo m = null;
             for (var t = type; t != null && t != typeof(MonoBehaviour) && m == null; t = t.BaseType)
-                foreach (var mi in t.GetMethods(Declared))
+                foreach (var mi in t.GetMethods(SerialRules.Declared))
                     if (mi.Name == name && !mi.IsGenericMethodDefinition && mi.GetParameters().Length <= 1 && (m == null || mi.GetParameters().Length == 1)) m = mi;
-            return s_Cache[(type, name)] = m;
+            return s_Cache[(type, name)] = (m, m != null && m.GetParameters().Length == 1);
         }
 
         internal static bool Send(MonoBehaviour mb, string name, object arg = null)
         {
-            var m = Find(mb.GetType(), name);
+            var (m, hasArg) = Find(mb.GetType(), name);
             if (m == null) return false;
             try
             {
-                object r = m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg });
+                object r = m.Invoke(mb, hasArg ? new[] { arg } : null);
                 if (r is IEnumerator e && !mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) mb.StartCoroutine(e);
             }
             catch (TargetInvocationException e) { Log.Exception(e.InnerException ?? e); }
@@ -39,7 +40,7 @@ namespace UnityEngine
     internal static class SerialRules
     {
         internal const int MaxDepth = 7;
-        const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        internal const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
         static readonly Dictionary<Type, FieldInfo[]> s_AllFields = new Dictionary<Type, FieldInfo[]>();
         static int s_FillDepth;
@@ -47,24 +48,20 @@ namespace UnityEngine
         static bool Stop(Type t) => t == null || t == typeof(object) || t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component) || t == typeof(Object) || t == typeof(ValueType);
 
         // Public or [SerializeField] instance fields, not readonly/const/[NonSerialized], inherited ones too.
-        internal static FieldInfo[] Fields(Type type)
+        internal static FieldInfo[] Fields(Type type) => Collect(type, false);
+
+        // Every writable instance field below Behaviour/Component (engine components keep all their state).
+        internal static FieldInfo[] AllFields(Type type) => Collect(type, true);
+
+        static FieldInfo[] Collect(Type type, bool all)
         {
-            if (s_Fields.TryGetValue(type, out var r)) return r;
+            var cache = all ? s_AllFields : s_Fields;
+            if (cache.TryGetValue(type, out var r)) return r;
             var list = new List<FieldInfo>();
             for (var t = type; !Stop(t); t = t.BaseType)
                 foreach (var f in t.GetFields(Declared))
-                    if (!f.IsInitOnly && !f.IsLiteral && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) list.Add(f);
-            return s_Fields[type] = list.ToArray();
-        }
-
-        // Every writable instance field below Behaviour/Component (engine components keep all their state).
-        internal static FieldInfo[] AllFields(Type type)
-        {
-            if (s_AllFields.TryGetValue(type, out var r)) return r;
-            var list = new List<FieldInfo>();
-            for (var t = type; !Stop(t); t = t.BaseType)
-                foreach (var f in t.GetFields(Declared)) if (!f.IsInitOnly && !f.IsLiteral) list.Add(f);
-            return s_AllFields[type] = list.ToArray();
+                    if (!f.IsInitOnly && !f.IsLiteral && (all || !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))) list.Add(f);
+            return cache[type] = list.ToArray();
         }
 
         internal static bool IsSerializableClass(Type t) =>

@@ -54,7 +54,9 @@ namespace UnityEngine
         }
 
         // Direct children by path segments "a/b", inactive ones too; placeholders make missing ones.
-        public Transform Find(string n)
+        public Transform Find(string n) => Walk(n, true);
+        internal Transform FindExisting(string n) => Walk(n, false);
+        Transform Walk(string n, bool makeOnPlaceholder)
         {
             var t = this;
             foreach (var seg in n.Split('/'))
@@ -63,18 +65,11 @@ namespace UnityEngine
                 var next = t.Child(seg);
                 if ((object)next == null)
                 {
-                    if (!t.m_GameObject.IsPlaceholder) return null;
+                    if (!makeOnPlaceholder || !t.m_GameObject.IsPlaceholder) return null;
                     next = t.NewPlaceholderChild(seg);
                 }
                 t = next;
             }
-            return t;
-        }
-        internal Transform FindExisting(string n)
-        {
-            var t = this;
-            foreach (var seg in n.Split('/'))
-                if (seg.Length > 0 && (object)(t = t.Child(seg)) == null) return null;
             return t;
         }
         Transform Child(string name)
