@@ -378,7 +378,7 @@ static class GameServer
         p.Rec["info"] = new JsonObject { ["Balance"] = 0, ["CurBalance"] = 0, ["Exp"] = 0, ["Ads"] = 0, ["CurAds"] = 0,
             ["Combines"] = 0, ["CurCombines"] = 0, ["CurCannonCountByAd"] = 0, ["SignDays"] = 0, ["Level"] = 1,
             ["LoginTime"] = DateTime.Now.Day, ["CannonMaxLimit"] = 10, ["CurCannonCount"] = 10, ["Days"] = 0,
-            ["HeadPortrait"] = Head, ["Name"] = name, ["Guid"] = guid, ["Coins"] = 0, ["Energy"] = 10, ["GuideState"] = 0,
+            ["HeadPortrait"] = Head, ["Name"] = name, ["Guid"] = guid, ["Coins"] = 100, ["Energy"] = 10, ["GuideState"] = 0,
             ["LastOfflineTime"] = 0, ["CurOnlineTime"] = Now(), ["SceneLevel"] = 0, ["CannonMax"] = 1, ["OnlineCoins"] = 0 };
         p.Rec["trees"] = new JsonObject { ["Guid"] = guid, ["CurPlayeTreeInfos"] = new JsonArray() };
         p.Rec["ganerray"] = new JsonObject { ["Guid"] = guid, ["CurPlayeGanerrayInfos"] = new JsonArray() };

@@ -137,7 +137,7 @@ public class DailyTests
         s.Do("tap LuckyDrawRewardPanel/m_AdBtn", "wait 3");
         Assert.Contains("GetCoinPanel/coinNum: " + prize * 2, s.Screen());
         s.Do("tap GetCoinPanel/okBtn", "wait 2");
-        Assert.Equal(prize * 2, Me.Coins);
+        Assert.Equal(100 + prize * 2, Me.Coins);
 
         text = s.Do("tap MainUIPanel/m_TurntableBtn", "wait 1", "tap TurntablePanel/StartBtn", "wait 1", "screen");
         Assert.DoesNotContain("RewardGold", text);

@@ -48,15 +48,15 @@ public class TreeScreenTests
     static void BuyAndUpgrade(Session s)
     {
         var p = Enter(s);
-        Assert.Contains("MallGoldPanel/m_GoldText: 200", s.Do("tap Item_0/Tree1/buyBtn", "tap BuyAndUpTreePanel/buyBtn", "screen"));
+        Assert.Equal(100, p.Coins);
+        s.Do("tap Item_0/Tree1/buyBtn", "tap BuyAndUpTreePanel/buyBtn");
         Assert.Equal(0, p.Coins);
+        Assert.Contains("Item_0/Tree1/itemName: 香蕉", s.Screen());
+        Assert.Contains("MallGoldPanel/m_GoldText: 200", s.Do("tap BuyAndUpTreePanel/UpBtn", "screen"));
         s.Do("tap MallGoldPanel/m_AdBtn", "wait 3");
         Assert.Equal(200, p.Coins);
-        s.Do("tap BuyAndUpTreePanel/buyBtn");
-        Assert.Equal(100, p.Coins);
-        Assert.Contains("Item_0/Tree1/itemName: 香蕉", s.Screen());
         Assert.Contains("BuyAndUpTreePanel/treeNameText: 香蕉树LV2", s.Do("tap BuyAndUpTreePanel/UpBtn", "screen"));
-        Assert.Equal(0, p.Coins);
+        Assert.Equal(100, p.Coins);
     }
 
     [Fact]
@@ -110,7 +110,7 @@ public class TreeScreenTests
         Assert.Contains("还没有足够的在线奖励哦！", s.Do("tap SelectTreePanel/m_OnlineBtn", "screen"));
         Assert.Contains("SelectTreePanel/m_OnlineBtn/Child1: +1", s.Do("wait 10", "screen"));
         s.Do("tap SelectTreePanel/m_OnlineBtn", "wait 4");
-        Assert.Equal(1, p.Coins);
+        Assert.Equal(101, p.Coins);
         Assert.Equal(0, p.OnlineCoins);
         Assert.DoesNotContain("m_OnlineBtn/Child1", s.Screen());
     }
@@ -164,8 +164,8 @@ public class TreeScreenTests
         Assert.Contains("OfflinePanel/m_TakeCoinTxt: 1", s.Do("tap GuestLoginBtn", "wait 5", "screen"));
         Assert.Contains("GetCoinPanel/coinNum: 1", s.Do("tap OfflinePanel/m_TakeCoinBtn", "screen"));
         s.Do("tap GetCoinPanel/okBtn", "wait 2");
-        Assert.Equal(1, SingleDataMgr<WordManager>.Instance.CurPlayer.Coins);
-        Assert.Contains("SelectTreePanel/CoinText: 1", s.Screen());
+        Assert.Equal(101, SingleDataMgr<WordManager>.Instance.CurPlayer.Coins);
+        Assert.Contains("SelectTreePanel/CoinText: 101", s.Screen());
     }
 
     [Fact]
@@ -186,7 +186,7 @@ public class TreeScreenTests
         s.Do("tap GuestLoginBtn", "wait 5");
         var p = SingleDataMgr<WordManager>.Instance.CurPlayer;
         Assert.Equal(1, p.GuideState);
-        Assert.Equal(200, p.Coins);
+        Assert.Equal(300, p.Coins);
         Assert.Contains("Item_0/Tree1/itemName: 香蕉", s.Screen());
         var book = SingleDataMgr<GanerrayDataMgr>.Instance.GanerrayList;
         Assert.Single(book, g => g.IsGot);
@@ -224,10 +224,10 @@ public class TreeScreenTests
         p.ChangeCoin(2000);
         s.Do("tap Item_0/Tree0/buyBtn");
         for (int i = 0; i < 4; i++) s.Do("tap BuyAndUpTreePanel/UpBtn");
-        Assert.Equal(2000 - 100 - 200 - 400 - 800, p.Coins);
+        Assert.Equal(100 + 2000 - 100 - 200 - 400 - 800, p.Coins);
         Assert.Contains("BuyAndUpTreePanel/treeNameText: 苹果树LV5", s.Screen());
         Assert.Contains("等级已经是最高等级", s.Do("tap BuyAndUpTreePanel/UpBtn", "screen"));
-        Assert.Equal(500, p.Coins);
+        Assert.Equal(600, p.Coins);
     }
 
     [Fact]
@@ -246,7 +246,7 @@ public class TreeScreenTests
         Assert.Contains("SelectTreePanel/m_OnlineBtn/Child1: +1", s.Screen());
         var p = SingleDataMgr<WordManager>.Instance.CurPlayer;
         s.Do("tap SelectTreePanel/m_OnlineBtn", "wait 4");
-        Assert.Equal(1, p.Coins);
+        Assert.Equal(101, p.Coins);
         Assert.Equal(0, p.OnlineCoins);
     }
 }

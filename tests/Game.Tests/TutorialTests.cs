@@ -32,8 +32,8 @@ public class TutorialTests
         Assert.Contains("m_StoryTrans/m_StoryText: 怪物闯进了果园", s.Screen());
         s.Do("wait 8");
         TapTarget(s, 2);                                         // the apple tree's panel
-        TapTarget(s, 3);                                         // upgrade: a new player has no coins, the mall opens
-        s.Do("tap MallGoldPanel/m_CloseBtn");
+        TapTarget(s, 3);                                         // upgrade with a new player's 100 coins
+        Assert.Equal(0, Me.Coins);
         TapTarget(s, 4);
         TapTarget(s, 5);                                         // plant the apple tree
         TapTarget(s, 6);                                         // and the orange tree
