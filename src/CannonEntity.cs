@@ -735,6 +735,7 @@ public class CannonEntity : Entity
                     {
                         Singleton<TimeMgr>.Instance.AddTask(3, false, () =>
                         {
+                            Singleton<BattleManager>.Instance.ClearLevelObj();
                             Singleton<BattleManager>.Instance.OpenAccountPanel(true);
                             Singleton<UIManager>.Instance.GetPanel<GuidePanel>().ClosePanel();
                         });

@@ -61,7 +61,12 @@ public class TutorialTests
         Assert.Contains("showText: 引导完成", s.Screen());
         s.Do("wait 2.5");
         Assert.Equal(1, Me.GuideState);
-        Assert.DoesNotContain("[panel] GuidePanel", s.Screen());
+        var screen = s.Screen();
+        Assert.DoesNotContain("[panel] GuidePanel", screen);
+        Assert.DoesNotContain("[panel] SenceMainUiPanel", screen);  // the tutorial's level is cleared
+        Assert.Empty(BattleManager.Instance.GetCurSceneCannons());
+        s.Do("tap BuyAndUpTreePanel/closeBtn", "tap SelectTreePanel/startBtn", "tap SectionPanel/itemParent/1", "tap SelectLevelPanel/itemParent/1", "wait 0.2");
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(s.Do("tap SenceMainUiPanel/m_RipeFruitBtn"), "新生成炮塔"));   // level 1: one ripe tap, one fruit
         s.Do("focus off");
     }
 
