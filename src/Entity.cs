@@ -197,7 +197,7 @@ public class Entity : MonoBehaviour, ISpineAnim
 
     }
 
-    protected virtual void PlayAnim(float speed = 30, bool isCircle = true, Action callBack = null)
+    public virtual void PlayAnim(float speed = 30, bool isCircle = true, Action callBack = null)
     {
         m_SequenceFrames?.PlayAnim(speed, isCircle, false, callBack);
     }

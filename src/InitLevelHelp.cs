@@ -295,7 +295,7 @@ public class InitLevelHelp : NoActorEntity
 
         foreach (var data in m_RandomGrass)
         {
-            m_GrassEntitys[data].PlayAnim(GlobalEnum.AniState.Idle);
+            m_GrassEntitys[data].PlayAnim();
         }
     }
 

@@ -238,9 +238,12 @@ public class BattleTests
         Enter(s, 1);
         s.Do("tap SenceMainUiPanel/setBtn", "wait 1");
         Assert.Equal(0f, Time.timeScale);
-        bool open = s.Host.Find("SettingPanel/open") != null;
-        s.Do("tap SettingPanel/Btn");
-        Assert.Equal(!open, s.Host.Find("SettingPanel/open") != null);
+        var paused = typeof(AudioMgr).GetField("pauceAll", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        foreach (bool off in new[] { true, false })                   // the music toggle: off, then on again
+        {
+            s.Do("tap SettingPanel/Btn");
+            Assert.Equal((!off, off, off), (s.Host.Find("SettingPanel/open") != null, s.Host.Find("SettingPanel/close") != null, (bool)paused.GetValue(Singleton<AudioMgr>.Instance)));
+        }
         s.Do("tap SettingPanel/goBtn", "wait 1");
         Assert.Equal(1f, Time.timeScale);
         s.Do("wait 3", "tap SenceMainUiPanel/setBtn", "wait 1", "tap SettingPanel/anginBtn", "wait 1");
@@ -260,11 +263,13 @@ public class BattleTests
     {
         Enter(s, 1);
         var book = SingleDataMgr<GanerrayDataMgr>.Instance.GanerrayList;
-        int coins = World.CurPlayer.Coins, got = book.Count(g => g.IsGot), taps = 0;
-        while (coins == World.CurPlayer.Coins && got == book.Count(g => g.IsGot) && taps++ < 10)
-            s.Do("tap Grass/G0/Tile/Sprite/Grass", "wait 2");
-        Assert.True(taps <= 10);
-        Assert.Equal(1, World.CurPlayer.Coins - coins + book.Count(g => g.IsGot) - got);
+        int Rewards() => World.CurPlayer.Coins + book.Count(g => g.IsGot);
+        for (int taps = 1; taps <= 4; taps++)                         // 1.5 s apart: some taps fall just before a 2 s sway tick
+        {
+            int before = Rewards();
+            s.Do("tap Grass/G0/Tile/Sprite/Grass", "wait 1");
+            Assert.Equal(before + 1, Rewards());
+        }
     }
 
     // Rules the battle rests on.
