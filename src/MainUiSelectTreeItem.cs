@@ -84,6 +84,7 @@ public class MainUiSelectTreeItem : MonoBehaviour
                     
                     curFruitdata = null;
                     m_data = null;
+                    fruitTrans = null;
                 });
         }
     }

@@ -40,6 +40,11 @@ public class TreeScreenTests
         s.Do("tap Pot0", "wait 1");
         Assert.NotNull(s.Host.Find("Item_0/Tree0/11"));
         Assert.Empty(Trees.SelectTreeDataList);
+        s.Do("tap Pot0", "wait 1");                                   // the empty pot: nothing to take back
+        Assert.NotNull(s.Host.Find("Item_0/Tree0/11"));
+        s.Do("tap Item_0/Tree0/11", "wait 1", "tap Pot0", "wait 1");
+        Assert.NotNull(s.Host.Find("Item_0/Tree0/11"));
+        Assert.Empty(Trees.SelectTreeDataList);
     }
 
     [Fact]
