@@ -204,6 +204,7 @@ public class DrawingsDataMgr : SingleDataMgr<DrawingsDataMgr>
             Tools.Notify(OnCrashErroTipNotify, "提现成功!");
             DrawingsData.DrawingsList[data.Id - 1].Record = 1;
             Tools.Notify(OnCrashDataChangeNotify, DrawingsData.DrawingsList);
+            SingleDataMgr<WordManager>.Instance.AddHbCount((-(DrawingsTable[data.Id - 1].RMB) * 100));
 
         }
         else if (data.State == 2)

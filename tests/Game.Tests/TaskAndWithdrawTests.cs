@@ -154,7 +154,8 @@ public class TaskAndWithdrawTests
     {
         EarnAndSignIn(s);
         Assert.Contains("m_Tip: 提现成功!", s.Do("tap DrawingsPanel/m_DrawingsBtn", "screen"));
-        Assert.Equal(4000, Me.Balance);
+        Assert.Equal(1000, Me.Balance);                               // less tier 1's amount, as under review
+        Assert.Contains("MainUIPanel/m_HbValue: 1000", s.Screen());
         Assert.Equal(1, SingleDataMgr<DrawingsDataMgr>.Instance.DrawingsData.DrawingsList[0].Record);
     }
 
