@@ -6,6 +6,8 @@ dotnet build "$here/Start.csproj" -v q -nologo >&2
 dotnet build "$here/../stubs/GameServer/GameServer.csproj" -v q -nologo >&2
 log="${GAME_SERVER_LOG:-$(mktemp -t gameserver.XXXX.log)}"
 echo "server log: $log" >&2
+# the players' records, kept across runs: the same device logs in the same player again
+export GAME_SERVER_RECORDS="${GAME_SERVER_RECORDS:-${XDG_STATE_HOME:-$HOME/.local/state}/gameserver/records.json}"
 dotnet "$here/../stubs/GameServer/bin/Debug/net10.0/GameServer.dll" 0 >"$log" 2>&1 &
 server=$!
 trap 'kill $server 2>/dev/null' EXIT

@@ -1,8 +1,10 @@
 // Stand-in for the game's server (NetManager's base URL) and the analytics (FG) report server
-// (FGNetManager's base URL); neither is here. HTTP on 127.0.0.1, players kept in memory.
+// (FGNetManager's base URL); neither is here. HTTP on 127.0.0.1, players kept in memory and, with
+// GAME_SERVER_RECORDS set, in that file across runs.
 // Game replies: AES (the game's own src/AES.cs) of {"code":200,"msg":"ok","data":{...}}, compact.
-// Settings: first argument = port (0 or none: a free one); env GAME_SECRET, GAME_VERSION,
-// GAME_UPDATE_URL, GAME_FG_KEY, GAME_DRAWINGS_AUTO_APPROVE=1, GAME_TABLES (folder of the game's Jsons).
+// Settings: first argument = port (0 or none: a free one); env GAME_SECRET, GAME_SERVER_VERSION,
+// GAME_UPDATE_URL, GAME_FG_KEY, GAME_DRAWINGS_AUTO_APPROVE=1, GAME_TABLES (folder of the game's Jsons),
+// GAME_SERVER_RECORDS (the records file).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,6 +13,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 
 static class GameServer
@@ -32,6 +35,7 @@ static class GameServer
     static readonly string Secret = Env("GAME_SECRET", "YOUR_SECRET"), FgKey = Env("GAME_FG_KEY", "YOUR_SIGN_KEY");
     static readonly bool AutoApprove = Env("GAME_DRAWINGS_AUTO_APPROVE", "") == "1";
     static string Base, Version, UpdateUrl, Head, TablesDir;
+    static readonly string RecordsFile = Environment.GetEnvironmentVariable("GAME_SERVER_RECORDS");
     static readonly Dictionary<string, Player> Players = new Dictionary<string, Player>();
     static readonly Dictionary<string, string> Logins = new Dictionary<string, string>(); // "imei:x" / "code:x" -> Guid
     static readonly List<KeyValuePair<string, Dictionary<string, string>>> FgReports = new List<KeyValuePair<string, Dictionary<string, string>>>();
@@ -73,10 +77,11 @@ static class GameServer
             t.Stop();
         }
         Base = "http://127.0.0.1:" + port + "/";
-        Version = Env("GAME_VERSION", "1.0.0");
+        Version = Env("GAME_SERVER_VERSION", "1.0.0");
         UpdateUrl = Env("GAME_UPDATE_URL", Base + "apk");
         Head = Base + "head.png";
         TablesDir = Environment.GetEnvironmentVariable("GAME_TABLES") ?? FindTables();
+        LoadRecords();
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add(Base);
         listener.Start();
@@ -87,6 +92,44 @@ static class GameServer
             try { Handle(c); }
             catch (Exception e) { Console.WriteLine("error " + c.Request.RawUrl + ": " + e.Message); }
         }
+    }
+
+    // every record the server keeps, as the records file holds them
+    class Records
+    {
+        public string Base;
+        public Dictionary<string, Player> Players;
+        public Dictionary<string, string> Logins;
+        public List<KeyValuePair<string, int>> Winners;
+        public HashSet<string> WinnerGuids;
+        public int WinsToday;
+        public DateTime WinDay;
+    }
+
+    static readonly JsonSerializerOptions RecordsJson = new JsonSerializerOptions { IncludeFields = true };
+
+    static void LoadRecords()
+    {
+        if (RecordsFile == null || !File.Exists(RecordsFile)) return;
+        // the server's own links in them (heads, the package) move to this run's address
+        string text = File.ReadAllText(RecordsFile);
+        Records r = JsonSerializer.Deserialize<Records>(text.Replace(JsonNode.Parse(text)["Base"].GetValue<string>(), Base), RecordsJson);
+        foreach (KeyValuePair<string, Player> p in r.Players) Players[p.Key] = p.Value;
+        foreach (KeyValuePair<string, string> l in r.Logins) Logins[l.Key] = l.Value;
+        Winners.AddRange(r.Winners);
+        WinnerGuids.UnionWith(r.WinnerGuids);
+        WinsToday = r.WinsToday;
+        WinDay = r.WinDay;
+    }
+
+    // written whole to a new file that then takes the old one's place, so a stop never leaves half a file
+    static void SaveRecords()
+    {
+        if (RecordsFile == null) return;
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(RecordsFile)));
+        File.WriteAllText(RecordsFile + ".new", JsonSerializer.Serialize(new Records { Base = Base, Players = Players, Logins = Logins,
+            Winners = Winners, WinnerGuids = WinnerGuids, WinsToday = WinsToday, WinDay = WinDay }, RecordsJson));
+        File.Move(RecordsFile + ".new", RecordsFile, true);
     }
 
     // the game's tables: src/Resources/Jsons above the server's folder or the working folder
@@ -142,6 +185,7 @@ static class GameServer
                 Console.WriteLine("bad request " + raw + ": " + e.Message);
             }
             body = Encoding.UTF8.GetBytes(AES.AESEncrypt(reply, Secret));
+            SaveRecords();
         }
         Console.WriteLine(c.Request.HttpMethod + " " + raw + " -> " + status);
         c.Response.StatusCode = status;

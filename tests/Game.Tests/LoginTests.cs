@@ -15,12 +15,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void OtherVersionOffersTheUpdate()
-    {
-        Environment.SetEnvironmentVariable("GAME_VERSION", "0.9.0");
-        try { GameRun.Play(nameof(OtherVersion)); }
-        finally { Environment.SetEnvironmentVariable("GAME_VERSION", null); }
-    }
+    public void OtherVersionOffersTheUpdate() => GameRun.Play(nameof(OtherVersion), serverSetting: "GAME_SERVER_VERSION=2.0.0");
 
     static void OtherVersion(Session s)
     {
