@@ -88,14 +88,7 @@ public class TimeMgr : Singleton<TimeMgr>
             if (task.Left > 0) continue;
             if (task.Repeat) task.Left += task.Interval;
             else task.Removed = true;
-            try
-            {
-                Tools.Notify(task.Action);
-            }
-            catch (Exception e)
-            {
-                Debug.LogError(e);
-            }
+            Tools.Notify(task.Action);
         }
         m_Tasks.RemoveAll(t => t.Removed);
     }

@@ -51,9 +51,8 @@ static class GameServer
     // ids and codes follow a route ending in "/"
     static readonly string[] Routes = { "api/version/v1", "api/user/login/index/", "api/user/login/tourists/",
         "api/user/info/get/", "api/user/info/set", "api/user/TreeInfos/get/", "api/user/TreeInfos/set/",
-        "api/user/Ganerray/get/", "api/user/Ganerray/set/", "api/user/Cannon/get/", "api/user/Cannon/set/",
-        "api/user/Attribute/redSign/", "api/user/Attribute/setRedSign/", "api/user/Online/set", "api/user/Online/get/",
-        "api/task/Daily/get/", "api/task/Daily/set/", "api/task/Rotary/get/", "api/task/Rotary/set/", "api/bonus/Daily",
+        "api/user/Ganerray/get/", "api/user/Ganerray/set/", "api/user/Attribute/redSign/", "api/user/Attribute/setRedSign/",
+        "api/task/Daily/get/", "api/task/Daily/set/", "api/bonus/Daily",
         "api/task/Timing/getHb/", "api/task/Timing/setHb", "api/withdraw/submit/disciple/", "api/withdraw/submit/setDisciple/",
         "api/withdraw/submit/getApplyInfo/", "api/withdraw/submit/applySingle/", "api/withdraw/submit/apply/" };
 
@@ -287,12 +286,6 @@ static class GameServer
             case "api/user/TreeInfos/set/": Save(post, "trees", null); return empty;
             case "api/user/Ganerray/get/": return Find(id).Rec["ganerray"];
             case "api/user/Ganerray/set/": RankFinds(post); Save(post, "ganerray", null); return empty;
-            case "api/user/Cannon/get/": return Find(id).Rec["cannons"];
-            case "api/user/Cannon/set/": Save(post, "cannons", null); return empty;
-            case "api/user/Online/get/": return Find(id).Rec["online"];
-            case "api/user/Online/set": Save(post, "online", null); return empty;
-            case "api/task/Rotary/get/": return Find(id).Rec["rotary"];
-            case "api/task/Rotary/set/": Save(post, "rotary", null); return empty;
             case "api/user/Attribute/redSign/": return Find(id).Rec["sign"];
             case "api/user/Attribute/setRedSign/": Save(post, "sign", id); return empty;
             case "api/task/Timing/getHb/": return Find(id).Rec["hb"];
@@ -300,7 +293,6 @@ static class GameServer
             case "api/task/Daily/get/": return Find(id).Rec["tasks"];
             case "api/task/Daily/set/":
             {
-                if (post["Achievement"] == null) { Save(post, "tasklog", null); return empty; } // SingletonDataMgr's TaskLog
                 p = Find(S(post, "Guid"));
                 int before = I(p.Rec["tasks"], "Abonus");
                 Save(post, "tasks", null);
@@ -426,9 +418,6 @@ static class GameServer
             ["LastOfflineTime"] = 0, ["CurOnlineTime"] = Now(), ["SceneLevel"] = 0, ["CannonMax"] = 1, ["OnlineCoins"] = 0 };
         p.Rec["trees"] = new JsonObject { ["Guid"] = guid, ["CurPlayeTreeInfos"] = new JsonArray() };
         p.Rec["ganerray"] = new JsonObject { ["Guid"] = guid, ["CurPlayeGanerrayInfos"] = new JsonArray() };
-        p.Rec["cannons"] = new JsonObject { ["Guid"] = guid, ["Cannons"] = new JsonArray(), ["HbDatas"] = new JsonArray() };
-        p.Rec["online"] = new JsonObject { ["Time"] = 0 };
-        p.Rec["rotary"] = new JsonObject { ["Guid"] = guid };
         p.Rec["sign"] = new JsonObject { ["Guid"] = guid, ["SignState"] = true, ["SignDays"] = 0, ["OnLienRedId"] = -1 };
         p.Rec["hb"] = new JsonObject { ["Guid"] = guid, ["Id"] = 1 };
         p.Rec["tasks"] = new JsonObject {

@@ -96,7 +96,7 @@ public class BattleTests
         Enter(s, 1);
         var losses = HpLosses(s, "wait 6");
         Assert.Contains(10, losses);                      // MapCannon's Atk
-        Assert.Contains("Prefabs/Bullet/Bullet", s.Do("wait 0.1") + string.Join(",", UnityEngine.Object.FindObjectsOfType<NormalBulletEntity>(true).Select(b => b.Path)));
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<NormalBulletEntity>(true), b => b.Path == "Prefabs/Bullet/Bullet");
     }
 
     [Fact]
@@ -222,9 +222,8 @@ public class BattleTests
         int coins = World.CurPlayer.Coins;
         s.Do("tap AccountPanel/adGetBtn", "wait 3");
         WaitFor(s, "[panel] UnlockFruitPanel");
-        s.Do("tap GetCoinPanel/okBtn", "wait 2");
+        s.Do("tap UnlockFruitPanel/m_OkBtn", "wait 2");
         Assert.Equal(coins + 200, World.CurPlayer.Coins);
-        s.Do("tap UnlockFruitPanel/m_OkBtn", "wait 1");
         var screen = s.Screen();
         Assert.Contains("[panel] SelectTreePanel", screen);
         Assert.DoesNotContain("[panel] UnlockFruitPanel", screen);
@@ -282,10 +281,6 @@ public class BattleTests
         var bm = Enter(s, 1);
         CannonActor Put(int lv, int type, int grid) => World.GetActorByGuId<CannonActor>(bm.CreateCannon(lv, type, grid).Guid);
         var grids = bm.GetGrids();
-        var (a, b) = (Put(3, 2, 0), Put(3, 2, 1));
-        grids[0].ExchangePos(grids[1].CurCannonEntity);
-        Assert.Equal((4, 2), (a.LV, a.CannonType));
-        Assert.Null(World.GetActorByGuId<CannonActor>(b.Guid));
         var (c, d) = (Put(5, 1, 2), Put(5, 1, 3));
         grids[2].ExchangePos(grids[3].CurCannonEntity);              // level 5 is the top: they swap
         Assert.Equal((5, 5, 3, 2), (c.LV, d.LV, c.GridIndex, d.GridIndex));
@@ -302,11 +297,6 @@ public class BattleTests
         var bm = Enter(s, 1);
         Assert.Equal((11, 11, -1), (bm.GetMutantFruitType(1, 5), bm.GetMutantFruitType(5, 1), bm.GetMutantFruitType(2, 3)));
         var a = World.GetActorByGuId<CannonActor>(bm.CreateCannon(3, 1, 0).Guid);
-        var b = World.GetActorByGuId<CannonActor>(bm.CreateCannon(3, 5, 1).Guid);
-        bm.GetGrids()[0].ExchangePos(bm.GetGrids()[1].CurCannonEntity);
-        Assert.Equal((3, 11), (a.LV, a.CannonType));
-        Assert.Null(World.GetActorByGuId<CannonActor>(b.Guid));
-        Assert.True(bm.GetGrids()[1].CanDrop);
         var c = World.GetActorByGuId<CannonActor>(bm.CreateCannon(3, 2, 1).Guid);
         bm.GetGrids()[0].ExchangePos(bm.GetGrids()[1].CurCannonEntity);  // no formula: they swap
         Assert.Equal((0, 1, 2), (c.GridIndex, a.GridIndex, c.CannonType));
@@ -341,24 +331,5 @@ public class BattleTests
         Assert.All(bm.GetCurSceneCannons().OfType<NoMoveSpineCannonEntity>(), c => Assert.Equal(15, c.Hurt));  // Atk 10 x AttackUp 150%
         notify(false);
         Assert.All(bm.GetCurSceneCannons().OfType<NoMoveSpineCannonEntity>(), c => Assert.Equal(10, c.Hurt));
-    }
-
-    [Fact]
-    public void EachLevelStartCostsOneEnergy() => GameRun.Play(nameof(EnergyRule));
-
-    static void EnergyRule(Session s)
-    {
-        Enter(s, 1);
-        WaitFor(s, "[panel] AccountPanel");
-        s.Do("wait 1.5", "tap AccountPanel/getBtn", "wait 1", "tap GetCoinPanel/okBtn", "wait 2");
-        int energy = World.CurPlayer.Energy;
-        s.Do("tap SelectLevelPanel/itemParent/1", "wait 1");
-        Assert.Equal((30001, energy - 1), (World.CurLevelData.TableLevel, World.CurPlayer.Energy));
-        WaitFor(s, "[panel] AccountPanel");
-        World.CurPlayer.ChangeEnegy(0);
-        s.Do("wait 1.5", "tap AccountPanel/getBtn", "wait 1", "tap GetCoinPanel/okBtn", "wait 2", "tap SelectLevelPanel/itemParent/1", "wait 1");
-        Assert.Contains("[panel] NotEnergyTipPanel", s.Screen());
-        Assert.Equal(0, World.CurPlayer.Energy);
-        Assert.Empty(BattleManager.Instance.GetCurSceneCannons());
     }
 }

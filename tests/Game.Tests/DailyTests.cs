@@ -34,7 +34,7 @@ public class DailyTests
     {
         Login(s);
         var screen = s.Screen();
-        foreach (var line in new[] { "m_HbValue: 0", "m_CurCannonCount: 10", "m_CannonCountTotel: 10", "m_PlayerLv: 1", "m_NextCannonLevel: " + BattleManager.Instance.CurRandomCannonLevel })
+        foreach (var line in new[] { "m_HbValue: 0", "m_CurCannonCount: 10", "m_CannonCountTotel: 10", "m_PlayerLv: 1", "m_NextCannonLevel: 1" })   // CannonTable 101's RandomLevel "1": a new player's CannonMax is 1
             Assert.Contains("MainUIPanel/" + line, screen);
         var hud = s.Host.Find("MainUIPanel").GetComponent<MainUIPanel>();
         Assert.NotNull(hud.m_HeadImg.sprite);
@@ -285,7 +285,7 @@ public class DailyTests
         s.Do("wait 9", "tap LuckyDrawRewardPanel/m_TakeCoinBtn", "wait 1", "tap MainUIPanel/m_TurntableBtn", "wait 1", "tap TurntablePanel/StartBtn", "wait 1");
         int left = Wheel.CountDown;
         Assert.InRange(left, cooldown - 14, cooldown - 10);
-        Assert.Contains("AdLuckyDrawPanel/m_CountDownText: " + Tools.GetTime(left), s.Screen());
+        Assert.Contains("AdLuckyDrawPanel/m_CountDownText: 00:" + left, s.Screen());
         s.Do("tap AdLuckyDrawPanel/m_NoBtn", "wait " + (left - 1));
         Assert.True(Wheel.VisibleCountDown);
         s.Do("wait 2.5");

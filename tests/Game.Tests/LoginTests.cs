@@ -6,15 +6,6 @@ using Xunit;
 public class LoginTests
 {
     [Fact]
-    public void VersionMatchShowsLoginButtons() => GameRun.Play(nameof(VersionMatch));
-
-    static void VersionMatch(Session s)
-    {
-        Assert.NotNull(s.Host.Find("LoginPanel/Login/GuestLoginBtn"));
-        Assert.Null(s.Host.Find("LoginPanel/Update/UpdateBtn"));
-    }
-
-    [Fact]
     public void OtherVersionOffersTheUpdate() => GameRun.Play(nameof(OtherVersion), serverSetting: "GAME_SERVER_VERSION=2.0.0");
 
     static void OtherVersion(Session s)

@@ -107,11 +107,7 @@ namespace AnyThinkAds.Api
                 due.Add(p.action);
                 m_Pending.RemoveAt(i--);
             }
-            foreach (Action a in due)
-            {
-                try { a(); }
-                catch (Exception e) { Debug.LogError("AnyThink: listener error: " + e); }
-            }
+            foreach (Action a in due) a();
         }
     }
 }

@@ -3,8 +3,5 @@ namespace UnityEngine
 {
     public struct UIVertex
     {
-        public Vector3 position;
-        public Vector3 normal;
-        public Vector2 uv0;
     }
 }

@@ -49,7 +49,7 @@ namespace UnityEngine
             {
                 dst.UseRectTransform();
                 var dr = (RectTransform)dst.m_Transform;
-                dr.anchorMin = sr.anchorMin; dr.anchorMax = sr.anchorMax; dr.pivot = sr.pivot; dr.sizeDelta = sr.sizeDelta;
+                dr.pivot = sr.pivot; dr.sizeDelta = sr.sizeDelta;
             }
             d = dst.m_Transform;
             d.m_LocalPosition = s.m_LocalPosition; d.m_LocalRotation = s.m_LocalRotation; d.m_LocalScale = s.m_LocalScale;
