@@ -3,8 +3,8 @@ using AnyThinkAds.Api;
 using System;
 
 /// <summary>
-/// Only two callbacks reach game code: a finished load raises OnRewardedVideoAdNotity and a close
-/// raises OnRewardNotity. All the others only log.
+/// Only two callbacks reach game code: a finished load raises OnRewardedVideoAdNotity; a close, a
+/// failed load or a failed play raises OnRewardNotity (false for the failures). All the others only log.
 /// </summary>
 public class ATCallbackListener : ATRewardedVideoListener
 {
@@ -19,6 +19,7 @@ public class ATCallbackListener : ATRewardedVideoListener
     public void onRewardedVideoAdLoadFail(String placementId, String code, String message)
     {//激励视频加载失败。
         Debug.Log("Developer onRewardedVideoAdLoadFail------:code" + code + "--message:" + message);
+        Tools.Notify(OnRewardNotity, false);
     }
     public void onRewardedVideoAdPlayStart(String placementId, ATCallbackInfo callbackInfo)
     {//激励视频播放开始。
@@ -31,6 +32,7 @@ public class ATCallbackListener : ATRewardedVideoListener
     public void onRewardedVideoAdPlayFail(String placementId, String code, String message)
     {//激励视频播放失败。
         Debug.Log("Developer onRewardedVideoAdPlayFail------code:" + code + "---message:" + message);
+        Tools.Notify(OnRewardNotity, false);
     }
     public void onRewardedVideoAdPlayClosed(String placementId, bool isReward, ATCallbackInfo callbackInfo)
     {//激励视频关闭。

@@ -178,6 +178,27 @@ public class DailyTests
     }
 
     [Fact]
+    public void AdThatFailsToLoadClosesTheOfferUnpaid()
+    {
+        Environment.SetEnvironmentVariable("GAME_AD_NO_FILL", "1");
+        try { GameRun.Play(nameof(AdFails)); }
+        finally { Environment.SetEnvironmentVariable("GAME_AD_NO_FILL", null); }
+    }
+
+    static void AdFails(Session s)
+    {
+        Login(s);
+        s.Do("tap MainUIPanel/m_AttendanceBtn", "wait 1", "tap SignInPanel/m_SignInBtn", "wait 1");
+        var text = s.Do("tap NextOnSignInPanel/m_AD_stimulateBtn", "wait 3");
+        Assert.Contains("onRewardedVideoAdLoadFail", text);
+        Assert.Equal(1, Count(text, Ok));
+        var screen = s.Screen();
+        Assert.DoesNotContain("[panel] NextOnSignInPanel", screen);
+        Assert.DoesNotContain("[panel] EndTipPanel", screen);
+        Assert.Equal(0, Me.Balance);
+    }
+
+    [Fact]
     public void AnalyticsReachTheServerAtLoginAndFocusLoss() => GameRun.Play(nameof(Analytics));
 
     static void Analytics(Session s)

@@ -30,7 +30,8 @@ namespace AnyThinkAds.Api
         }
     }
 
-    // Callbacks come on later frames: loaded one frame after loadVideoAd; for showAd, play start, then after
+    // Callbacks come on later frames: loaded one frame after loadVideoAd (load failed instead while the
+    // setting GAME_AD_NO_FILL is 1, as with no network or no ad to fill); for showAd, play start, then after
     // 1 s of unscaled engine time play end and reward, then closed on the next frame.
     public class ATRewardedVideo
     {
@@ -49,8 +50,15 @@ namespace AnyThinkAds.Api
         public void loadVideoAd(string placementId, Dictionary<string, string> pairs)
         {
             Debug.Log("AnyThink: loadVideoAd " + placementId);
+            bool noFill = Environment.GetEnvironmentVariable("GAME_AD_NO_FILL") == "1";
             Later(0, () =>
             {
+                if (noFill)
+                {
+                    Debug.Log("AnyThink: load failed, no fill for " + placementId);
+                    if (m_Listener != null) m_Listener.onRewardedVideoAdLoadFail(placementId, "-1", "no fill");
+                    return;
+                }
                 m_Loaded.Add(placementId);
                 Debug.Log("AnyThink: loaded " + placementId);
                 if (m_Listener != null) m_Listener.onRewardedVideoAdLoaded(placementId);
