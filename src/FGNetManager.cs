@@ -248,7 +248,7 @@ public class FGNetManager : Singleton<FGNetManager>
             FGEventAd FGJsonDataPack = new FGEventAd()
             {
                 id = adid,
-                openid = AndroidID,
+                openid = OpenID,
                 finish = finishpack,
                 event_channel = "csj"
             };

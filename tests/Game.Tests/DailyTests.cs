@@ -175,6 +175,8 @@ public class DailyTests
         Assert.Contains("isReward:True", text);
         Assert.Equal(2, Count(text, Ok));
         Assert.Contains("[panel] EndTipPanel", s.Screen());
+        // the completed video is reported under the player's openid, as the other reports are
+        Assert.Contains("\"openid\":\"" + SystemInfo.deviceUniqueIdentifier + "\",\"finish\":\"1\"", GameRun.ServerLog());
     }
 
     [Fact]
