@@ -14,16 +14,16 @@ public class NetHelper {
     }
 
     /// <summary>
-    /// Removes the code and msg pair and the data wrapper, then reads what is left as T.
+    /// Reads the code and msg of the reply, then its data value as T.
     /// </summary>
     public static T GetObject<T>(string netJson) {
         Debug.Log("netJson == " + netJson);
         var na = JsonUtility.FromJson<HttpData>(netJson);
 
-        string newName = JsonUtility.ToJson(na);
-        newName = newName.Replace("}", "").Replace("{", "");
-        netJson = netJson.Replace(newName, "").Replace("{,", "{");
-        netJson = netJson.Replace("{\"data\":", "").Replace("}}", "}");
+        // data follows code and msg, so its value runs from "data": to the reply's last brace;
+        // a reply without data reads as an empty object.
+        int data = netJson.IndexOf("\"data\":");
+        netJson = data < 0 ? "{}" : netJson.Substring(data + 7, netJson.LastIndexOf('}') - data - 7);
         // If the wrapper fails to parse, or code is 400, the caller gets default(T).
         if (na == null) {
             return default(T);

@@ -20,11 +20,12 @@ public static class GameRun
 
     /// <summary>
     /// Runs body(session) inside a new game booted to the login screen; serverSetting ("NAME=value")
-    /// plays against a server stand-in of its own started with that setting.
+    /// plays against a server stand-in of its own started with that setting, serverUrl against that
+    /// address instead.
     /// </summary>
-    public static void Play(string body, string device = null, string serverSetting = "")
+    public static void Play(string body, string device = null, string serverSetting = "", string serverUrl = null)
     {
-        string url = StartServer(serverSetting);
+        string url = serverUrl ?? StartServer(serverSetting);
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
         Environment.SetEnvironmentVariable("GAME_FG_URL", url);
         Environment.SetEnvironmentVariable("GAME_DEVICE_ID", device ?? "test-device-" + Interlocked.Increment(ref s_Device) + "-" + Guid.NewGuid().ToString("N").Substring(0, 6));

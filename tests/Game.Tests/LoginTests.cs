@@ -14,6 +14,16 @@ public class LoginTests
         Assert.Contains("OpenURL: " + Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "apk", s.Do("tap Update/UpdateBtn"));
     }
 
+    // Port 1 on the loopback: nothing listens there, as with no network.
+    [Fact]
+    public void NoNetworkLeavesTheLoginClosedWithoutAnError() => GameRun.Play(nameof(NoNetwork), serverUrl: "http://127.0.0.1:1/");
+
+    static void NoNetwork(Session s)
+    {
+        s.Do("wait 2");
+        Assert.Null(s.Host.Find("GuestLoginBtn"));
+    }
+
     [Fact]
     public void TermsPanelsAndConsent() => GameRun.Play(nameof(TermsAndConsent));
 
