@@ -195,7 +195,11 @@ public class DrawingsDataMgr : SingleDataMgr<DrawingsDataMgr>
     private void OnCrash(string content)
     {
         var data = NetHelper.GetObject<CrashData>(content);
-        if (data.State == 0)
+        if (data == null)
+        {
+            Tools.Notify(OnCrashErroTipNotify, "提现失败！");
+        }
+        else if (data.State == 0)
         {
             Tools.Notify(OnCrashErroTipNotify, "不符合提现条件！");
         }

@@ -4,15 +4,17 @@ using UnityEngine;
 
 /// <summary>
 /// Drives login: sign in, fetch player info, then run every registered init step; the stored
-/// callback fires once all steps have reported back through OnInit.
+/// callback fires once all steps have reported back through OnInit, the failure callback when the
+/// login or player info reply is empty or fails to parse.
 /// </summary>
 public class LoadMgr : Singleton<LoadMgr>
 {
     System.Action LoginFinishedNotify;
+    System.Action LoginFailedNotify;
     //加载列表
     List<Action> InitList = new List<System.Action>();
     int InitCount;
-    public void LoginGuest(System.Action callBack)
+    public void LoginGuest(System.Action callBack, System.Action failCallBack)
     {
         Init();
         LoginGuestData LG = new LoginGuestData(GlobalGameData.PlayerCode);
@@ -20,23 +22,31 @@ public class LoadMgr : Singleton<LoadMgr>
         // The request finishes no earlier than a later frame, so storing the callback after
         // starting it still comes before OnPlayerLogin runs.
         LoginFinishedNotify = callBack;
+        LoginFailedNotify = failCallBack;
     }
-    public void Login(System.Action callBack)
+    public void Login(System.Action callBack, System.Action failCallBack)
     {
         Init();
         Singleton<NetManager>.Instance.Login(GlobalGameData.PlayerCode, OnPlayerLogin);
         LoginFinishedNotify = callBack;
+        LoginFailedNotify = failCallBack;
     }
 
     private void OnPlayerLogin(string loginData)
     {
         var loginJson = NetHelper.GetObject<LoginData>(loginData);
-        // If the login reply does not parse, the chain stops here and the login callback never
-        // fires.
         if (loginJson != null)
         {
             Singleton<NetManager>.Instance.GetPlayerInfo(loginJson.Guid, OnPlayerInit);
         }
+        else OnLoginFailed();
+    }
+
+    // 登录失败: the init steps are added again by the next login, so this one's are dropped
+    private void OnLoginFailed()
+    {
+        InitList.Clear();
+        Tools.Notify(LoginFailedNotify);
     }
 
     private void Init()
@@ -81,11 +91,13 @@ public class LoadMgr : Singleton<LoadMgr>
             }
             Singleton<FGNetManager>.Instance.FGLoginAction();
         }
+        else OnLoginFailed();
     }
 
     protected override void OnDestroy()
     {
         LoginFinishedNotify = null;
+        LoginFailedNotify = null;
         base.OnDestroy();
     }
 }

@@ -26,6 +26,8 @@ public class LoginPanel : UIBasePanel
 
     private float m_ProgressValue;
     private bool m_LoginState;
+    // A failed login leaves the Main scene's load waiting; a second try enters with that load.
+    private bool m_SceneLoading;
     private VersionData m_CurVersion;
 
     /// <summary>
@@ -152,7 +154,8 @@ public class LoginPanel : UIBasePanel
             GlobalGameData.PlayerCode = code;
             // The scene load is started alongside the guest login. Whichever of the two finishes
             // second calls ComeInScene, at a threshold of 95 percent progress.
-            Singleton<SceneMgr>.Instance.LoadSceneAsync("Main",false); 
+            if (!m_SceneLoading) Singleton<SceneMgr>.Instance.LoadSceneAsync("Main",false); 
+            m_SceneLoading = true;
             Singleton<LoadMgr>.Instance.LoginGuest(new Action(() =>
             {
                 m_LoginState = true;
@@ -162,13 +165,19 @@ public class LoginPanel : UIBasePanel
                 {
                     Singleton<SceneMgr>.Instance.ComeInScene();
                 }
-            }));
+            }), this.OnLoginFailed);
         }
         else
         {
             ShowCommitState(true);
             PlayTips("微信登陆失败！");
         }
+    }
+
+    private void OnLoginFailed()
+    {
+        ShowCommitState(true);
+        PlayTips("登陆失败！");
     }
 
     private void LoginBtnClick(PointerEventData obj)
@@ -215,8 +224,9 @@ public class LoginPanel : UIBasePanel
                 {
                     Singleton<SceneMgr>.Instance.ComeInScene();
                 }
-            }));
-            Singleton<SceneMgr>.Instance.LoadSceneAsync("Main",false);
+            }), this.OnLoginFailed);
+            if (!m_SceneLoading) Singleton<SceneMgr>.Instance.LoadSceneAsync("Main",false);
+            m_SceneLoading = true;
         }
         else
         {

@@ -51,7 +51,7 @@ public class NetManager : Singleton<NetManager>
 
     /// <summary>
     /// POST: the content is AES-encrypted and sent as one form field. On a network or HTTP error
-    /// the callback is never invoked, so a caller waiting on it gets nothing.
+    /// the callback gets an empty string, as GetRequest gives on a network error.
     /// </summary>
     IEnumerator Post(string path, string content, System.Action<string> callBack = null)
     {
@@ -68,6 +68,7 @@ public class NetManager : Singleton<NetManager>
             if (www.isNetworkError || www.isHttpError)
             {
                 Debug.Log(www.error);
+                Tools.Notify(callBack, "");
             }
             else
             {
