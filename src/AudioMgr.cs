@@ -143,13 +143,12 @@ public class AudioMgr : Singleton<AudioMgr>
             AudioClip audioClip = m_NameToAudioClip[path];
             if (m_AudioToAudioDatas.ContainsKey(audioClip))
             {
+                // Walks backwards because DisposeAudioSource removes each entry from the clip's list.
                 int count = m_AudioToAudioDatas[audioClip].Count;
-                for (int i = 0; i < count; i++)
+                for (int i = count - 1; i >= 0; i--)
                 {
                     m_AudioToAudioDatas[audioClip][i].Stop();
-                    // Sources are returned to the queue here without the Contains check, and the
-                    // entries stay in the clip's list.
-                    m_FreeAudioSources.Enqueue(m_AudioToAudioDatas[audioClip][i].AudioSource);
+                    DisposeAudioSource(m_AudioToAudioDatas[audioClip][i]);
                 }
             }
             else
@@ -174,8 +173,8 @@ public class AudioMgr : Singleton<AudioMgr>
             for (int i = datas.Count - 1; i >= 0; i--)
             {
                 datas[i].Stop();
-                // The sources of these entries are not returned to the free queue here.
-                datas.Remove(datas[i]);
+                // Returns the source to the free queue and removes the entry from the list.
+                DisposeAudioSource(datas[i]);
             }
         }
     }
