@@ -81,8 +81,9 @@ public class AudioMgr : Singleton<AudioMgr>
         else
         {
             clip = ResourceMgr.GetManager(LoadType.Resource).Load<AudioClip>(path, AssetType.AudioClip);
-            // Clips are cached by path after the first load; a failed load caches null under that
-            // path.
+            // Clips are cached by path after the first load; a clip that fails to load is not
+            // played nor cached.
+            if (clip == null) return;
             m_NameToAudioClip.Add(path, clip);
         }
         Play(clip, loop, volume, callBack);
