@@ -100,7 +100,7 @@ public class TableManager : Singleton<TableManager>
     {
         var type = GetType<T>();
 
-        if (allTables.ContainsKey(type))
+        if (type != null && allTables.ContainsKey(type))
         {
             // Linear search returning the first row with a matching Id; duplicate Ids hide later
             // rows.
