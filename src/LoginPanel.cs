@@ -254,22 +254,25 @@ public class LoginPanel : UIBasePanel
 
     private void PlayTips(string content)
     {
-        // Killing the previous tween stops overlapping tips from fighting over the scale. A hide
-        // task queued by an earlier tip can still hide a newer one early.
+        // Killing the previous tween stops overlapping tips from fighting over the scale, and
+        // removing the hide task queued by an earlier tip stops it hiding this one early.
         if (m_TipTween != null)
         {
             m_TipTween.Kill();
         }
+        Singleton<TimeMgr>.Instance.RemoveTask(HideTips);
         m_Tips.text = content;
         m_Tips.transform.localScale = Vector3.zero;
         m_Tips.gameObject.SetActive(true);
         m_TipTween = m_Tips.transform.DOScale(new Vector3(0.6f, 0.6f, 0.6f), 0.5f).OnComplete(() =>
         {
-            Singleton<TimeMgr>.Instance.AddTask(0.5f, false, () =>
-            {
-                m_Tips.gameObject.SetActive(false);
-            });
+            Singleton<TimeMgr>.Instance.AddTask(0.5f, false, HideTips);
         });
+    }
+
+    private void HideTips()
+    {
+        m_Tips.gameObject.SetActive(false);
     }
 
     private void OnProgressBarChange(int progress)
