@@ -191,6 +191,7 @@ public class LoginPanel : UIBasePanel
             catch (Exception e)
             {
                 Debug.Log(e);
+                PlayTips("微信登陆失败！");
             }
         }
         else
