@@ -20,6 +20,8 @@ public class ParticleEffectEntity : EffectEntity
 
     protected Renderer m_Renderer;
     protected ParticleSystem.MainModule m_MainModule;
+    // The pending auto-release, kept so that it and not the method is what gets removed.
+    private System.Action m_ReleaseTask;
 
     protected override void Init()
     {
@@ -69,7 +71,7 @@ public class ParticleEffectEntity : EffectEntity
     {
         base.Release();
         // A pending auto-release must not fire on an object already back in the pool or reused.
-        Singleton<TimeMgr>.Instance.RemoveTask(ReleaseEffect);
+        Singleton<TimeMgr>.Instance.RemoveTask(m_ReleaseTask);
     }
 
     #endregion
@@ -78,18 +80,19 @@ public class ParticleEffectEntity : EffectEntity
     {
         m_MainModule.loop = loop;
         // Clears any earlier timer so a replay does not release the effect early.
-        Singleton<TimeMgr>.Instance.RemoveTask(ReleaseEffect);
+        Singleton<TimeMgr>.Instance.RemoveTask(m_ReleaseTask);
         // 播放粒子效果
         m_ParticleSystem.Play();
         if (!m_MainModule.loop)
         {
             // One-shot effects release after one duration; looping effects never release here and
             // must be released by their owner.
-            Singleton<TimeMgr>.Instance.AddTask(m_MainModule.duration, false, () =>
+            m_ReleaseTask = () =>
             {
                 ReleaseEffect();
                 Tools.Notify(callBack);
-            });
+            };
+            Singleton<TimeMgr>.Instance.AddTask(m_MainModule.duration, false, m_ReleaseTask);
         }
     }
 }

@@ -147,6 +147,7 @@ public class BattleTests
         while (!bm.GetCurSceneMonsters().Any(m => m.Position.x < 4)) s.Do("wait 0.1");
         var lines = new List<string>();
         foreach (int t in new[] { 4, 1, 2, 3, 5 }) { bm.CreateCannon(1, t, t); lines.Add("drag CannonRoot/" + t + "_Cannon Game/road"); }
+        bm.CreateCannon(1, 1, 6); lines.Add("drag CannonRoot/6_Cannon Game/road");      // a second apple within the first one's 5 s effect
         lines.Add("wait 3.5");
         var losses = HpLosses(s, lines.ToArray());
         Assert.Empty(Station(bm));                                   // every fruit is used up
@@ -155,6 +156,7 @@ public class BattleTests
         Assert.Contains(24, losses);                                 // Skill03: x 120% when the stun ends
         Assert.Contains(6, losses);                                  // Skill05: x 30% repeated
         Assert.Contains(20, losses);                                 // Skill02: x 100% with the slow
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<SkillParticleEffectEntity>(), e => e.Path == "Prefabs/Effect/Skill01");  // the second apple's effect, the first one's from the pool, plays its own 5 s
     }
 
     static string WaitFor(Session s, string text, int seconds = 30)
