@@ -191,7 +191,6 @@ public class WordManager : SingleDataMgr<WordManager>
         // Earlier monsters are dropped here; any view objects holding their guids are not told.
         curMonsterActors.Clear();
         curMonsterActorList.Clear();
-        // Throws if levelData is null, which happens when GetSceneLevelData finds no match.
         for (int i = 0; i < levelData.MonsterGroup.Length; i++)
         {
             AddMonsterList(levelData.MonsterGroup[i]);
@@ -219,10 +218,14 @@ public class WordManager : SingleDataMgr<WordManager>
     /// <param name="level"></param>
     public void ChangeSeceneLevel(int level)
     {
+        // A level with no row is ignored and the current level stays.
+        LevelData levelData = GetSceneLevelData(level);
+        if (levelData == null)
+            return;
         // The monsters are cleared again inside the CurLevelData setter; this call just empties
         // them first.
         curMonsterActors.Clear();
-        CurLevelData = GetSceneLevelData(level);
+        CurLevelData = levelData;
 
     }
 

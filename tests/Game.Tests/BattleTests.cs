@@ -200,7 +200,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void ResultScreenPaysTheRewardAndUnlocksTheNextLevel() => GameRun.Play(nameof(Result));
+    public void ResultScreenPaysTheRewardAndUnlocksTheNextLevel() { GameRun.Play(nameof(Result)); GameRun.Play(nameof(PastTheLastLevel)); }
 
     static void Result(Session s)
     {
@@ -212,6 +212,13 @@ public class BattleTests
         Assert.Equal(level + 1, World.CurPlayer.SencenLv);
         s.Do("tap GetCoinPanel/okBtn", "wait 2");
         Assert.Equal(coins + 60, World.CurPlayer.Coins);
+    }
+
+    // Clearing the last level (21) saves level 22, which has no row: the next login still reaches the trees.
+    static void PastTheLastLevel(Session s)
+    {
+        s.LogInReturning(22);
+        Assert.Contains("[panel] SelectTreePanel", s.Screen());
     }
 
     [Fact]
