@@ -452,9 +452,11 @@ public class WordManager : SingleDataMgr<WordManager>
     /// <param name="type"></param>
     public void GenerateHbActor(int type,int gridIndex)
     {
-        // When the table comes back null, the actor gets a null table; SavePlayerCannons would
-        // then fail reading its type.
-        DropHbActor actor = new DropHbActor(GenerateDropHbTable(type), gridIndex);
+        // With no table (no drop rolled, or no drop table) no air drop is made.
+        AirDropHBTable table = GenerateDropHbTable(type);
+        if (table == null)
+            return;
+        DropHbActor actor = new DropHbActor(table, gridIndex);
 
         Tools.Notify(OnInitDropHbNotify, actor);
 
