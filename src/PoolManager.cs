@@ -90,9 +90,9 @@ public class PoolManager : Singleton<PoolManager>
             if (pools[path].Count > 0)
             {
                 var entity = pools[path].Dequeue();
-                // Entries whose GameObject was destroyed elsewhere are dropped and the next one is
-                // tried; this ends when the queue is empty and a new copy loads.
-                if (entity.gameObject == null)
+                // Entries destroyed elsewhere are dropped and the next one is tried; this ends when
+                // the queue is empty and a new copy loads.
+                if (entity == null)
                 {
                     return GetEntity<T>(path);
                 }
