@@ -77,12 +77,12 @@ public abstract class BulletEntity : NoActorEntity
             Singleton<BattleManager>.Instance.OnGameFailNotify -= OnGameFail;
         }
 
-        // The three handlers are detached only when the cannon still has a target; if the target
-        // was already cleared, the cannon-side subscriptions and the cannon reference stay in
-        // place.
-        if (CannonEntity != null && CannonEntity.CurTargetMonsterEntity != null)
+        // The cannon-side handlers and the cannon reference go whenever there is a cannon; the
+        // target's handler only when the cannon still has a target.
+        if (CannonEntity != null)
         {
-            CannonEntity.CurTargetMonsterEntity.OnEntityDieNotify -= OnMonsterTargetDie;
+            if (CannonEntity.CurTargetMonsterEntity != null)
+                CannonEntity.CurTargetMonsterEntity.OnEntityDieNotify -= OnMonsterTargetDie;
             CannonEntity.OnEntityDieNotify -= OnCannonDie;
             CannonEntity.OnCannonTargetChangeNotify -= OnOnCannonTargetChange;
             CannonEntity = null;
