@@ -402,6 +402,9 @@ public class Entity : MonoBehaviour, ISpineAnim
         collectedSkin.AddAttachments(SpineAnimation.Skeleton.Data.FindSkin("default")); // Collect attachments from the default skin.
         collectedSkin.AddAttachments(newSkin);                                          // Collect attachments from new skin.
 
+        // The previous repack's material and atlas are freed before new ones are made.
+        if (runtimeMaterial != null) Destroy(runtimeMaterial);
+        if (runtimeAtlas != null) Destroy(runtimeAtlas);
         // Use official RepackSkin extension method.
         Skin repackedSkin = collectedSkin.GetRepackedSkin(
             "Repacked skin",
