@@ -168,8 +168,8 @@ public class InitLevelHelp : NoActorEntity
     public void InitData(LevelData data, Transform parent = null)
     {
         base.InitData(data.Map, parent);
-        // Grass, fish and crystal are rebuilt on every InitData call, so earlier pooled grass is
-        // disposed first inside InitGrass.
+        // Grass, fish and crystal are rebuilt on every InitData call, so earlier pooled grass and
+        // fish are disposed first inside InitGrass and InitFish.
         ShowHightLight = false;
         InitGrass();
         InitFish();
@@ -304,8 +304,15 @@ public class InitLevelHelp : NoActorEntity
 
     #region 鱼
 
+    private List<FishEntity> m_FishEntitys = new List<FishEntity>();
     private void InitFish()
     {
+        // Earlier fish go back to the pool first, as the grass does in InitGrass.
+        for (int i = 0; i < m_FishEntitys.Count; i++)
+        {
+            PoolManager.Instance.DisposeEntity(m_FishEntitys[i]);
+        }
+        m_FishEntitys.Clear();
         for (int i = 0; i < fishTrans.childCount; i++)
         {
             SuperTiled2Unity.SuperCustomProperties props =
@@ -333,6 +340,7 @@ public class InitLevelHelp : NoActorEntity
             props.TryGetCustomProperty("ZRotatiaon", out SuperTiled2Unity.CustomProperty rotation);
             float zRotation = float.Parse(rotation.m_Value);
             fish.LocalRotation = new Vector3(0, 0, zRotation);
+            m_FishEntitys.Add(fish);
         }
     }
 
