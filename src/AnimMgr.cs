@@ -205,9 +205,9 @@ public class AnimMgr : Singleton<AnimMgr>
 
     private void UpdateSpriteRender()
     {
-        // Entries are visited in dictionary order; an entry must not be added or removed while
-        // this runs, or the enumerator throws.
-        animDicEnum = animDic.GetEnumerator();
+        // Entries are visited in dictionary order, over a copy, so a finish callback may start or
+        // stop another animation.
+        animDicEnum = new Dictionary<SpriteRenderer, AnimaData>(animDic).GetEnumerator();
         while (animDicEnum.MoveNext())
         {
             AnimaData animaCtrl = animDicEnum.Current.Value;
@@ -220,7 +220,7 @@ public class AnimMgr : Singleton<AnimMgr>
 
     private void UpdateImageRender()
     {
-        imgAnimDicEnum = imgAnimDic.GetEnumerator();
+        imgAnimDicEnum = new Dictionary<Image, AnimaData>(imgAnimDic).GetEnumerator();
         while (imgAnimDicEnum.MoveNext())
         {
             AnimaData animaCtrl = imgAnimDicEnum.Current.Value;
