@@ -91,8 +91,7 @@ public abstract class BaseSkill
     protected ParticleEffectEntity PlayPreviewSkillEffect()
     {
         SkillParticleEffectEntity effectEntity = Singleton<PoolManager>.Instance.GetEntity<SkillParticleEffectEntity>(m_SkillData.SkillPreviewTable.Path);
-        // The loop flag comes from the skill effect table, not the preview table.
-        effectEntity.InitEffect(m_SkillData.SkillPreviewTable.Path, m_SkillData.CannonEntity, false, 0, m_SkillData.SkillEffectTable.Loop);
+        effectEntity.InitEffect(m_SkillData.SkillPreviewTable.Path, m_SkillData.CannonEntity, false, 0, m_SkillData.SkillPreviewTable.Loop);
         effectEntity.PlayAnim();
         m_CurSkillEffects.Add(effectEntity);
         return effectEntity;
