@@ -53,9 +53,10 @@ public class EffectEntity : NoActorEntity
         Parent = isChild ? this.target.transform : Singleton<BattleManager>.Instance.GetEffectRootTrans();
         LocalPosition = isChild ? new Vector3(0f, yOffset, 0) : this.target.Position;
         LocalRotation = Vector3.zero;
-        if (this.target is MonsterEntity monsterEntity)
+        if (!isChild && this.target is MonsterEntity monsterEntity)
         {
-            // Only monsters are followed; this handler is removed in ReleaseEffect.
+            // Only non-child effects on monsters are followed (a child moves with its monster and
+            // keeps its yOffset); this handler is removed in ReleaseEffect.
             monsterEntity.OnTransformChangeNotify += OnOnTransformChange;
         }
     }
