@@ -810,6 +810,8 @@ public class CannonEntity : Entity
         Singleton<TimeMgr>.Instance.RemoveTask(StartAtk);
         Singleton<TimeMgr>.Instance.RemoveTask(AttackMonster);
         CurTargetMonsterEntity = null;
+        // The setter turns searching back on; after a loss it stays off.
+        StartFind = false;
     }
 
     /// <summary>
