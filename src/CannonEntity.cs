@@ -722,6 +722,7 @@ public class CannonEntity : Entity
         int index = Singleton<BattleManager>.Instance.OutBoundary();
         if (index == -1)
         {
+            SortingLayer = UnityEngine.SortingLayer.NameToID(GlobalEnum.EntityLayer.Cannon.ToString());
             // Dropping off the grid onto the path frees the slot and casts the skill; dropping
             // elsewhere snaps back to the current slot.
             if (m_IsInPath)
