@@ -722,6 +722,7 @@ public class CannonEntity : Entity
         int index = Singleton<BattleManager>.Instance.OutBoundary();
         if (index == -1)
         {
+            SortingLayer = UnityEngine.SortingLayer.NameToID(GlobalEnum.EntityLayer.Cannon.ToString());
             // Dropping off the grid onto the path frees the slot and casts the skill; dropping
             // elsewhere snaps back to the current slot.
             if (m_IsInPath)
@@ -810,6 +811,8 @@ public class CannonEntity : Entity
         Singleton<TimeMgr>.Instance.RemoveTask(StartAtk);
         Singleton<TimeMgr>.Instance.RemoveTask(AttackMonster);
         CurTargetMonsterEntity = null;
+        // The setter turns searching back on; after a loss it stays off.
+        StartFind = false;
     }
 
     /// <summary>
