@@ -54,14 +54,14 @@ public class MallGoldPanel : UIBasePanel
 
     void AdReward(UnityEngine.EventSystems.PointerEventData data)
     {
-        // This call is made with true before the ad and with false only after a successful ad;
-        // when the ad fails, the panel stays open with no matching call.
+        // This call is made with true before the ad and with false once the ad reports, whatever
+        // its result; when the ad fails, the panel stays open.
         Singleton<UIManager>.Instance.ActiveEvent(true);
         SingleDataMgr<AD_CSJ_Manager>.Instance.PlayReward(AD_CSJ_Manager.RewardADType.Reward3, state =>
         {
+            Singleton<UIManager>.Instance.ActiveEvent(false);
             if (state)
             {
-                Singleton<UIManager>.Instance.ActiveEvent(false);
                 // Coins are added only when the ad reports success; otherwise the panel stays
                 // open.
                 SingleDataMgr<SelectTreeDataMgr>.Instance.AddCoin(goldNum);

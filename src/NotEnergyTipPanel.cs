@@ -55,11 +55,10 @@ public class NotEnergyTipPanel : UIBasePanel
         Singleton<UIManager>.Instance.ActiveEvent(true);
         SingleDataMgr<AD_CSJ_Manager>.Instance.PlayReward(AD_CSJ_Manager.RewardADType.Reward7, (state) =>
         {
-            // Input is switched back on only in the success branch. On a failed ad this handler
-            // leaves ActiveEvent(true) in place.
+            // Input is switched back on for either result; a failed ad leaves the dialog open.
+            Singleton<UIManager>.Instance.ActiveEvent(false);
             if (state)
             {
-                Singleton<UIManager>.Instance.ActiveEvent(false);
                 Close();
                 // AddEnergy(true) runs after Close, so the grant does not depend on the dialog
                 // still being open.
