@@ -47,6 +47,8 @@ public class BuyAndUpTreePanel : CenterScaleOpenPanel {
     public void RegisterEvents() {
         UIEvent.AddListener(closeBtn.gameObject, EventTriggerType.PointerClick, OnQuitBtn);
         if(treeItem.m_data.MaxLevel == treeItem.m_data.TreeLevel) {
+            // InitData's RefreshPanel has already wired the tip for a max-level tree; it is wired once.
+            UIEvent.RemoveListener(UpBtn.gameObject, EventTriggerType.PointerClick, TipsMaxLevel);
             UIEvent.AddListener(UpBtn.gameObject, EventTriggerType.PointerClick, TipsMaxLevel);
         } else {
             UIEvent.AddListener(buyBtn.gameObject, EventTriggerType.PointerClick, BuyTree);

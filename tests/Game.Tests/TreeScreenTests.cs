@@ -247,6 +247,8 @@ public class TreeScreenTests
         Assert.Contains("BuyAndUpTreePanel/treeNameText: 苹果树LV5", s.Screen());
         Assert.Contains("等级已经是最高等级", s.Do("tap BuyAndUpTreePanel/UpBtn", "screen"));
         Assert.Equal(600, p.Coins);
+        s.Do("tap BuyAndUpTreePanel/closeBtn", "wait 2", "tap Item_0/Tree0/buyBtn", "tap BuyAndUpTreePanel/UpBtn");
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(s.Screen(), "等级已经是最高等级"));   // reopened at the top level: one tip
     }
 
     [Fact]
