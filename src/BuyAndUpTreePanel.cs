@@ -126,9 +126,8 @@ public class BuyAndUpTreePanel : CenterScaleOpenPanel {
             RangeText.text = "范围: ？？？";
             DescriptionText.text = "？？？";
 
-            // The locked branch shows the upgrade price on the buy button, and BuyTree also
-            // charges TreeUpGold.
-            BuyGoldText.text = treeItem.m_data.TreeUpGold.ToString();
+            // The locked branch shows the buy price on the buy button, which BuyTree charges.
+            BuyGoldText.text = treeItem.m_data.TreeBuyGold.ToString();
             FuritImage.sprite = treeItem.loackIcon.sprite;
         }
         
@@ -145,7 +144,7 @@ public class BuyAndUpTreePanel : CenterScaleOpenPanel {
         }
         // BuyAndUpTree returns false when the purchase does not go through; in that case the gold
         // shop is opened instead.
-        if (SingleDataMgr<SelectTreeDataMgr>.Instance.BuyAndUpTree(treeItem.m_data.TreeUpGold)) {
+        if (SingleDataMgr<SelectTreeDataMgr>.Instance.BuyAndUpTree(treeItem.m_data.TreeBuyGold)) {
             treeItem.m_data.SetTreeState(GlobalEnum.TreeState.HaveToBuy);
             // The list item is refreshed before the panel, so both show the bought state.
             treeItem.RefreshItem();
