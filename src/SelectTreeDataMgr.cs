@@ -225,8 +225,8 @@ public class SelectTreeDataMgr:SingleDataMgr<SelectTreeDataMgr>
             //当前时间减最后下线时间 减余数
             int changeTime = SingleDataMgr<WordManager>.Instance.CurPlayer.CurOnlineTime-SingleDataMgr<WordManager>.Instance.CurPlayer.LastOfflineTime;
             // Offline time is split into whole refills and the remainder; for example 700 s with a
-            // 300 s interval gives 2 energy and a remaining time of 100.
-            RemainTime= changeTime% countDown;
+            // 300 s interval gives 2 energy and a remaining time of 200.
+            RemainTime= countDown - changeTime% countDown;
             int addEnergy =changeTime/countDown;
             // Capped at 10 here and in AddEnergy, not at MaxEnergy taken from the table.
             int id = Mathf.Min(10,SingleDataMgr<WordManager>.Instance.CurPlayer.Energy+addEnergy);

@@ -166,13 +166,16 @@ public class TreeScreenTests
 
     static void LeaveAtLevelOne(Session s)
     {
-        Enter(s, 1);
+        Enter(s, 1).ChangeEnegy(9); // one level started
         s.Do("focus off");
     }
 
     static void OfflineEarnings(Session s)
     {
         Assert.Contains("OfflinePanel/m_TakeCoinTxt: 1", s.Do("tap GuestLoginBtn", "wait 5", "screen"));
+        var me = SingleDataMgr<WordManager>.Instance.CurPlayer;
+        int away = me.CurOnlineTime - me.LastOfflineTime;        // the 30 s refill begun offline goes on, 5 s of it waited here
+        Assert.InRange(Trees.RemainTime, 30 - away % 30 - 6, 30 - away % 30 - 4);
         Assert.Contains("GetCoinPanel/coinNum: 1", s.Do("tap OfflinePanel/m_TakeCoinBtn", "screen"));
         s.Do("tap GetCoinPanel/okBtn", "wait 2");
         Assert.Equal(101, SingleDataMgr<WordManager>.Instance.CurPlayer.Coins);
