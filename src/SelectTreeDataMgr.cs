@@ -248,8 +248,8 @@ public class SelectTreeDataMgr:SingleDataMgr<SelectTreeDataMgr>
     }
     public void SetSelectTree(int treeType,int treeId,int index=-1)
     {
-        // The guard checks Count > 4, so a fifth entry can still be added.
-        if (SelectTreeDataList.Count>maxSelectCount)
+        // At four selected trees no more is added.
+        if (SelectTreeDataList.Count>=maxSelectCount)
         {
             return;
         }
