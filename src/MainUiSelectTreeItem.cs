@@ -46,6 +46,9 @@ public class MainUiSelectTreeItem : MonoBehaviour
         // names this fruit's type.
         if (fruitTrans)
         {
+            // The click handler is removed for the flight, so a second click cannot send the
+            // same fruit back twice; the arrival restores it.
+            UIEvent.RemoveListener(gameObject, EventTriggerType.PointerClick, CallOffSelectTree);
             DestroySelectItem();
             fruitTrans.DOMove(new Vector3(fruitParentTrans.position.x, fruitParentTrans.position.y ,0),
                     curFruitdata.moveTime, false).OnUpdate(() =>
@@ -60,6 +63,7 @@ public class MainUiSelectTreeItem : MonoBehaviour
                 .OnComplete(() =>
                 {
                     // On arrival the fruit is snapped into its list slot and made clickable again.
+                    UIEvent.AddListener(gameObject, EventTriggerType.PointerClick, CallOffSelectTree);
                     fruitTrans.SetParent(fruitParentTrans);
                     fruitTrans.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
                     fruitTrans.GetComponent<Button>().enabled = true;
