@@ -51,17 +51,18 @@ public class NumberComp : MonoBehaviour
 
         int sixIndexIdx = -1;
 
-        // num is an int, so only K ever applies; for example 106 gives k = 0, and 25300 gives k =
-        // 25.
-        long k = num / K;
+        // The largest unit an int reaches is B; for example 106 gives k = 0, 25300 gives k = 25
+        // thousands, and 25300000 gives k = 25 millions.
+        long unit = num >= B ? B : num >= M ? M : K;
+        long k = num / unit;
 
         if (k > 0)
         {
             sixIndex = -1;
-            // For k = 25 this gives digits 0, 0 and 2 with suffix K.
-            LWeiIndex = (int)(k / 1000);
-            RWeiIndex = (int)(k % 1000 / 100);
-            next = (int)(k % 100 / 10);
+            // For k = 25 thousands this gives digits 0, 2 and 5 with suffix K.
+            LWeiIndex = (int)(k / 100);
+            RWeiIndex = (int)(k % 100 / 10);
+            next = (int)(k % 10);
             
             
             // k is never negative for a non-negative num, so this branch only runs for negative
@@ -73,7 +74,7 @@ public class NumberComp : MonoBehaviour
                 next = Point_Index;
             }
 
-            sixIndexIdx = K_Index;
+            sixIndexIdx = unit == B ? B_Index : unit == M ? M_Index : K_Index;
         }
         else
         {
@@ -103,6 +104,7 @@ public class NumberComp : MonoBehaviour
             }
             else
             {
+                m_Numbers[i].enabled = true;
                 if (res[i] == 0)
                 {
                     _resetNum++;
