@@ -195,8 +195,8 @@ public class TreeActor : Actor {
     }
 
     /// <summary>
-    /// Sets every fruit to 0, which puts it in Grow rather than Wait, then drops the grow
-    /// listeners.
+    /// Sets every fruit to 0, which puts it in Grow rather than Wait, starts the timer again if
+    /// it had stopped with every fruit ripe, then drops the grow listeners.
     /// </summary>
     public void ResetActor () {
         if (m_FruitDatas == null) {
@@ -207,6 +207,9 @@ public class TreeActor : Actor {
             fruit.Grow(0);
 
             Tools.Notify(OnTreeGrowNotify, fruit.Progress, fruit.Id);
+        }
+        if (!m_Timing) {
+            StartTimer();
         }
         OnTreeGrowNotify = null;
         OnTreeGrowNotify = null;
