@@ -33,6 +33,12 @@ public class TreeItem : MonoBehaviour
 
     public void SetData(TreeActor actor, int id)
     {
+        // A visible item given new data first stops listening to the actor it had.
+        if (m_Actor != null)
+        {
+            m_Actor.OnTreeGrowNotify -= OnTreeGrow;
+            m_Actor.OnRipeFuritNotify -= OnRipeFurit;
+        }
         m_Actor = actor;
         m_Actor.OnTreeGrowNotify += OnTreeGrow;
         m_Actor.OnRipeFuritNotify += OnRipeFurit;
