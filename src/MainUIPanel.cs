@@ -102,6 +102,9 @@ public class MainUIPanel : UIBasePanel
          UIEvent.RemoveListener(m_TurntableBtn.gameObject, EventTriggerType.PointerClick, OnTurntableBtn);
         UIEvent.RemoveListener(m_dividends2.gameObject, EventTriggerType.PointerClick, OnDividends2);
 
+        SingleDataMgr<DefiniteHbMgr>.Instance.RemainTimeNotify -= DefiniteHbRemainTime;
+        SingleDataMgr<DefiniteHbMgr>.Instance.TimingHBTableChangeNotify -= TimingHBTableChange;
+
         // The managers may already be gone during teardown, so each is checked before
         // unsubscribing.
         if (Singleton<BattleManager>.Instance != null)
