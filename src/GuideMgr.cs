@@ -161,9 +161,8 @@ public class GuideStepData {
             WaitTime();
         }
         else if(GuideType == 2) {
-            // The counter starts at the full wait, so the first tick already passes the limit and
-            // the timer stops.
-            StrtGuideTime = GuideSpaceTime;
+            // The counter starts at zero and the timer stops once it reaches the wait.
+            StrtGuideTime = 0;
             Singleton<TimeMgr>.Instance.AddTask(0.1f, true, ClickTimer);
         }
     }
