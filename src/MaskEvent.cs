@@ -43,8 +43,11 @@ public class MaskEvent : MonoBehaviour, ICanvasRaycastFilter
             pos1 = new Vector2(pos1.x - Screen.width * 0.5f * scaleW, pos1.y - Screen.height * 0.5f * scaleW);
 
             // The hit area is shrunk on each side by BlurOffset so the soft edge of the mask does
-            // not count as inside; Rect.y is passed before Rect.x.
-            contains = Tools.InRect(
+            // not count as inside; Rect.y is passed before Rect.x, as InRect takes the height first.
+            // A circle's Rect holds only its radius, so it is hit within that radius.
+            contains = m_GuideData.MaskType == GlobalEnum.MaskType.Circle ?
+                   Vector2.Distance(m_GuideData.CenterPos, pos1) <= m_GuideData.Rect.x - m_GuideData.BlurOffset :
+                   Tools.InRect(
                    m_GuideData.CenterPos, 
                    m_GuideData.Rect.y - m_GuideData.BlurOffset,
                    m_GuideData.Rect.x - m_GuideData.BlurOffset
