@@ -75,6 +75,7 @@ public class FruitItem : MonoBehaviour
             if (m_Anim)
             {
                 m_Anim.state.SetAnimation(0, AniState.Idle_Young_Shine.ToString(), true);
+                m_HavedIdle = false;
             }
         }
         else
@@ -82,7 +83,7 @@ public class FruitItem : MonoBehaviour
             if (m_Anim && !m_HavedIdle)
             {
                 m_Anim.state.SetAnimation(0, AniState.Idle.ToString(), true);
-                m_HavedIdle = false;
+                m_HavedIdle = true;
             }
         }
     }

@@ -27,8 +27,7 @@ public class MainUiTreeItem:MonoBehaviour
 
     public void RefreshItem()
     {
-        // With no data the locked view is shown, but ItemLocked reads m_data.UnlockLevel, so a
-        // null here throws.
+        // With no data the locked view is shown, without the unlock level.
         if (m_data==null)
         {
             ItemLocked();
@@ -61,7 +60,8 @@ public class MainUiTreeItem:MonoBehaviour
         // The tips listener goes on buyBtn, and UnRegisterEvents removes it, so a tree that leaves
         // the locked state stops showing the tip.
         buyBtn.onClick.AddListener(ItemTipsPanel);
-        itemName.text = m_data.UnlockLevel + "关解锁";
+        if (m_data != null)
+            itemName.text = m_data.UnlockLevel + "关解锁";
     }
     
     private void ItemNotBuy()

@@ -244,8 +244,8 @@ public class SelectTreePanel : UIBasePanel
                 guideItem.RefreshItem();
             }
         }
-        // Added on every InitData call and never removed in this class, so repeated calls add more
-        // subscriptions.
+        // Removed before it is added, so repeated InitData calls keep one subscription.
+        SingleDataMgr<WordManager>.Instance.CurPlayer.OnPlayerSencenLvChangeOntify -= UpdateTreeItemState;
         SingleDataMgr<WordManager>.Instance.CurPlayer.OnPlayerSencenLvChangeOntify += UpdateTreeItemState;
     }
 

@@ -101,7 +101,7 @@ public abstract class UIBasePanel : MonoBehaviour
         // play it.
         m_OpenSequence = DOTween.Sequence();
         m_OpenSequence.Pause();
-        m_CloseSequence.SetAutoKill(true);
+        m_OpenSequence.SetAutoKill(true);
     }
 
     protected Sequence AppendOpenTween(Tween t)
@@ -109,7 +109,7 @@ public abstract class UIBasePanel : MonoBehaviour
         // Only a panel that adds a tween gets an animated open; otherwise the callback runs at
         // once.
         m_CustomOpenSequence = true;
-        m_OpenSequence.Join(t);
+        m_OpenSequence.Append(t);
         return m_OpenSequence;
     }
     
@@ -188,7 +188,7 @@ public abstract class UIBasePanel : MonoBehaviour
     protected Sequence AppendCloseTween(Tween t)
     {
         m_CustomCloseSequence = true;
-        m_CloseSequence.Join(t);
+        m_CloseSequence.Append(t);
         return m_CloseSequence;
     }
     
