@@ -333,13 +333,13 @@ public class TaskPanel : CenterScaleOpenPanel
                 //领取
                 temp.transform.Find("ReceiveBtn").gameObject.SetActive(false);
                 temp.transform.Find("ReceivedBtn").gameObject.SetActive(true);
-                // The row is marked received before the ad plays, so a failed or skipped ad still
-                // uses up the claim and pays nothing.
-                table.Received = 1;
+                // The row is marked received only when the ad pays; a failed or skipped ad gives
+                // the claim back.
                 SingleDataMgr<AD_CSJ_Manager>.Instance.PlayReward(AD_CSJ_Manager.RewardADType.Reward1, state =>
                 {
                     if (state)
                     {
+                        table.Received = 1;
                         SingleDataMgr<WordManager>.Instance.CurPlayer.AddCannonCount(table._value);
                         var Panel = Singleton<UIManager>.Instance.GetPanel<EndTipPanel>();
                         Panel.InitData(table._value);
@@ -347,6 +347,11 @@ public class TaskPanel : CenterScaleOpenPanel
                         SingleDataMgr<WordManager>.Instance.AddAds(1);
                         SingleDataMgr<WordManager>.Instance.CurPlayer.AddPlayerExp(table._exp);
                         SingleDataMgr<TaskDataMgr>.Instance.SetPlayLevel();
+                    }
+                    else
+                    {
+                        temp.transform.Find("ReceiveBtn").gameObject.SetActive(true);
+                        temp.transform.Find("ReceivedBtn").gameObject.SetActive(false);
                     }
                 });
             });
@@ -422,27 +427,34 @@ public class TaskPanel : CenterScaleOpenPanel
             temp.transform.Find("ReceiveBtn").GetComponent<UIButton>().onClick.AddListener(() =>
             {
                 //领取
-                table.received += 1;
-                table.UpLevelTimes();
-                temp.transform.Find("TitleTxet").GetComponent<Text>().text = table.titleStr;
-                temp.transform.Find("ProgressNum").GetComponent<Text>().text = table.times.ToString();
-                Debug.Log("TaskPanel  table.nowTimes ==" + table.nowTimes);
-                // This recomputes the captured progress variable, so the button state shown after
-                // a claim uses the new target.
-                progress = (float)table.nowTimes / (float)table.times;
-                temp.transform.Find("Progress/Progress").GetComponent<Image>().fillAmount = progress;
-                temp.transform.Find("UnBtn").gameObject.SetActive(progress < 1);
-                temp.transform.Find("ReceivedBtn").gameObject.SetActive(table.received >= 100);
-                temp.transform.Find("ReceiveBtn").gameObject.SetActive(progress >= 1 && table.received < 100);
+                // The button hides while the ad plays; the level is claimed only when the ad pays,
+                // and a failed or skipped ad gives the claim back.
+                temp.transform.Find("ReceiveBtn").gameObject.SetActive(false);
                 SingleDataMgr<AD_CSJ_Manager>.Instance.PlayReward(AD_CSJ_Manager.RewardADType.Reward1, state =>
                 {
                     if (state)
                     {
+                        table.received += 1;
+                        table.UpLevelTimes();
                         SingleDataMgr<WordManager>.Instance.CurPlayer.AddCannonCount(table.values);
                         var Panel = Singleton<UIManager>.Instance.GetPanel<EndTipPanel>();
                         Panel.InitData(table.values);
                         Panel.Open();
                         SingleDataMgr<WordManager>.Instance.AddAds(1);
+                        temp.transform.Find("TitleTxet").GetComponent<Text>().text = table.titleStr;
+                        temp.transform.Find("ProgressNum").GetComponent<Text>().text = table.times.ToString();
+                        Debug.Log("TaskPanel  table.nowTimes ==" + table.nowTimes);
+                        // This recomputes the captured progress variable, so the button state
+                        // shown after a claim uses the new target.
+                        progress = (float)table.nowTimes / (float)table.times;
+                        temp.transform.Find("Progress/Progress").GetComponent<Image>().fillAmount = progress;
+                        temp.transform.Find("UnBtn").gameObject.SetActive(progress < 1);
+                        temp.transform.Find("ReceivedBtn").gameObject.SetActive(table.received >= 100);
+                        temp.transform.Find("ReceiveBtn").gameObject.SetActive(progress >= 1 && table.received < 100);
+                    }
+                    else
+                    {
+                        temp.transform.Find("ReceiveBtn").gameObject.SetActive(true);
                     }
                 });
             });
