@@ -92,8 +92,8 @@ public class TaskDataMgr : SingleDataMgr<TaskDataMgr>
         foreach (var item in taskTables.Achievement)
         {
             // Received counts achievement levels already claimed, so the next goal uses level row
-            // Received + 1. With 0 claimed it reads level 1.
-            int achieveLevel = item.Received + 1;
+            // Received + 1. With 0 claimed it reads level 1; past the last row it reads the last.
+            int achieveLevel = Mathf.Min(item.Received + 1, Singleton<TableManager>.Instance.GetTables<AchievementLevelTable>().Count);
             AchievementTable achievementTable = Singleton<TableManager>.Instance.GetTableById<AchievementTable>(item.Id);
             // The level row is shared by every achievement, and the title and target take the
             // column that matches the achievement id or type.
@@ -523,8 +523,8 @@ public class AchievementGetTable
     public void UpLevelTimes()
     {
         m_level++;
-        // When no row exists for the new level, m_times keeps the previous level's target and only
-        // the level number moves on.
+        // When no row exists for the new level, m_times and the title keep the previous level's
+        // and only the level number moves on.
         AchievementLevelTable table = Singleton<TableManager>.Instance.GetTableById<AchievementLevelTable>(level);
         if (table != null)
         {
@@ -545,8 +545,8 @@ public class AchievementGetTable
                 default:
                     break;
             }
+            m_titleStr = SingleDataMgr<TaskDataMgr>.Instance.AchievementTitleStrById(id, table);
         }
-        m_titleStr = SingleDataMgr<TaskDataMgr>.Instance.AchievementTitleStrById(id, table);
     }
 }
 

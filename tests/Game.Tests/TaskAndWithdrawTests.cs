@@ -49,7 +49,7 @@ public class TaskAndWithdrawTests
     }
 
     [Fact]
-    public void AchievementClaimMovesToTheNextLevel() => GameRun.Play(nameof(Achievement));
+    public void AchievementClaimMovesToTheNextLevel() => GameRun.PlayAsOnePlayer(nameof(Achievement), nameof(AchievementsKept));
 
     static void Achievement(Session s)
     {
@@ -61,6 +61,18 @@ public class TaskAndWithdrawTests
         Assert.Contains("EndTipPanel/m_Value: 20", Claim(s));
         Assert.Equal(30, Me.CurCannonCount);
         Assert.Contains("temp(Clone)/TitleTxet: 累计分享2次", s.Screen());
+        // past the last level row (5: 10 shares) the goal stays at the last row
+        s.Do("tap TaskPanel/QuitBtn", "wait 1");
+        for (int i = 0; i < 9; i++) Share(s);
+        s.Do("tap MainUIPanel/m_TaskBtn", "wait 1", "tap Toggle2", "wait 1");
+        for (int i = 0; i < 4; i++) Claim(s);
+        Assert.Contains("dayAchievementPanelTrans/temp(Clone)/TitleTxet: 累计分享10次", s.Do("focus off", "screen"));
+    }
+
+    static void AchievementsKept(Session s)
+    {
+        s.Do("tap GuestLoginBtn", "wait 5", "tap MainUIPanel/m_TaskBtn", "wait 1", "tap Toggle2", "wait 1");
+        Assert.Contains("dayAchievementPanelTrans/temp(Clone)/TitleTxet: 累计分享10次", s.Screen());
     }
 
     // Reaching a level-36 cannon (as a merge sets CannonMax) opens the bonus; it opens the cannon king wheel.
