@@ -168,6 +168,11 @@ public class MentoringSystemPanel : CenterScaleOpenPanel
 
     private void Receive(PointerEventData eventData)
     {
+        // Pointer events come even when the button is not interactable; a claim is recorded and
+        // turns the button off.
+        if (!m_ReceiveBtn.interactable) return;
+        m_ReceiveBtn.interactable = false;
+        MentoringSystemDataMgr.Instance.AddReward();
         WordManager.Instance.CurPlayer.AddCannonCount(600);
     }
 }

@@ -124,13 +124,16 @@ public class TaskAndWithdrawTests
     static void Mentoring(Session s)
     {
         s.LogInReturning();
+        // as the server reports a player halfway to the offer: the receive button is on
+        typeof(MentoringSystemDataMgr).GetProperty("offer").SetValue(SingleDataMgr<MentoringSystemDataMgr>.Instance, 50);
         s.Do("tap MainUIPanel/m_InvitateTakeMoneyBtn", "wait 1");
         Assert.Contains("WXShare: " + Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "apk", s.Do("tap m_ShareBtn"));
-        Assert.Contains("\"ShareTimes\":1,\"CurShareTime\":1", s.Do("tap m_ReceiveBtn", "tap m_QuitBtn", "wait 1"));
+        Assert.Contains("\"ShareTimes\":1,\"CurShareTime\":1", s.Do("tap m_ReceiveBtn", "tap m_ReceiveBtn", "tap m_QuitBtn", "wait 1"));
         Assert.Equal(610, Me.CurCannonCount);
-        // a second open must not pay twice per tap
+        Assert.Equal(1, SingleDataMgr<MentoringSystemDataMgr>.Instance.offerReward);
+        // received once: more taps, after a second open too, pay nothing
         s.Do("tap MainUIPanel/m_InvitateTakeMoneyBtn", "wait 1", "tap m_ReceiveBtn");
-        Assert.Equal(1210, Me.CurCannonCount);
+        Assert.Equal(610, Me.CurCannonCount);
         Assert.Contains("[panel] DrawingsPanel", s.Do("tap m_showDrawingsPanelBtn", "wait 1", "screen"));
     }
 
