@@ -141,12 +141,10 @@ public class TaskPanel : CenterScaleOpenPanel
         SingleDataMgr<WordManager>.Instance.CurPlayer.OnCannonMaxChangeNorify += UpdateCannonMax;
     }
 
-    /// <summary>
-    /// OnResetNotify is subscribed above but not removed here, so the player object keeps a
-    /// reference to DayTaskReset after this panel is destroyed.
-    /// </summary>
     private void RemoveTaskAllAction()
     {
+        SingleDataMgr<WordManager>.Instance.CurPlayer.OnResetNotify -= DayTaskReset;
+
         SingleDataMgr<MentoringSystemDataMgr>.Instance.OnCurShareTimes -= UpdateCurShareTimes;
 
         SingleDataMgr<WordManager>.Instance.CurPlayer.OnCurBalanceNotify -= UpadtedCurRedPacketTimes;
@@ -535,9 +533,7 @@ public class TaskPanel : CenterScaleOpenPanel
                     temp.transform.Find("Progress/Progress").GetComponent<Image>().fillAmount = progress;
                     received = table.received > 71;
                     temp.transform.Find("ReceivedBtn").gameObject.SetActive(received);
-                    // This uses exact equality where the initial state uses >= 1, so a target
-                    // already passed hides the button.
-                    temp.transform.Find("ReceiveBtn").gameObject.SetActive(progress == 1 && !received);
+                    temp.transform.Find("ReceiveBtn").gameObject.SetActive(progress >= 1 && !received);
                 }
                 else
                 {
