@@ -129,6 +129,7 @@ public class MentoringSystemPanel : CenterScaleOpenPanel
         {
             Debug.LogError(_www.error);
         }
+        _www.Dispose();
     }
 
     IEnumerator LoadHeadList(List<string> headUrl, List<Image> imageList)
