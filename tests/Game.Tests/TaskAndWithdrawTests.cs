@@ -19,6 +19,14 @@ public class TaskAndWithdrawTests
     // A claim plays the ad; closing EndTip adds its value to the red-packet balance.
     static string Claim(Session s) => s.Do("tap ReceiveBtn", "wait 3", "screen", "tap EndTipPanel/m_YesBtn", "wait 2");
 
+    // The lines played while the reward ad fails to load.
+    static void NoFill(Session s, params string[] lines)
+    {
+        Environment.SetEnvironmentVariable("GAME_AD_NO_FILL", "1");
+        try { s.Do(lines); }
+        finally { Environment.SetEnvironmentVariable("GAME_AD_NO_FILL", null); }
+    }
+
     [Fact]
     public void FinishedTaskPaysChargesBalanceAndLevel() => GameRun.Play(nameof(DailyTasks));
 
@@ -27,6 +35,9 @@ public class TaskAndWithdrawTests
         Enter(s);
         Share(s);
         Assert.Contains("dayTaskPanelTrans/temp(Clone)/TaskNum: 1", s.Do("tap MainUIPanel/m_TaskBtn", "wait 1", "screen"));
+        // a failed ad pays nothing and leaves the claim to take
+        NoFill(s, "tap ReceiveBtn", "wait 3");
+        Assert.Equal(0, SingleDataMgr<TaskDataMgr>.Instance.dayTaskTables[0].Received);
         Assert.Contains("EndTipPanel/m_Value: 5", Claim(s));
         Assert.Equal(15, Me.CurCannonCount);
         Assert.Equal(5, Me.Balance);
@@ -38,16 +49,30 @@ public class TaskAndWithdrawTests
     }
 
     [Fact]
-    public void AchievementClaimMovesToTheNextLevel() => GameRun.Play(nameof(Achievement));
+    public void AchievementClaimMovesToTheNextLevel() => GameRun.PlayAsOnePlayer(nameof(Achievement), nameof(AchievementsKept));
 
     static void Achievement(Session s)
     {
         Enter(s);
         Share(s);
         Assert.Contains("temp(Clone)/TitleTxet: 累计分享1次", s.Do("tap MainUIPanel/m_TaskBtn", "wait 1", "tap Toggle2", "wait 1", "screen"));
+        NoFill(s, "tap ReceiveBtn", "wait 3");
+        Assert.Contains("dayAchievementPanelTrans/temp(Clone)/TitleTxet: 累计分享1次", s.Screen());
         Assert.Contains("EndTipPanel/m_Value: 20", Claim(s));
         Assert.Equal(30, Me.CurCannonCount);
         Assert.Contains("temp(Clone)/TitleTxet: 累计分享2次", s.Screen());
+        // past the last level row (5: 10 shares) the goal stays at the last row
+        s.Do("tap TaskPanel/QuitBtn", "wait 1");
+        for (int i = 0; i < 9; i++) Share(s);
+        s.Do("tap MainUIPanel/m_TaskBtn", "wait 1", "tap Toggle2", "wait 1");
+        for (int i = 0; i < 4; i++) Claim(s);
+        Assert.Contains("dayAchievementPanelTrans/temp(Clone)/TitleTxet: 累计分享10次", s.Do("focus off", "screen"));
+    }
+
+    static void AchievementsKept(Session s)
+    {
+        s.Do("tap GuestLoginBtn", "wait 5", "tap MainUIPanel/m_TaskBtn", "wait 1", "tap Toggle2", "wait 1");
+        Assert.Contains("dayAchievementPanelTrans/temp(Clone)/TitleTxet: 累计分享10次", s.Screen());
     }
 
     // Reaching a level-36 cannon (as a merge sets CannonMax) opens the bonus; it opens the cannon king wheel.
@@ -99,13 +124,16 @@ public class TaskAndWithdrawTests
     static void Mentoring(Session s)
     {
         s.LogInReturning();
+        // as the server reports a player halfway to the offer: the receive button is on
+        typeof(MentoringSystemDataMgr).GetProperty("offer").SetValue(SingleDataMgr<MentoringSystemDataMgr>.Instance, 50);
         s.Do("tap MainUIPanel/m_InvitateTakeMoneyBtn", "wait 1");
         Assert.Contains("WXShare: " + Environment.GetEnvironmentVariable("GAME_SERVER_URL") + "apk", s.Do("tap m_ShareBtn"));
-        Assert.Contains("\"ShareTimes\":1,\"CurShareTime\":1", s.Do("tap m_ReceiveBtn", "tap m_QuitBtn", "wait 1"));
+        Assert.Contains("\"ShareTimes\":1,\"CurShareTime\":1", s.Do("tap m_ReceiveBtn", "tap m_ReceiveBtn", "tap m_QuitBtn", "wait 1"));
         Assert.Equal(610, Me.CurCannonCount);
-        // a second open must not pay twice per tap
+        Assert.Equal(1, SingleDataMgr<MentoringSystemDataMgr>.Instance.offerReward);
+        // received once: more taps, after a second open too, pay nothing
         s.Do("tap MainUIPanel/m_InvitateTakeMoneyBtn", "wait 1", "tap m_ReceiveBtn");
-        Assert.Equal(1210, Me.CurCannonCount);
+        Assert.Equal(610, Me.CurCannonCount);
         Assert.Contains("[panel] DrawingsPanel", s.Do("tap m_showDrawingsPanelBtn", "wait 1", "screen"));
     }
 
