@@ -45,7 +45,7 @@ public class TurntablePanel : CenterScaleOpenPanel
         allTime = 0;
         m_StartSpeedDownAngle = 0;
         endAngle = 0;
-        RollPanel.rotation = new Quaternion(0f, 0f, 0f, 0f);
+        RollPanel.rotation = Quaternion.identity;
         curState = RollState.None;
     }
 
