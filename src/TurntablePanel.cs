@@ -137,7 +137,8 @@ public class TurntablePanel : CenterScaleOpenPanel
         if (allTime >= speedUpTime) // 加速完成，进入减速阶段
         {
             curState = RollState.SpeedDown;
-            // Starts the ease from the wheel's current angle, measured the same way as endAngle.
+            // Starts the ease from the wheel's current Euler z (0 to 360), which lies above endAngle
+            // (0 down to -329), so the wheel slows down turning on the same way without a jump.
             m_StartSpeedDownAngle = GetTempAngle();
             Debug.Log($"tempAngle:{m_StartSpeedDownAngle}");
         }
@@ -168,7 +169,7 @@ public class TurntablePanel : CenterScaleOpenPanel
     float GetTempAngle()
     {
         Debug.Log($"RollPanel.eulerAngles.z: {RollPanel.eulerAngles.z}");
-        float tempAngle = (360 - RollPanel.eulerAngles.z) % 360;
+        float tempAngle = RollPanel.eulerAngles.z;
         return tempAngle;
     }
     

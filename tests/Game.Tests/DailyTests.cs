@@ -131,7 +131,18 @@ public class DailyTests
     static void Turntable(Session s)
     {
         Login(s);
-        var text = s.Do("tap MainUIPanel/m_TurntableBtn", "wait 1", "tap TurntablePanel/StartBtn", "wait 9", "screen");
+        var text = s.Do("tap MainUIPanel/m_TurntableBtn", "wait 1", "tap TurntablePanel/StartBtn");
+        // Frame by frame the wheel turns at most its top speed, also where it starts slowing down.
+        var wheel = s.Host.Find("TurntablePanel/RollPanel").transform;
+        float step = 0;
+        for (int i = 0; i < 240; i++)
+        {
+            float z = wheel.eulerAngles.z;
+            s.Do("wait 0");
+            step = Math.Max(step, Math.Abs((wheel.eulerAngles.z - z + 540) % 360 - 180));
+        }
+        Assert.InRange(step, 30, 50);
+        text += s.Do("wait 1", "screen");
         int prize = int.Parse(Regex.Match(text, @"RewardGold == (\d+)").Groups[1].Value);
         Assert.Contains("LuckyDrawRewardPanel/m_TakeCoinTxt: " + prize, text);
         s.Do("tap LuckyDrawRewardPanel/m_AdBtn", "wait 3");
