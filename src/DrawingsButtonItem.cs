@@ -21,6 +21,7 @@ public class DrawingsButtonItem : MonoBehaviour
     {
         btn = gameObject.GetComponent<UIButton>();
         UIEvent.AddListener(btn.gameObject, EventTriggerType.PointerClick, OnBtnBack);
+        addedListener = true;
         var obj = transform.GetChild(0).gameObject;
         m_GraySprite = obj.GetComponent<Image>().sprite;
         obj.SetActive(false);

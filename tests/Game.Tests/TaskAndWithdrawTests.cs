@@ -129,6 +129,10 @@ public class TaskAndWithdrawTests
         Assert.Equal(1000, Me.Balance);
         Assert.NotNull(s.Host.Find("Items/Item1/Child3"));
         Assert.Contains("realityMoney: ≈0.1元", s.Screen());
+        // a tier under review takes no taps: tier 2 stays chosen
+        s.Do("tap Items/Item2", "tap Items/Item1");
+        Assert.Null(s.Host.Find("Items/Item1/Child2"));
+        Assert.NotNull(s.Host.Find("Items/Item2/Child2"));
     }
 
     [Fact]
