@@ -172,11 +172,16 @@ public class SignDataMgr : SingleDataMgr<SignDataMgr>
     }
 
     /// <summary>
-    /// -1 means no online packet taken yet, so packet 0 is the next to claim.
+    /// -1 means no online packet taken yet, so packet 0 is the next to claim; the online time and
+    /// the unlocked packets start again from zero, and so does the timer if it had stopped.
     /// </summary>
     private void ResetData()
     {
+        CurRedTakeMaxId = -1;
+        OnLienTime = 0;
         OnLienRedId = -1;
+        if (!Singleton<TimeMgr>.Instance.ContainsTask(Timer))
+            Singleton<TimeMgr>.Instance.AddTask(1, true, Timer);
     }
 
     private void Timer()

@@ -281,6 +281,13 @@ public class DailyTests
         }
         s.Do("wait 5");
         Assert.Equal(times.Count - 1, Sign.CurRedTakeMaxId);
+
+        // A new day (checked every 10 s) locks them again and counts the online time afresh.
+        Me.PlayerInfo.LoginTime = DateTime.Now.Day % 28 + 1;
+        s.Do("wait 10");
+        Assert.Equal(-1, Sign.CurRedTakeMaxId);
+        s.Do("wait " + (times[0] + 1));
+        Assert.Equal(0, Sign.CurRedTakeMaxId);
     }
 
     [Fact]
