@@ -19,6 +19,8 @@ public class CannonKingPanel : CenterScaleOpenPanel
         // not removed.
         SingleDataMgr<CannonKingDataMgr>.Instance.InitData();
         RegisterEvents();
+        // Each opening gives one spin, so the button takes hits again.
+        m_lotteryBtn.GetComponent<Image>().raycastTarget = true;
     }
 
     protected override void PreClose()
@@ -57,8 +59,8 @@ public class CannonKingPanel : CenterScaleOpenPanel
 
     private void StartLottery(PointerEventData data)
     {
-        // Turns off hits on the button so it cannot start a second spin; nothing in this panel
-        // turns them back on.
+        // Turns off hits on the button so it cannot start a second spin; the next opening turns
+        // them back on.
         m_lotteryBtn.GetComponent<Image>().raycastTarget = false;
         var cannon = SingleDataMgr<CannonKingDataMgr>.Instance.GetRandomData();
         // One angle range per prize type, with type 1 at index 0. Types outside 1 to 3 would index

@@ -67,6 +67,10 @@ public class TaskAndWithdrawTests
         Assert.Contains("[panel] CannonKingPanel", s.Screen());
         s.Do("tap m_lotteryBtn", "wait 4");
         Assert.Matches("m_Tip: 获得\\d+个(红包|炮台)", s.Do("wait 0.5", "screen"));
+        // the next claim (a level-37 cannon) opens a wheel that takes a tap again
+        Me.CannonMax = 37;
+        s.Do("tap CannonKingPanel/m_QuitBtn", "wait 1", "tap TaskPanel/QuitBtn", "wait 1", "tap MainUIPanel/m_TaskBtn", "wait 1", "tap Toggle3", "wait 1", "tap 1/ReceiveBtn", "wait 1");
+        Assert.True(s.Host.Find("CannonKingPanel/m_lotteryBtn").GetComponent<UnityEngine.UI.Image>().raycastTarget);
     }
 
     [Fact]
