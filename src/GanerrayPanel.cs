@@ -118,7 +118,7 @@ public class GanerrayPanel : UIBasePanel
         float moveDis = group.cellSize.x + group.spacing.x;
         RectTransform r = this.panelItemParnetTrans.GetComponent<RectTransform>();
         r.anchoredPosition = new Vector2( r.anchoredPosition.x + moveDis, r.anchoredPosition.y);
-        if (r.anchoredPosition.x >= 0)
+        if (r.anchoredPosition.x > 0)
         {
             // Stepping back from the first page wraps to the last one. The last page sits at one
             // step less than the full width, so with 3 pages of step 600 and width 1800 the
