@@ -56,13 +56,15 @@ public class CompoundPanel : CenterScaleOpenPanel
     {
         base.PreOpen();
         RegisterEvents();
-        // Quit button appears only after a 3 second delay; PreClose hides it again so each opening
-        // waits again.
-        Singleton<TimeMgr>.Instance.AddTask(3, false, () =>
-        {
-            m_QuitBtn.gameObject.SetActive(true);
-        });
+        // Quit button appears only after a 3 second delay; PreClose hides it again and drops a
+        // pending delay so each opening waits again.
+        Singleton<TimeMgr>.Instance.AddTask(3, false, ShowQuitBtn);
         SingleDataMgr<AD_CSJ_Manager>.Instance.PlayBanner(AD_CSJ_Manager.BannerType.Banner1);
+    }
+
+    private void ShowQuitBtn()
+    {
+        m_QuitBtn.gameObject.SetActive(true);
     }
 
     protected override void PreClose()
@@ -70,6 +72,7 @@ public class CompoundPanel : CenterScaleOpenPanel
         base.PreClose();
         UnRegisterEvents();
         SingleDataMgr<AD_CSJ_Manager>.Instance.Do_DisposedBannerAD();
+        Singleton<TimeMgr>.Instance.RemoveTask(ShowQuitBtn);
         m_QuitBtn.gameObject.SetActive(false);
     }
 

@@ -85,9 +85,12 @@ public class TimingMoneyPanel : CenterScaleOpenPanel
 
         // The plain claim button appears only three seconds after opening, leaving the ad-doubled
         // button as the first choice.
-        Singleton<TimeMgr>.Instance.AddTask(3f, false,()=> {
-            m_getBtn.gameObject.SetActive(true);
-        });
+        Singleton<TimeMgr>.Instance.AddTask(3f, false, ShowGetBtn);
+    }
+
+    private void ShowGetBtn()
+    {
+        m_getBtn.gameObject.SetActive(true);
     }
 
     /// <summary>
@@ -99,8 +102,9 @@ public class TimingMoneyPanel : CenterScaleOpenPanel
         SingleDataMgr<AD_CSJ_Manager>.Instance.Do_DisposedBannerAD();
         UnRegisterEvents();
 
-        // Hiding the button here restarts the three second delay on the next open. A timer still
-        // pending from a quick close can show it early.
+        // Hiding the button here and dropping a timer still pending from a quick close restarts
+        // the three second delay on the next open.
+        Singleton<TimeMgr>.Instance.RemoveTask(ShowGetBtn);
         m_getBtn.gameObject.SetActive(false);
     }
 
