@@ -64,6 +64,14 @@ public class DrawingsPanel : CenterScaleOpenPanel
         CurClickItem = null;
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        SingleDataMgr<DrawingsDataMgr>.Instance.OnCrashDataChangeNotify -= UpdateBtnList;
+        SingleDataMgr<DrawingsDataMgr>.Instance.OnSignChangeNotify -= SetSignContidition;
+        SingleDataMgr<DrawingsDataMgr>.Instance.OnCrashErroTipNotify -= Tip;
+    }
+
     private void Tip(string tip)
     {
         var panel = Singleton<UIManager>.Instance.GetPanel<TipPanel>();
