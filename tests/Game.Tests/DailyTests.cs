@@ -191,18 +191,13 @@ public class DailyTests
     }
 
     [Fact]
-    public void AdThatFailsToLoadClosesTheOfferUnpaid()
-    {
-        Environment.SetEnvironmentVariable("GAME_AD_NO_FILL", "1");
-        try { GameRun.Play(nameof(AdFails)); }
-        finally { Environment.SetEnvironmentVariable("GAME_AD_NO_FILL", null); }
-    }
+    public void AdThatFailsToLoadClosesTheOfferUnpaid() => GameRun.Play(nameof(AdFails));
 
     static void AdFails(Session s)
     {
         Login(s);
         s.Do("tap MainUIPanel/m_AttendanceBtn", "wait 1", "tap SignInPanel/m_SignInBtn", "wait 1");
-        var text = s.Do("tap NextOnSignInPanel/m_AD_stimulateBtn", "wait 3");
+        var text = s.DoWithNoFill("tap NextOnSignInPanel/m_AD_stimulateBtn", "wait 3");
         Assert.Contains("onRewardedVideoAdLoadFail", text);
         Assert.Equal(1, Count(text, Ok));
         var screen = s.Screen();

@@ -142,6 +142,14 @@ public class Session
         return m_Output.ToString().Substring(from);
     }
 
+    /// <summary>Plays the lines while the rewarded videos fail to load (the ad stand-in's GAME_AD_NO_FILL).</summary>
+    public string DoWithNoFill(params string[] lines)
+    {
+        Environment.SetEnvironmentVariable("GAME_AD_NO_FILL", "1");
+        try { return Do(lines); }
+        finally { Environment.SetEnvironmentVariable("GAME_AD_NO_FILL", null); }
+    }
+
     public string Screen()
     {
         return Do("screen");

@@ -19,14 +19,6 @@ public class TaskAndWithdrawTests
     // A claim plays the ad; closing EndTip adds its value to the red-packet balance.
     static string Claim(Session s) => s.Do("tap ReceiveBtn", "wait 3", "screen", "tap EndTipPanel/m_YesBtn", "wait 2");
 
-    // The lines played while the reward ad fails to load.
-    static void NoFill(Session s, params string[] lines)
-    {
-        Environment.SetEnvironmentVariable("GAME_AD_NO_FILL", "1");
-        try { s.Do(lines); }
-        finally { Environment.SetEnvironmentVariable("GAME_AD_NO_FILL", null); }
-    }
-
     [Fact]
     public void FinishedTaskPaysChargesBalanceAndLevel() => GameRun.Play(nameof(DailyTasks));
 
@@ -36,7 +28,7 @@ public class TaskAndWithdrawTests
         Share(s);
         Assert.Contains("dayTaskPanelTrans/temp(Clone)/TaskNum: 1", s.Do("tap MainUIPanel/m_TaskBtn", "wait 1", "screen"));
         // a failed ad pays nothing and leaves the claim to take
-        NoFill(s, "tap ReceiveBtn", "wait 3");
+        s.DoWithNoFill("tap ReceiveBtn", "wait 3");
         Assert.Equal(0, SingleDataMgr<TaskDataMgr>.Instance.dayTaskTables[0].Received);
         Assert.Contains("EndTipPanel/m_Value: 5", Claim(s));
         Assert.Equal(15, Me.CurCannonCount);
@@ -56,7 +48,7 @@ public class TaskAndWithdrawTests
         Enter(s);
         Share(s);
         Assert.Contains("temp(Clone)/TitleTxet: 累计分享1次", s.Do("tap MainUIPanel/m_TaskBtn", "wait 1", "tap Toggle2", "wait 1", "screen"));
-        NoFill(s, "tap ReceiveBtn", "wait 3");
+        s.DoWithNoFill("tap ReceiveBtn", "wait 3");
         Assert.Contains("dayAchievementPanelTrans/temp(Clone)/TitleTxet: 累计分享1次", s.Screen());
         Assert.Contains("EndTipPanel/m_Value: 20", Claim(s));
         Assert.Equal(30, Me.CurCannonCount);

@@ -58,7 +58,7 @@ public class TreeScreenTests
         Assert.Equal(0, p.Coins);
         Assert.Contains("Item_0/Tree1/itemName: 香蕉", s.Screen());
         Assert.Contains("MallGoldPanel/m_GoldText: 200", s.Do("tap BuyAndUpTreePanel/UpBtn", "screen"));
-        NoFill(s, "tap MallGoldPanel/m_AdBtn");                       // an ad that fails: no coins, the offer stays
+        s.DoWithNoFill("tap MallGoldPanel/m_AdBtn");                       // an ad that fails: no coins, the offer stays
         Assert.Contains("[panel] MallGoldPanel", s.Do("wait 3", "screen"));
         Assert.Equal(0, p.Coins);
         s.Do("tap MallGoldPanel/m_AdBtn", "wait 3");
@@ -104,7 +104,7 @@ public class TreeScreenTests
         string screen = s.Do("tap SelectLevelPanel/itemParent/1", "screen");
         Assert.Contains("[panel] NotEnergyTipPanel", screen);
         Assert.DoesNotContain("SenceMainUiPanel", screen);
-        NoFill(s, "tap NotEnergyTipPanel/adBtn");                     // an ad that fails: no energy, the offer stays
+        s.DoWithNoFill("tap NotEnergyTipPanel/adBtn");                     // an ad that fails: no energy, the offer stays
         Assert.Contains("[panel] NotEnergyTipPanel", s.Do("wait 3", "screen"));
         Assert.Equal(0, p.Energy);
         s.Do("tap NotEnergyTipPanel/adBtn", "wait 3");
@@ -206,14 +206,6 @@ public class TreeScreenTests
         Assert.Single(book, g => g.IsGot);
         Assert.Contains("[panel] GanerrayPanel", s.Do("tap openGanerrayPanelBtn", "tap panel_0/Item_0_" + (book.First(g => g.IsGot).ID - 1), "screen"));
         Assert.Contains("[panel] GanerrayInfoPanel", s.Screen());
-    }
-
-    // Plays the lines while the rewarded videos fail to load.
-    static void NoFill(Session s, params string[] lines)
-    {
-        Environment.SetEnvironmentVariable("GAME_AD_NO_FILL", "1");
-        try { s.Do(lines); }
-        finally { Environment.SetEnvironmentVariable("GAME_AD_NO_FILL", null); }
     }
 
     // ---- the rules these jobs rest on
