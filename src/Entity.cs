@@ -54,10 +54,10 @@ public class Entity : MonoBehaviour, ISpineAnim
             if (m_SpriteRenderer == null)
                 Tools.Debug(GlobalEnum.DebugColor.Red, "该资源没有SpriteRenderer 组件:" + Path);
             else
-                m_SpriteRenderer.sortingLayerName = UnityEngine.SortingLayer.IDToName((int)value);
+                m_SpriteRenderer.sortingLayerName = UnityEngine.SortingLayer.IDToName(value);
 
             if (SpineMeshRenderer != null)
-                SpineMeshRenderer.sortingLayerName = UnityEngine.SortingLayer.IDToName((int)value);
+                SpineMeshRenderer.sortingLayerName = UnityEngine.SortingLayer.IDToName(value);
         }
     }
 

@@ -62,12 +62,12 @@ public class InitLevelHelp : NoActorEntity
     {
         // Missing children leave these fields null; GetDirection, GetRoad, InitGrass and InitFish
         // read them without checks, so the prefab must contain all of these paths.
-        cannonTrans = transform.Find(CannonPath)?.transform;
-        directionTrans = transform.Find(DirPath)?.transform;
-        roadTrans = transform.Find(RoadPath)?.transform;
+        cannonTrans = transform.Find(CannonPath);
+        directionTrans = transform.Find(DirPath);
+        roadTrans = transform.Find(RoadPath);
         m_HightLight = transform.Find(HightLightPath)?.gameObject;
-        fishTrans = transform.Find(FishPath)?.transform;
-        m_DestinationTrans = transform.Find(DestinationPath)?.transform;
+        fishTrans = transform.Find(FishPath);
+        m_DestinationTrans = transform.Find(DestinationPath);
 
         if (roadTrans != null)
         {
@@ -236,7 +236,7 @@ public class InitLevelHelp : NoActorEntity
             }
             m_GrassEntitys.Clear();
         }
-        m_GrassTrans = transform.Find(GrassPath)?.transform;
+        m_GrassTrans = transform.Find(GrassPath);
         m_GrassDatas = m_GrassTrans.GetComponentsInChildren<SuperTiled2Unity.SuperCustomProperties>();
         // Index 0 is skipped because GetComponentsInChildren also returns the Grass layer's own
         // properties before those of its children.
