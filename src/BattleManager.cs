@@ -720,8 +720,7 @@ public class BattleManager : Singleton<BattleManager>
         if (m_curMonsterEntitys.Contains(entity))
         {
             m_curMonsterEntitys.Remove(entity);
-            var b = SingleDataMgr<WordManager>.Instance.DeleteMonsterActor(guid);
-            if (b)
+            if (SingleDataMgr<WordManager>.Instance.DeleteMonsterActor(guid))
             {
                 if (SingleDataMgr<WordManager>.Instance.CurMonsterActorDics.Count == 0)
                 {

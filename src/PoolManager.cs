@@ -61,8 +61,7 @@ public class PoolManager : Singleton<PoolManager>
     T Load<T>(string path) where T : Entity
     {
         // Each call instantiates a new copy and adds T when the prefab lacks it.
-        GameObject Obj = null;
-        Obj = ResourceMgr.GetManager(LoadType.Resource).Load<GameObject>(path, AssetType.Prefab);
+        GameObject Obj = ResourceMgr.GetManager(LoadType.Resource).Load<GameObject>(path, AssetType.Prefab);
 
         if (Obj == null) return null;
        
