@@ -785,7 +785,7 @@ public class BattleManager : Singleton<BattleManager>
             for (int i = 0; i < m_EmptyGridsEntitys.Count; i++)
             {
                 var grid = m_EmptyGridsEntitys[i];
-                if (grid.CanDrop == true)
+                if (grid.CanDrop)
                 {
                     resGrids.Add(grid);
                 }

@@ -732,7 +732,7 @@ public class CannonEntity : Entity
                     //放到场景之外
                     ReleaseGrid();
                     CastSkill();
-                    if (Singleton<BattleManager>.Instance.m_NeedGuide == true)
+                    if (Singleton<BattleManager>.Instance.m_NeedGuide)
                     {
                         Singleton<TimeMgr>.Instance.AddTask(3, false, () =>
                         {
