@@ -38,7 +38,7 @@ public class WordManager : SingleDataMgr<WordManager>
     /// <summary>
     /// One list per monster group of the level, in the order of LevelData.MonsterGroup.
     /// </summary>
-    List<System.Collections.Generic.List<Actor>> curMonsterActorList;
+    List<List<Actor>> curMonsterActorList;
 
     Dictionary<int, Actor> curCannonActors;
 
@@ -121,7 +121,7 @@ public class WordManager : SingleDataMgr<WordManager>
         m_LoadData = data;
         curCannonActors = new Dictionary<int, Actor>();
         curMonsterActors = new Dictionary<int, Actor>();
-        curMonsterActorList = new List<System.Collections.Generic.List<Actor>>();
+        curMonsterActorList = new List<List<Actor>>();
         m_DropHbActors = new List<DropHbActor>();
 
         Singleton<TableManager>.Instance.Init();
@@ -233,7 +233,7 @@ public class WordManager : SingleDataMgr<WordManager>
     /// 获取某场景怪物组
     /// </summary>
     /// <returns></returns>
-    public List<System.Collections.Generic.List<Actor>> GetCurSceneMosters()
+    public List<List<Actor>> GetCurSceneMosters()
     {
         return curMonsterActorList;
     }
