@@ -294,20 +294,20 @@ public class BattleManager : Singleton<BattleManager>
                 {
                     for (int j = 0; j < curList.Count; j++)
                     {
-                        MonsterActor mPath = curList[j] as MonsterActor;
+                        MonsterActor monsterActor = curList[j] as MonsterActor;
 
                         Action fac = () =>
                         {
-                            SpineMonsterEntity skeletonAnimation = Singleton<PoolManager>.Instance.GetEntity<SpineMonsterEntity>(mPath.Path);
-                            if (skeletonAnimation != null)
+                            SpineMonsterEntity monsterEntity = Singleton<PoolManager>.Instance.GetEntity<SpineMonsterEntity>(monsterActor.Path);
+                            if (monsterEntity != null)
                             {
                                 // Every monster starts at the map's monsterStartPos, whatever the
                                 // data path says.
-                                skeletonAnimation.InitData(mPath, m_MonsterRoot, initLevel.monsterStartPos.position);
+                                monsterEntity.InitData(monsterActor, m_MonsterRoot, initLevel.monsterStartPos.position);
                                 // Both handlers are unsubscribed again in OnMonsterEntityDestory.
-                                skeletonAnimation.OnEntityDieNotify += OnMonsterEntityDestory;
-                                skeletonAnimation.OnGameFailNotify += GameFail;  //游戏失败方法
-                                m_curMonsterEntitys.Add(skeletonAnimation);
+                                monsterEntity.OnEntityDieNotify += OnMonsterEntityDestory;
+                                monsterEntity.OnGameFailNotify += GameFail;  //游戏失败方法
+                                m_curMonsterEntitys.Add(monsterEntity);
                             }
                         };
                         // The inner spawn actions are only queued once the group action runs, so

@@ -55,9 +55,9 @@ public class SectionPanel : UIBasePanel
     {
         // The template under item is cloned, so it stays in the hierarchy as the source for every
         // chapter button.
-        SectionChapterItem buttons = Tools.GetComponent<SectionChapterItem>(GameObject.Instantiate(item.gameObject, itemParent));
-        buttons.InitData(data, SelectLevel);
-        chapterBtnList.Add(buttons);
+        SectionChapterItem chapterItem = Tools.GetComponent<SectionChapterItem>(GameObject.Instantiate(item.gameObject, itemParent));
+        chapterItem.InitData(data, SelectLevel);
+        chapterBtnList.Add(chapterItem);
     }
     
     /// <summary>
@@ -82,11 +82,11 @@ public class SectionPanel : UIBasePanel
                 // is in range because it is the longer list here.
                 for (int i = 0; i < SingleDataMgr<SectionDataMgr>.Instance.chapterDataList.Count; i++)
                 {
-                    SectionChapterItem data = chapterBtnList[i];
-                    data.UnShow();
+                    SectionChapterItem chapterItem = chapterBtnList[i];
+                    chapterItem.UnShow();
                     //刷新数据
                     SectionData sectiondata = SingleDataMgr<SectionDataMgr>.Instance.chapterDataList[i];
-                    data.InitData(sectiondata, SelectLevel);
+                    chapterItem.InitData(sectiondata, SelectLevel);
                 }
                 
                 //让剩余的按钮处于不可见状态
@@ -101,11 +101,11 @@ public class SectionPanel : UIBasePanel
                 // chapterDataList[i] is in range for every existing button.
                 for (int i = 0; i < chapterBtnList.Count; i++)
                 {
-                    SectionChapterItem data = chapterBtnList[i];
-                    data.UnShow();
+                    SectionChapterItem chapterItem = chapterBtnList[i];
+                    chapterItem.UnShow();
                     //刷新数据
                     SectionData sectiondata = SingleDataMgr<SectionDataMgr>.Instance.chapterDataList[i];
-                    data.InitData(sectiondata, SelectLevel);
+                    chapterItem.InitData(sectiondata, SelectLevel);
                 }
                 //新添加的关卡
                 for (int i = chapterBtnList.Count; i < SingleDataMgr<SectionDataMgr>.Instance.chapterDataList.Count; i++)

@@ -25,10 +25,10 @@ public class Skill02 : BaseSkill
                 // Slow is a percentage; 30 leaves 70% of the current speed.
                 float speed = monsterEntity.Speed * (1f - m_SkillData.SkillTable.Slow * 0.01f);
                 
-                var ani = SingleDataMgr<WordManager>.Instance.GetActorByGuId<MonsterActor>(monsterEntity.Guid);
-                if(ani != null)
+                var monsterActor = SingleDataMgr<WordManager>.Instance.GetActorByGuId<MonsterActor>(monsterEntity.Guid);
+                if(monsterActor != null)
                 {
-                    ani.Speed = speed;
+                    monsterActor.Speed = speed;
                     
                     monsterEntity.SkillHurt(damage);
                     if (monsterEntity != null)

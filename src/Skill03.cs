@@ -29,12 +29,12 @@ public class Skill03 : BaseSkill
             {
                 float speed = monsterEntity.Speed * (1f - m_SkillData.SkillTable.Slow * 0.01f);
                 
-                var ani = SingleDataMgr<WordManager>.Instance.GetActorByGuId<MonsterActor>(monsterEntity.Guid);
-                if(ani != null)
+                var monsterActor = SingleDataMgr<WordManager>.Instance.GetActorByGuId<MonsterActor>(monsterEntity.Guid);
+                if(monsterActor != null)
                 {
-                    ani.Speed = speed;
+                    monsterActor.Speed = speed;
                     // Keeps the hit animation from being interrupted until the skill is released.
-                    ani.SkillNotBreakState = true;
+                    monsterActor.SkillNotBreakState = true;
                     if (monsterEntity != null)
                     {
                         monsterEntity.PlayAnim(GlobalEnum.AniState.SkillHit_Wind);

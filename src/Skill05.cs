@@ -30,10 +30,10 @@ public class Skill05 : BaseSkill
             {
                 float speed = monsterEntity.Speed * (1f - m_SkillData.SkillTable.Slow * 0.01f);
                 
-                var ani = SingleDataMgr<WordManager>.Instance.GetActorByGuId<MonsterActor>(monsterEntity.Guid);
-                if(ani != null)
+                var monsterActor = SingleDataMgr<WordManager>.Instance.GetActorByGuId<MonsterActor>(monsterEntity.Guid);
+                if(monsterActor != null)
                 {
-                    ani.Speed = speed;
+                    monsterActor.Speed = speed;
                     
                     PlayHitEffect(monsterEntity);
                 }
