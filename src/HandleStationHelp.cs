@@ -23,23 +23,23 @@ public class HandleStationHelp : NoActorEntity
         gridParent = transform.GetChild(2);
         m_SuperMap = GetComponent<SuperMap>();
 
-        GameObject m_Obj = new GameObject("basket");
+        GameObject basketObj = new GameObject("basket");
         
-        SpriteRenderer m_Render = m_Obj.AddComponent<SpriteRenderer>();
-        m_Render.sprite = ResourceMgr.GetManager(LoadType.Resource).Load<Sprite>("Testures/BackGround/Basket", AssetType.Sprite);
+        SpriteRenderer basketRender = basketObj.AddComponent<SpriteRenderer>();
+        basketRender.sprite = ResourceMgr.GetManager(LoadType.Resource).Load<Sprite>("Testures/BackGround/Basket", AssetType.Sprite);
         // Each sprite sits on the origin of its anchor and takes on the anchor's sorting values.
-        m_Obj.transform.SetParent(basket.transform);
-        m_Obj.transform.localPosition = Vector3.zero;
+        basketObj.transform.SetParent(basket.transform);
+        basketObj.transform.localPosition = Vector3.zero;
 
-        SetRendererLayerBySuperData(m_Render, basket);
+        SetRendererLayerBySuperData(basketRender, basket);
 
-        GameObject m_Obj1 = new GameObject("shadow");
+        GameObject shadowObj = new GameObject("shadow");
 
-        SpriteRenderer m_Render1 = m_Obj1.AddComponent<SpriteRenderer>();
-        m_Render1.sprite = ResourceMgr.GetManager(LoadType.Resource).Load<Sprite>("Testures/BackGround/diluyingzi", AssetType.Sprite);
-        m_Obj1.transform.SetParent(shadow.transform);
-        m_Obj1.transform.localPosition = Vector3.zero;
-        SetRendererLayerBySuperData(m_Render1, shadow);
+        SpriteRenderer shadowRender = shadowObj.AddComponent<SpriteRenderer>();
+        shadowRender.sprite = ResourceMgr.GetManager(LoadType.Resource).Load<Sprite>("Testures/BackGround/diluyingzi", AssetType.Sprite);
+        shadowObj.transform.SetParent(shadow.transform);
+        shadowObj.transform.localPosition = Vector3.zero;
+        SetRendererLayerBySuperData(shadowRender, shadow);
 
 
 

@@ -509,7 +509,7 @@ public class WordManager : SingleDataMgr<WordManager>
         // saved by table type and grid cell.
         CannonDatas cannonDatas = new CannonDatas();
         cannonDatas.Guid = this.CurPlayer.PlayerInfo.Guid;
-        List<CannonDatas.CannonData> cannonDatas1 = new List<CannonDatas.CannonData>();
+        List<CannonDatas.CannonData> cannons = new List<CannonDatas.CannonData>();
         var enumerator = curCannonActors.GetEnumerator();
         while (enumerator.MoveNext())
         {
@@ -518,10 +518,10 @@ public class WordManager : SingleDataMgr<WordManager>
             CannonActor cannon = enumerator.Current.Value as CannonActor;
             if (cannon.GridIndex != -1)
             {
-                cannonDatas1.Add(new CannonDatas.CannonData(cannon.LV, cannon.CannonType, cannon.GridIndex));
+                cannons.Add(new CannonDatas.CannonData(cannon.LV, cannon.CannonType, cannon.GridIndex));
             }
         }
-        cannonDatas.Cannons = cannonDatas1;
+        cannonDatas.Cannons = cannons;
         List<CannonDatas.HbData> dropHbDatas = new List<CannonDatas.HbData>();
         for (int i = 0; i < m_DropHbActors.Count; i++)
         {
