@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The battle's jobs, played from the start as a player would, then the rules they rest on.</summary>
+/// <summary>The battle, played from the start as a player would, then the rules it rests on.</summary>
 public class BattleTests
 {
     static WordManager World => SingleDataMgr<WordManager>.Instance;
