@@ -120,14 +120,14 @@ public class GuidePanel : UIBasePanel
                         m_maskData = new MaskEvent.GuideData(canvas, r, GlobalEnum.MaskType.Rect);
                     }
                     hand.position = r.transform.position + new Vector3(0, -1.5f, 0);
-                    RectTransform r1 = showText.transform.parent as RectTransform;
+                    RectTransform textRect = showText.transform.parent as RectTransform;
                     if(stepData.Id == 6 || stepData.Id == 8)
                     {
-                        r1.DOAnchorPos(new Vector2(0, -277), 0.5f).SetEase(Ease.OutCirc);
+                        textRect.DOAnchorPos(new Vector2(0, -277), 0.5f).SetEase(Ease.OutCirc);
                     }
                     else
                     {
-                        r1.DOAnchorPos(Vector2.zero, 0.5f).SetEase(Ease.OutCirc);
+                        textRect.DOAnchorPos(Vector2.zero, 0.5f).SetEase(Ease.OutCirc);
                     }
                     if (stepData.Id == 14)
                     {
@@ -176,8 +176,8 @@ public class GuidePanel : UIBasePanel
                     
                     if (stepData.Id == 13)
                     {
-                        RectTransform r1 = showText.transform.parent as RectTransform;
-                        r1.DOAnchorPos(new Vector2(0, 90), 0.5f).SetEase(Ease.OutCirc);
+                        RectTransform textRect = showText.transform.parent as RectTransform;
+                        textRect.DOAnchorPos(new Vector2(0, 90), 0.5f).SetEase(Ease.OutCirc);
                     }
                     // The rotation is reset first, then overridden for the steps that need the
                     // hand flipped or turned.

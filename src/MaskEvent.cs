@@ -37,21 +37,21 @@ public class MaskEvent : MonoBehaviour, ICanvasRaycastFilter
             // Maps the pointer into a space scaled to the standard width and centred on the
             // screen, the same space CenterPos is built in by the SpriteRenderer constructor.
             float scaleW = GlobalGameData.StandardW / Screen.width;
-            Vector3 pos1 = Input.mousePosition * scaleW;
+            Vector3 pointerPos = Input.mousePosition * scaleW;
             // Both axes subtract half the screen times scaleW, so the origin is the screen centre
             // in standard-width units.
-            pos1 = new Vector2(pos1.x - Screen.width * 0.5f * scaleW, pos1.y - Screen.height * 0.5f * scaleW);
+            pointerPos = new Vector2(pointerPos.x - Screen.width * 0.5f * scaleW, pointerPos.y - Screen.height * 0.5f * scaleW);
 
             // The hit area is shrunk on each side by BlurOffset so the soft edge of the mask does
             // not count as inside; Rect.y is passed before Rect.x, as InRect takes the height first.
             // A circle's Rect holds only its radius, so it is hit within that radius.
             contains = m_GuideData.MaskType == GlobalEnum.MaskType.Circle ?
-                   Vector2.Distance(m_GuideData.CenterPos, pos1) <= m_GuideData.Rect.x - m_GuideData.BlurOffset :
+                   Vector2.Distance(m_GuideData.CenterPos, pointerPos) <= m_GuideData.Rect.x - m_GuideData.BlurOffset :
                    Tools.InRect(
                    m_GuideData.CenterPos, 
                    m_GuideData.Rect.y - m_GuideData.BlurOffset,
                    m_GuideData.Rect.x - m_GuideData.BlurOffset
-                   , pos1
+                   , pointerPos
                    );
             if(contains)
             {

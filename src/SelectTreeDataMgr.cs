@@ -198,14 +198,14 @@ public class SelectTreeDataMgr:SingleDataMgr<SelectTreeDataMgr>
             for (int i = 0; i < curTreeInfos.CurPlayeTreeInfos.Count; i++)
             {
                 TreeInfo tempInfo = curTreeInfos.CurPlayeTreeInfos[i];
-                TreeTable tempTable1 = Singleton<TableManager>.Instance.GetTableById<TreeTable>(tempInfo.TreeId);
+                TreeTable savedTable = Singleton<TableManager>.Instance.GetTableById<TreeTable>(tempInfo.TreeId);
                 // A saved tree swaps out the entry of the same type at its saved level, keeping
                 // the slot and the combine data.
-                MainUIFruitsData tempFruitsData = AllTreeDataList.Find(a=>a.treeType== tempTable1.Type);
+                MainUIFruitsData tempFruitsData = AllTreeDataList.Find(a=>a.treeType== savedTable.Type);
                 if (tempFruitsData!=null)
                 {
-                    MainUIFruitsData tempFruitsData1 = new MainUIFruitsData(tempTable1,tempFruitsData.GridIndex, tempInfo.LockState, tempInfo.SelectState,tempFruitsData.TreeFormula.ToArray(),tempFruitsData.TreeTarget.ToArray());
-                    AllTreeDataList[tempFruitsData.GridIndex]= tempFruitsData1;
+                    MainUIFruitsData savedData = new MainUIFruitsData(savedTable,tempFruitsData.GridIndex, tempInfo.LockState, tempInfo.SelectState,tempFruitsData.TreeFormula.ToArray(),tempFruitsData.TreeTarget.ToArray());
+                    AllTreeDataList[tempFruitsData.GridIndex]= savedData;
                 }
             }
         }

@@ -55,8 +55,8 @@ public class UnlockFruitPanel : CenterScaleOpenPanel
         // In the guide flow, the guide overlay is closed before panels change.
         if (BattleManager.Instance.m_NeedGuide)
         {
-            var panel10 = Singleton<UIManager>.Instance.GetPanel<GuidePanel>();
-            panel10.ClosePanel();
+            var guidePanel = Singleton<UIManager>.Instance.GetPanel<GuidePanel>();
+            guidePanel.ClosePanel();
         }
         Close();
         // The level and coin panels are closed so that only the tree selection remains open.
@@ -77,12 +77,12 @@ public class UnlockFruitPanel : CenterScaleOpenPanel
         {
             if (BattleManager.Instance.m_NeedGuide)
             {
-                var panel8 = Singleton<UIManager>.Instance.GetPanel<MaskPanel>();
-                panel8.InitData("");
-                panel8.Open();
-                var panel9 = Singleton<UIManager>.Instance.GetPanel<GuidePanel>();
-                panel9.InitData(panel8);
-                panel9.Open(() =>
+                var maskPanel = Singleton<UIManager>.Instance.GetPanel<MaskPanel>();
+                maskPanel.InitData("");
+                maskPanel.Open();
+                var guidePanel = Singleton<UIManager>.Instance.GetPanel<GuidePanel>();
+                guidePanel.InitData(maskPanel);
+                guidePanel.Open(() =>
                 {
                     GuideMgr.Instance.GuideStep(16);
                 });
