@@ -70,7 +70,7 @@ public class GuidePanel : UIBasePanel
     {
         this.showText.text = stepData.GuideInfo;
         hand.localPosition = Vector3.zero;
-        MaskEvent.GuideData m_maskData = null;
+        MaskEvent.GuideData maskData = null;
         // An empty path or the literal string "null" means the step has no target. Only this
         // branch subscribes GuideStepFnish, so only target-less steps advance to Id + 1 on their
         // own.
@@ -81,8 +81,8 @@ public class GuidePanel : UIBasePanel
             RectTransform t = showText.transform.parent.GetComponent<RectTransform>();
             // A rect mask with no sprite and no canvas is passed, so this step highlights nothing
             // specific.
-            m_maskData = new MaskEvent.GuideData((SpriteRenderer)null, GlobalEnum.MaskType.Rect, null, null);
-            m_MaskPanel.Mask(m_maskData);
+            maskData = new MaskEvent.GuideData((SpriteRenderer)null, GlobalEnum.MaskType.Rect, null, null);
+            m_MaskPanel.Mask(maskData);
         }
         else
         {
@@ -113,11 +113,11 @@ public class GuidePanel : UIBasePanel
                     // 有圆形mask
                     if (stepData.Id == 4 || stepData.Id == 5 || stepData.Id == 6 || stepData.Id == 9)
                     {
-                        m_maskData = new MaskEvent.GuideData(canvas, r, GlobalEnum.MaskType.Circle);
+                        maskData = new MaskEvent.GuideData(canvas, r, GlobalEnum.MaskType.Circle);
                     }
                     else
                     {
-                        m_maskData = new MaskEvent.GuideData(canvas, r, GlobalEnum.MaskType.Rect);
+                        maskData = new MaskEvent.GuideData(canvas, r, GlobalEnum.MaskType.Rect);
                     }
                     hand.position = r.transform.position + new Vector3(0, -1.5f, 0);
                     RectTransform textRect = showText.transform.parent as RectTransform;
@@ -135,7 +135,7 @@ public class GuidePanel : UIBasePanel
                         // whatever rotation an earlier step left.
                         hand.localEulerAngles = new Vector3(0,0,180);
                     }
-                    m_MaskPanel.Mask(m_maskData);
+                    m_MaskPanel.Mask(maskData);
                 });
             }
             else
@@ -166,7 +166,7 @@ public class GuidePanel : UIBasePanel
                 }
                 Singleton<TimeMgr>.Instance.AddTask(0.05f, false, new System.Action(() =>
                 {
-                    m_maskData = new MaskEvent.GuideData(spriteRender, GlobalEnum.MaskType.Rect, null, null);
+                    maskData = new MaskEvent.GuideData(spriteRender, GlobalEnum.MaskType.Rect, null, null);
                     hand.position = spriteRender.transform.position + new Vector3(0, -1.2f, 0);
                     if (stepData.Id == 12)
                     {
@@ -190,7 +190,7 @@ public class GuidePanel : UIBasePanel
                     {
                         hand.localEulerAngles = new Vector3(0, 0, -90);
                     }
-                    m_MaskPanel.Mask(m_maskData);
+                    m_MaskPanel.Mask(maskData);
                 }));
             }
         }

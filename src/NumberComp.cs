@@ -45,11 +45,11 @@ public class NumberComp : MonoBehaviour
     public void SetNum(int num)
     {
         res.Clear();
-        int sixIndex = -1;
+        int leadIndex = -1;
         int LWeiIndex = 0, RWeiIndex = 0; // 左右两位
         int next = 0;
 
-        int sixIndexIdx = -1;
+        int suffixIndex = -1;
 
         // The largest unit an int reaches is B; for example 106 gives k = 0, 25300 gives k = 25
         // thousands, and 25300000 gives k = 25 millions.
@@ -58,7 +58,7 @@ public class NumberComp : MonoBehaviour
 
         if (k > 0)
         {
-            sixIndex = -1;
+            leadIndex = -1;
             // For k = 25 thousands this gives digits 0, 2 and 5 with suffix K.
             LWeiIndex = (int)(k / 100);
             RWeiIndex = (int)(k % 100 / 10);
@@ -74,23 +74,23 @@ public class NumberComp : MonoBehaviour
                 next = Point_Index;
             }
 
-            sixIndexIdx = unit == B ? B_Index : unit == M ? M_Index : K_Index;
+            suffixIndex = unit == B ? B_Index : unit == M ? M_Index : K_Index;
         }
         else
         {
-            sixIndex = -1;
+            leadIndex = -1;
             // For 106 the digits are 1, 0 and 6.
             LWeiIndex = (int)(num / 100);
             RWeiIndex = (int)(num % 100) / 10;
             next = (int)(num % 100) % 10;
-            sixIndexIdx = -1;
+            suffixIndex = -1;
         }
 
-        res.Add(sixIndex);
+        res.Add(leadIndex);
         res.Add(LWeiIndex);
         res.Add(RWeiIndex);
         res.Add(next);
-        res.Add(sixIndexIdx);
+        res.Add(suffixIndex);
 
 
         int _resetNum = 0;

@@ -229,9 +229,9 @@ public class SelectTreeDataMgr:SingleDataMgr<SelectTreeDataMgr>
             RemainTime= countDown - changeTime% countDown;
             int addEnergy =changeTime/countDown;
             // Capped at 10 here and in AddEnergy, not at MaxEnergy taken from the table.
-            int id = Mathf.Min(10,SingleDataMgr<WordManager>.Instance.CurPlayer.Energy+addEnergy);
-            SingleDataMgr<WordManager>.Instance.CurPlayer.ChangeEnegy(id);
-            if (id<MaxEnergy)
+            int energy = Mathf.Min(10,SingleDataMgr<WordManager>.Instance.CurPlayer.Energy+addEnergy);
+            SingleDataMgr<WordManager>.Instance.CurPlayer.ChangeEnegy(energy);
+            if (energy<MaxEnergy)
             {
                 AddTimer();
                 ShowCountDown = true;//显示倒计时界面

@@ -27,7 +27,7 @@ public class SelectTreePanel : UIBasePanel
     [SerializeField] private Button GetEnergyBtn;
     [SerializeField] private Button OpenTurntableBtn;
     [SerializeField] private SkeletonGraphic m_TipDialog;
-    private List<MainUiTreeItem> gridTransList;
+    private List<MainUiTreeItem> treeItemList;
 
     /// <summary>
     /// Set by PreClose to break the self-rescheduling tip animation loop in PlayTip; reset to false
@@ -166,7 +166,7 @@ public class SelectTreePanel : UIBasePanel
         // over. For example, 7 trees with Col 3 give row 2 and col 1.
         int col = count % SingleDataMgr<SelectTreeDataMgr>.Instance.Col;
         int row = count / SingleDataMgr<SelectTreeDataMgr>.Instance.Col;
-        gridTransList = new List<MainUiTreeItem>();
+        treeItemList = new List<MainUiTreeItem>();
         //实时创建新add的果树
         if (row < SingleDataMgr<SelectTreeDataMgr>.Instance.maxCol)
         {
@@ -180,7 +180,7 @@ public class SelectTreePanel : UIBasePanel
                 var mus = item.GetComponentsInChildren<MainUiTreeItem>();
                 for (int j = 0; j < mus.Length; j++)
                 {
-                    gridTransList.Add(mus[j]);
+                    treeItemList.Add(mus[j]);
                 }
             }
         }
@@ -196,7 +196,7 @@ public class SelectTreePanel : UIBasePanel
                 var mus = item.GetComponentsInChildren<MainUiTreeItem>();
                 for (int j = 0; j < mus.Length; j++)
                 {
-                    gridTransList.Add(mus[j]);
+                    treeItemList.Add(mus[j]);
                 }
             }
 
@@ -211,23 +211,23 @@ public class SelectTreePanel : UIBasePanel
                 var mus = item.GetComponentsInChildren<MainUiTreeItem>();
                 for (int j = 0; j < mus.Length; j++)
                 {
-                    gridTransList.Add(mus[j]);
+                    treeItemList.Add(mus[j]);
                 }
             }
         }
 
         // Each cell takes the tree data with the same index, so cells map to trees in row-major
         // order and any extra cells are hidden.
-        for (int i = 0; i < gridTransList.Count; i++)
+        for (int i = 0; i < treeItemList.Count; i++)
         {
             if (i < SingleDataMgr<SelectTreeDataMgr>.Instance.AllTreeDataList.Count)
             {
                 MainUIFruitsData data = SingleDataMgr<SelectTreeDataMgr>.Instance.AllTreeDataList[i];
-                gridTransList[i].InitData(data);
+                treeItemList[i].InitData(data);
             }
             else
             {
-                gridTransList[i].gameObject.SetActive(false);
+                treeItemList[i].gameObject.SetActive(false);
             }
         }
 
@@ -237,7 +237,7 @@ public class SelectTreePanel : UIBasePanel
         // present.
         if (SingleDataMgr<WordManager>.Instance.CurPlayer.GuideState == 0)
         {
-            MainUiTreeItem guideItem = gridTransList.Find(a => a.m_data.treeType == 2);
+            MainUiTreeItem guideItem = treeItemList.Find(a => a.m_data.treeType == 2);
             if (guideItem.m_data.TreeState > 0)
             {
                 guideItem.m_data.SetTreeState(GlobalEnum.TreeState.Locked);
@@ -397,9 +397,9 @@ public class SelectTreePanel : UIBasePanel
 
     private void UpdateTreeItemState(int level)
     {
-        for (int i = 0; i < gridTransList.Count; i++)
+        for (int i = 0; i < treeItemList.Count; i++)
         {
-            gridTransList[i].UpdateItemState(level);
+            treeItemList[i].UpdateItemState(level);
         }
     }
 
