@@ -135,7 +135,7 @@ public class BuyAndUpTreePanel : CenterScaleOpenPanel {
     }
     private void OnQuitBtn(PointerEventData data) {
         // The guide step runs as the close callback, after the panel has finished closing.
-        Close(new System.Action(() => { SingleDataMgr<GuideMgr>.Instance.GuideStep(5); }));
+        Close(() => { SingleDataMgr<GuideMgr>.Instance.GuideStep(5); });
        
     }
     private void BuyTree(PointerEventData data) {

@@ -33,15 +33,15 @@ public class GuidePanel : UIBasePanel
             m_GuideBg.gameObject.SetActive(false);
             m_StoryTrans.gameObject.SetActive(true);
             Singleton<AudioMgr>.Instance.Play("Audios/dazi");
-            Tools.DOText(m_StoryText, SingleDataMgr<GuideMgr>.Instance.CurGuideStepData.GuideInfo, 5f, new System.Action(() => {
+            Tools.DOText(m_StoryText, SingleDataMgr<GuideMgr>.Instance.CurGuideStepData.GuideInfo, 5f, () => {
                 Singleton<AudioMgr>.Instance.Stop("Audios/dazi");
-                Singleton<TimeMgr>.Instance.AddTask(1f, false, new System.Action(() =>
+                Singleton<TimeMgr>.Instance.AddTask(1f, false, () =>
                 {
                     m_GuideBg.gameObject.SetActive(true);
                     m_StoryTrans.gameObject.SetActive(false);
                     SingleDataMgr<GuideMgr>.Instance.GuideStep(2);
-                }));
-            }));
+                });
+            });
         }
         else
         {
@@ -81,7 +81,7 @@ public class GuidePanel : UIBasePanel
             RectTransform t = showText.transform.parent.GetComponent<RectTransform>();
             // A rect mask with no sprite and no canvas is passed, so this step highlights nothing
             // specific.
-            maskData = new MaskEvent.GuideData((SpriteRenderer)null, GlobalEnum.MaskType.Rect, null, null);
+            maskData = new MaskEvent.GuideData(null, GlobalEnum.MaskType.Rect, null, null);
             m_MaskPanel.Mask(maskData);
         }
         else
@@ -164,7 +164,7 @@ public class GuidePanel : UIBasePanel
                     };
                     u.OnPointerClickrNotify += action;
                 }
-                Singleton<TimeMgr>.Instance.AddTask(0.05f, false, new System.Action(() =>
+                Singleton<TimeMgr>.Instance.AddTask(0.05f, false, () =>
                 {
                     maskData = new MaskEvent.GuideData(spriteRender, GlobalEnum.MaskType.Rect, null, null);
                     hand.position = spriteRender.transform.position + new Vector3(0, -1.2f, 0);
@@ -191,7 +191,7 @@ public class GuidePanel : UIBasePanel
                         hand.localEulerAngles = new Vector3(0, 0, -90);
                     }
                     m_MaskPanel.Mask(maskData);
-                }));
+                });
             }
         }
         stepData.StartPlayGuide();

@@ -17,7 +17,7 @@ public class MainUiPotData
             m_treeTableID = value;
             // notHasFruit is derived here so it always matches treeTableId; the pot search looks
             // for it.
-            notHasFruit = (value == -1) ? true : false;
+            notHasFruit = value == -1;
         }
     }
 

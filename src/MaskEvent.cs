@@ -178,7 +178,7 @@ public class MaskEvent : MonoBehaviour, ICanvasRaycastFilter
             Vector2 localPos;
             RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.GetComponent<RectTransform>(), screenPos, canvas.worldCamera, out localPos);
 
-            return (Vector3)localPos;
+            return localPos;
         }
     }
 }

@@ -80,9 +80,9 @@ public class NumberComp : MonoBehaviour
         {
             leadIndex = -1;
             // For 106 the digits are 1, 0 and 6.
-            LWeiIndex = (int)(num / 100);
-            RWeiIndex = (int)(num % 100) / 10;
-            next = (int)(num % 100) % 10;
+            LWeiIndex = num / 100;
+            RWeiIndex = num % 100 / 10;
+            next = num % 100 % 10;
             suffixIndex = -1;
         }
 
@@ -110,7 +110,7 @@ public class NumberComp : MonoBehaviour
                     _resetNum++;
                     // A zero stays visible only when the count of blank slots so far matches its
                     // own position.
-                    m_Numbers[i].enabled = _resetNum == i ? true : false;
+                    m_Numbers[i].enabled = _resetNum == i;
                 }
 
                 m_Numbers[i].sprite = m_ResSprites[res[i]];

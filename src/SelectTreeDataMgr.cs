@@ -177,7 +177,7 @@ public class SelectTreeDataMgr:SingleDataMgr<SelectTreeDataMgr>
                 }
                 // Each tree level must have a CannonTable row with the same Type and Level, or ca
                 // is null and the next line throws.
-                CannonTable ca = cannonsTables.Find(a=>a.Type==treeTable.Type==true&&a.Level==treeTable.Level==true);
+                CannonTable ca = cannonsTables.Find(a=>a.Type==treeTable.Type&&a.Level==treeTable.Level);
                 MainUIFruitsData tempData = new MainUIFruitsData(treeTable,gridIndex, lockState,-1,ca.Formula,ca.Target);
                 if (tempData.isCombineTree)
                 {
