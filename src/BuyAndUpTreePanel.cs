@@ -72,7 +72,7 @@ public class BuyAndUpTreePanel : CenterScaleOpenPanel {
     private void RefreshPanel() {
         // A state above zero shows the real stats; zero or below shows placeholder text and the
         // lock icon.
-        if (treeItem.m_data.TreeState > 0) {
+        if (treeItem.m_data.TreeState > (int)GlobalEnum.TreeState.Locked) {
             
             DamageText.text = "伤害:"+ treeItem.m_data.DamageInfo;
             AtkInternaText.text = "速度:"+treeItem.m_data.AtkInternaInfo;
@@ -83,7 +83,7 @@ public class BuyAndUpTreePanel : CenterScaleOpenPanel {
 
             // State 1 shows only the buy button with the buy price; any higher state shows only
             // the upgrade button with the upgrade price.
-            if (treeItem.m_data.TreeState == 1) {
+            if (treeItem.m_data.TreeState == (int)GlobalEnum.TreeState.UnlockNoBuy) {
                 UpBtn.gameObject.SetActive(false);
                 buyBtn.gameObject.SetActive(true);
                 BuyGoldText.text = treeItem.m_data.TreeBuyGold.ToString();

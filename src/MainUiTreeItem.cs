@@ -235,7 +235,7 @@ public class MainUiTreeItem:MonoBehaviour
         else if (level == 1 && m_data.UnlockLevel == 1)
         {
             // States below 2 (locked or unlocked) become UnlockNoBuy; a bought tree stays bought.
-            if (m_data.TreeState < 2) //若未解锁，则解锁；已解锁则无需处理
+            if (m_data.TreeState < (int)GlobalEnum.TreeState.HaveToBuy) //若未解锁，则解锁；已解锁则无需处理
             {
                 m_data.SetTreeState(GlobalEnum.TreeState.UnlockNoBuy);
             }
@@ -249,7 +249,7 @@ public class MainUiTreeItem:MonoBehaviour
         {
             if (m_data.UnlockLevel<level)
             {
-                if (m_data.TreeState < 2) //若未解锁，则解锁；已解锁则无需处理
+                if (m_data.TreeState < (int)GlobalEnum.TreeState.HaveToBuy) //若未解锁，则解锁；已解锁则无需处理
                 {
                     m_data.SetTreeState(GlobalEnum.TreeState.UnlockNoBuy);
                 }

@@ -168,12 +168,12 @@ public class SelectTreeDataMgr:SingleDataMgr<SelectTreeDataMgr>
             // level.
             if (id[id.Length-1].ToString().Equals("1"))
             {
-                int lockState = 0;
+                int lockState = (int)GlobalEnum.TreeState.Locked;
                 // Types 1 and 5 start out bought; the MainUIFruitsData constructor forces this as
                 // well.
-                if (treeTable.Type==1||treeTable.Type==5)
+                if (treeTable.Type==defaultOpenTreeType||treeTable.Type==defaultOpenTreeType1)
                 {
-                    lockState = 2;
+                    lockState = (int)GlobalEnum.TreeState.HaveToBuy;
                 }
                 // Each tree level must have a CannonTable row with the same Type and Level, or ca
                 // is null and the next line throws.

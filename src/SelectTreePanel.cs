@@ -43,7 +43,7 @@ public class SelectTreePanel : UIBasePanel
     private SkeletonGraphic m_OnlineAnim;
     private int m_CurOnlineCoins;
     /// <summary>
-    /// Not read in this class.
+    /// SpineTable id of the full-screen coin burst played when online coins are collected.
     /// </summary>
     private const int FullScreenCoinRes = 5;
     /// <summary>
@@ -238,7 +238,7 @@ public class SelectTreePanel : UIBasePanel
         if (SingleDataMgr<WordManager>.Instance.CurPlayer.GuideState == 0)
         {
             MainUiTreeItem guideItem = treeItemList.Find(a => a.m_data.treeType == 2);
-            if (guideItem.m_data.TreeState > 0)
+            if (guideItem.m_data.TreeState > (int)GlobalEnum.TreeState.Locked)
             {
                 guideItem.m_data.SetTreeState(GlobalEnum.TreeState.Locked);
                 guideItem.RefreshItem();
@@ -446,7 +446,7 @@ public class SelectTreePanel : UIBasePanel
         PlayAnim(m_OnlineAnim, GlobalEnum.AniState.Click, false, () =>
         {
             // 果树播放动画
-            SpineTable spineData = Singleton<TableManager>.Instance.GetTableById<SpineTable>(5);
+            SpineTable spineData = Singleton<TableManager>.Instance.GetTableById<SpineTable>(FullScreenCoinRes);
             if (spineData != null)
             {
                 var anim = Singleton<PoolManager>.Instance.GetEntity<SceneSpineEntity>(spineData.Path);
