@@ -208,7 +208,7 @@ public class TreeScreenTests
         Assert.Contains("[panel] GanerrayInfoPanel", s.Screen());
     }
 
-    // ---- the rules these jobs rest on
+    // ---- the rules the tree screen rests on
 
     [Fact]
     public void EnergyRefillsOnePerIntervalUpToTheMaximum() => GameRun.Play(nameof(EnergyRefill));
