@@ -33,15 +33,15 @@ public class GuidePanel : UIBasePanel
             m_GuideBg.gameObject.SetActive(false);
             m_StoryTrans.gameObject.SetActive(true);
             Singleton<AudioMgr>.Instance.Play("Audios/dazi");
-            Tools.DOText(m_StoryText, SingleDataMgr<GuideMgr>.Instance.CurGuideStepData.GuideInfo, 5f, new System.Action(() => {
+            Tools.DOText(m_StoryText, SingleDataMgr<GuideMgr>.Instance.CurGuideStepData.GuideInfo, 5f, () => {
                 Singleton<AudioMgr>.Instance.Stop("Audios/dazi");
-                Singleton<TimeMgr>.Instance.AddTask(1f, false, new System.Action(() =>
+                Singleton<TimeMgr>.Instance.AddTask(1f, false, () =>
                 {
                     m_GuideBg.gameObject.SetActive(true);
                     m_StoryTrans.gameObject.SetActive(false);
                     SingleDataMgr<GuideMgr>.Instance.GuideStep(2);
-                }));
-            }));
+                });
+            });
         }
         else
         {
@@ -70,7 +70,7 @@ public class GuidePanel : UIBasePanel
     {
         this.showText.text = stepData.GuideInfo;
         hand.localPosition = Vector3.zero;
-        MaskEvent.GuideData m_maskData = null;
+        MaskEvent.GuideData maskData = null;
         // An empty path or the literal string "null" means the step has no target. Only this
         // branch subscribes GuideStepFnish, so only target-less steps advance to Id + 1 on their
         // own.
@@ -81,8 +81,8 @@ public class GuidePanel : UIBasePanel
             RectTransform t = showText.transform.parent.GetComponent<RectTransform>();
             // A rect mask with no sprite and no canvas is passed, so this step highlights nothing
             // specific.
-            m_maskData = new MaskEvent.GuideData((SpriteRenderer)null, GlobalEnum.MaskType.Rect, null, null);
-            m_MaskPanel.Mask(m_maskData);
+            maskData = new MaskEvent.GuideData(null, GlobalEnum.MaskType.Rect, null, null);
+            m_MaskPanel.Mask(maskData);
         }
         else
         {
@@ -113,21 +113,21 @@ public class GuidePanel : UIBasePanel
                     // 有圆形mask
                     if (stepData.Id == 4 || stepData.Id == 5 || stepData.Id == 6 || stepData.Id == 9)
                     {
-                        m_maskData = new MaskEvent.GuideData(canvas, r, GlobalEnum.MaskType.Circle);
+                        maskData = new MaskEvent.GuideData(canvas, r, GlobalEnum.MaskType.Circle);
                     }
                     else
                     {
-                        m_maskData = new MaskEvent.GuideData(canvas, r, GlobalEnum.MaskType.Rect);
+                        maskData = new MaskEvent.GuideData(canvas, r, GlobalEnum.MaskType.Rect);
                     }
                     hand.position = r.transform.position + new Vector3(0, -1.5f, 0);
-                    RectTransform r1 = showText.transform.parent as RectTransform;
+                    RectTransform textRect = showText.transform.parent as RectTransform;
                     if(stepData.Id == 6 || stepData.Id == 8)
                     {
-                        r1.DOAnchorPos(new Vector2(0, -277), 0.5f).SetEase(Ease.OutCirc);
+                        textRect.DOAnchorPos(new Vector2(0, -277), 0.5f).SetEase(Ease.OutCirc);
                     }
                     else
                     {
-                        r1.DOAnchorPos(Vector2.zero, 0.5f).SetEase(Ease.OutCirc);
+                        textRect.DOAnchorPos(Vector2.zero, 0.5f).SetEase(Ease.OutCirc);
                     }
                     if (stepData.Id == 14)
                     {
@@ -135,7 +135,7 @@ public class GuidePanel : UIBasePanel
                         // whatever rotation an earlier step left.
                         hand.localEulerAngles = new Vector3(0,0,180);
                     }
-                    m_MaskPanel.Mask(m_maskData);
+                    m_MaskPanel.Mask(maskData);
                 });
             }
             else
@@ -164,9 +164,9 @@ public class GuidePanel : UIBasePanel
                     };
                     u.OnPointerClickrNotify += action;
                 }
-                Singleton<TimeMgr>.Instance.AddTask(0.05f, false, new System.Action(() =>
+                Singleton<TimeMgr>.Instance.AddTask(0.05f, false, () =>
                 {
-                    m_maskData = new MaskEvent.GuideData(spriteRender, GlobalEnum.MaskType.Rect, null, null);
+                    maskData = new MaskEvent.GuideData(spriteRender, GlobalEnum.MaskType.Rect, null, null);
                     hand.position = spriteRender.transform.position + new Vector3(0, -1.2f, 0);
                     if (stepData.Id == 12)
                     {
@@ -176,8 +176,8 @@ public class GuidePanel : UIBasePanel
                     
                     if (stepData.Id == 13)
                     {
-                        RectTransform r1 = showText.transform.parent as RectTransform;
-                        r1.DOAnchorPos(new Vector2(0, 90), 0.5f).SetEase(Ease.OutCirc);
+                        RectTransform textRect = showText.transform.parent as RectTransform;
+                        textRect.DOAnchorPos(new Vector2(0, 90), 0.5f).SetEase(Ease.OutCirc);
                     }
                     // The rotation is reset first, then overridden for the steps that need the
                     // hand flipped or turned.
@@ -190,8 +190,8 @@ public class GuidePanel : UIBasePanel
                     {
                         hand.localEulerAngles = new Vector3(0, 0, -90);
                     }
-                    m_MaskPanel.Mask(m_maskData);
-                }));
+                    m_MaskPanel.Mask(maskData);
+                });
             }
         }
         stepData.StartPlayGuide();

@@ -168,16 +168,16 @@ public class SelectTreeDataMgr:SingleDataMgr<SelectTreeDataMgr>
             // level.
             if (id[id.Length-1].ToString().Equals("1"))
             {
-                int lockState = 0;
+                int lockState = (int)GlobalEnum.TreeState.Locked;
                 // Types 1 and 5 start out bought; the MainUIFruitsData constructor forces this as
                 // well.
-                if (treeTable.Type==1||treeTable.Type==5)
+                if (treeTable.Type==defaultOpenTreeType||treeTable.Type==defaultOpenTreeType1)
                 {
-                    lockState = 2;
+                    lockState = (int)GlobalEnum.TreeState.HaveToBuy;
                 }
                 // Each tree level must have a CannonTable row with the same Type and Level, or ca
                 // is null and the next line throws.
-                CannonTable ca = cannonsTables.Find(a=>a.Type==treeTable.Type==true&&a.Level==treeTable.Level==true);
+                CannonTable ca = cannonsTables.Find(a=>a.Type==treeTable.Type&&a.Level==treeTable.Level);
                 MainUIFruitsData tempData = new MainUIFruitsData(treeTable,gridIndex, lockState,-1,ca.Formula,ca.Target);
                 if (tempData.isCombineTree)
                 {
@@ -198,14 +198,14 @@ public class SelectTreeDataMgr:SingleDataMgr<SelectTreeDataMgr>
             for (int i = 0; i < curTreeInfos.CurPlayeTreeInfos.Count; i++)
             {
                 TreeInfo tempInfo = curTreeInfos.CurPlayeTreeInfos[i];
-                TreeTable tempTable1 = Singleton<TableManager>.Instance.GetTableById<TreeTable>(tempInfo.TreeId);
+                TreeTable savedTable = Singleton<TableManager>.Instance.GetTableById<TreeTable>(tempInfo.TreeId);
                 // A saved tree swaps out the entry of the same type at its saved level, keeping
                 // the slot and the combine data.
-                MainUIFruitsData tempFruitsData = AllTreeDataList.Find(a=>a.treeType== tempTable1.Type);
+                MainUIFruitsData tempFruitsData = AllTreeDataList.Find(a=>a.treeType== savedTable.Type);
                 if (tempFruitsData!=null)
                 {
-                    MainUIFruitsData tempFruitsData1 = new MainUIFruitsData(tempTable1,tempFruitsData.GridIndex, tempInfo.LockState, tempInfo.SelectState,tempFruitsData.TreeFormula.ToArray(),tempFruitsData.TreeTarget.ToArray());
-                    AllTreeDataList[tempFruitsData.GridIndex]= tempFruitsData1;
+                    MainUIFruitsData savedData = new MainUIFruitsData(savedTable,tempFruitsData.GridIndex, tempInfo.LockState, tempInfo.SelectState,tempFruitsData.TreeFormula.ToArray(),tempFruitsData.TreeTarget.ToArray());
+                    AllTreeDataList[tempFruitsData.GridIndex]= savedData;
                 }
             }
         }
@@ -229,9 +229,9 @@ public class SelectTreeDataMgr:SingleDataMgr<SelectTreeDataMgr>
             RemainTime= countDown - changeTime% countDown;
             int addEnergy =changeTime/countDown;
             // Capped at 10 here and in AddEnergy, not at MaxEnergy taken from the table.
-            int id = Mathf.Min(10,SingleDataMgr<WordManager>.Instance.CurPlayer.Energy+addEnergy);
-            SingleDataMgr<WordManager>.Instance.CurPlayer.ChangeEnegy(id);
-            if (id<MaxEnergy)
+            int energy = Mathf.Min(10,SingleDataMgr<WordManager>.Instance.CurPlayer.Energy+addEnergy);
+            SingleDataMgr<WordManager>.Instance.CurPlayer.ChangeEnegy(energy);
+            if (energy<MaxEnergy)
             {
                 AddTimer();
                 ShowCountDown = true;//显示倒计时界面
