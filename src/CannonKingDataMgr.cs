@@ -24,9 +24,9 @@ public class CannonKingDataMgr : SingleDataMgr<CannonKingDataMgr>
             new CannonKingData(turntable2.Type, turntable2.probability, turntable2.Vlaue[Random.Range(0,turntable2.Vlaue.Length)]);
         turntables.Add(cannonKingData2);
         TurntableLeveUpTable turntable3 = Singleton<TableManager>.Instance.GetTableById<TurntableLeveUpTable>(1);
-        CannonKingData cannonKingData4 =
+        CannonKingData cannonKingData3 =
             new CannonKingData(turntable3.Type, turntable3.probability, turntable3.Vlaue[Random.Range(0,turntable3.Vlaue.Length)]);
-        turntables.Add(cannonKingData4);
+        turntables.Add(cannonKingData3);
     }
 
     /// <summary>

@@ -65,8 +65,8 @@ public class CannonKingPanel : CenterScaleOpenPanel
         var cannon = SingleDataMgr<CannonKingDataMgr>.Instance.GetRandomData();
         // One angle range per prize type, with type 1 at index 0. Types outside 1 to 3 would index
         // out of range.
-        float[] Multiple = new float[] {Random.Range(-170f,-30f),Random.Range(30f,170f), Random.Range(-15f,15f)};
-        float endAngle = Multiple[cannon.type - 1];
+        float[] sectorAngles = new float[] {Random.Range(-170f,-30f),Random.Range(30f,170f), Random.Range(-15f,15f)};
+        float endAngle = sectorAngles[cannon.type - 1];
         // Resetting to zero makes the final angle relative to a known start rather than to the
         // last spin.
         turntable.eulerAngles=Vector3.zero;

@@ -54,14 +54,14 @@ public class GanerrayPanel : UIBasePanel
                 go.gameObject.SetActive(true);
                 for (int j = 0; j < itemMaxNum; j++)
                 {
-                    GameObject go2 = GameObject.Instantiate(itemTrans.gameObject, go.transform);
-                    go2.transform.localScale = Vector3.one;
-                    go2.name = "Item_" + i + "_" + j;
+                    GameObject itemGo = GameObject.Instantiate(itemTrans.gameObject, go.transform);
+                    itemGo.transform.localScale = Vector3.one;
+                    itemGo.name = "Item_" + i + "_" + j;
                     // gridTransList is filled page by page, so flat index i maps to page i /
                     // itemMaxNum and slot i % itemMaxNum. The data loop below depends on that
                     // ordering.
-                    gridTransList.Add(go2.transform);
-                    itemList.Add(go2);
+                    gridTransList.Add(itemGo.transform);
+                    itemList.Add(itemGo);
                 }
 
             }

@@ -62,13 +62,13 @@ public class OnlineDataMgr : SingleDataMgr<OnlineDataMgr>
         Singleton<TimeMgr>.Instance.AddTask(1,true, Timer);
         // Scene level 0 is read as level 1 so a fresh player still finds an OnLineTable row.
         var sencelv = (SingleDataMgr<WordManager>.Instance.CurPlayer.SencenLv == 0) ? 1 : SingleDataMgr<WordManager>.Instance.CurPlayer.SencenLv;
-        OnLineTable olt = Singleton<TableManager>.Instance.GetTableById<OnLineTable>(sencelv);
-        if (olt != null)
+        OnLineTable onLineTable = Singleton<TableManager>.Instance.GetTableById<OnLineTable>(sencelv);
+        if (onLineTable != null)
         {
-            TimeTable tt = Singleton<TableManager>.Instance.GetTableById<TimeTable>(olt.TimeId);
+            TimeTable timeTable = Singleton<TableManager>.Instance.GetTableById<TimeTable>(onLineTable.TimeId);
             // The table time is scaled by 0.01, so a TimeTable value of 6000 gives a 60-tick
             // interval.
-            CurOnlineRemainTime = m_InternalTime = (int)(tt.Time * 0.01f);
+            CurOnlineRemainTime = m_InternalTime = (int)(timeTable.Time * 0.01f);
         }
         HaveOnLineCoins = SingleDataMgr<WordManager>.Instance.CurPlayer.OnlineCoins;
     }

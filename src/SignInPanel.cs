@@ -103,9 +103,9 @@ public class SignInPanel : CenterScaleOpenPanel
         if (SingleDataMgr<SignDataMgr>.Instance.CurRedTakeMaxId > SingleDataMgr<SignDataMgr>.Instance.OnLienRedId)
         {
             SingleDataMgr<SignDataMgr>.Instance.OnLienRedId++;
-            var nextSignPanel = Singleton<UIManager>.Instance.GetPanel<OnLinePanel>();
-            nextSignPanel.InitData(m_OnLineHBTables[SingleDataMgr<SignDataMgr>.Instance.OnLienRedId].Value);
-            nextSignPanel.Open(null);
+            var onLinePanel = Singleton<UIManager>.Instance.GetPanel<OnLinePanel>();
+            onLinePanel.InitData(m_OnLineHBTables[SingleDataMgr<SignDataMgr>.Instance.OnLienRedId].Value);
+            onLinePanel.Open(null);
         }
     }
 

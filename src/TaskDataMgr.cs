@@ -44,10 +44,10 @@ public class TaskDataMgr : SingleDataMgr<TaskDataMgr>
     void OnInit(string initData)
     {
         Debug.Log("taskPanel initData == " + initData);
-        TaskAllData taskTables = NetHelper.GetObject<TaskAllData>(initData);
+        TaskAllData taskData = NetHelper.GetObject<TaskAllData>(initData);
         //每日任务列表
         m_dayTaskTables = new List<DayTaskTable>();
-        foreach (var item in taskTables.Tasks)
+        foreach (var item in taskData.Tasks)
         {
             TaskTable taskTable = Singleton<TableManager>.Instance.GetTableById<TaskTable>(item.Id);
             // An id outside 1 to 6 gets an empty title.
@@ -89,7 +89,7 @@ public class TaskDataMgr : SingleDataMgr<TaskDataMgr>
         Debug.Log(m_dayTaskTables.Count);
         //成就任务
         m_achievementTables = new List<AchievementGetTable>();
-        foreach (var item in taskTables.Achievement)
+        foreach (var item in taskData.Achievement)
         {
             // Received counts achievement levels already claimed, so the next goal uses level row
             // Received + 1. With 0 claimed it reads level 1; past the last row it reads the last.
@@ -136,8 +136,8 @@ public class TaskDataMgr : SingleDataMgr<TaskDataMgr>
         m_aboundTables = new List<AboundGetTable>();
         // The first limited-time goal's target level is 36 plus the number already claimed. With
         // Abonus 2 the target is level 38, and with 0 it is 36.
-        int num = taskTables.Abonus + 36;
-        AboundGetTable bigGun = new AboundGetTable(1, num, "解锁" + num + "级炮抽炮王", taskTables.Abonus);
+        int num = taskData.Abonus + 36;
+        AboundGetTable bigGun = new AboundGetTable(1, num, "解锁" + num + "级炮抽炮王", taskData.Abonus);
         bigGun.nowTimes = SingleDataMgr<WordManager>.Instance.CurPlayer.CannonMax;
         // Goals 2 to 4 use fixed targets and always start with 0 claimed.
         AboundGetTable sendRed = new AboundGetTable(2, 200, "200元红包换炮王", 0);

@@ -86,9 +86,9 @@ public class TreasureBoxPanel : UIBasePanel
         {
             _slider.value = 0;
             Close();
-            var TipPanel = Singleton<UIManager>.Instance.GetPanel<NextTreasureBoxPanel>();
-            TipPanel.InitData(m_Count);
-            TipPanel.Open();
+            var rewardPanel = Singleton<UIManager>.Instance.GetPanel<NextTreasureBoxPanel>();
+            rewardPanel.InitData(m_Count);
+            rewardPanel.Open();
         }
     }
 

@@ -83,15 +83,15 @@ public class TurntableDataMgr : SingleDataMgr<TurntableDataMgr>
         CountDownTimer = (int)countDownTime;
         // This is the time between going offline and coming online. If it is longer than the
         // cooldown, the wheel is ready at once. Otherwise only the remainder is counted down.
-        int buffType = SingleDataMgr<WordManager>.Instance.CurPlayer.CurOnlineTime - SingleDataMgr<WordManager>.Instance.CurPlayer.LastOfflineTime;
-        if (buffType > CountDownTimer)
+        int offlineTime = SingleDataMgr<WordManager>.Instance.CurPlayer.CurOnlineTime - SingleDataMgr<WordManager>.Instance.CurPlayer.LastOfflineTime;
+        if (offlineTime > CountDownTimer)
         {
             StopCountDown();
         }
         else
         {
             VisibleCountDown = true;
-            CountDown = CountDownTimer - buffType;
+            CountDown = CountDownTimer - offlineTime;
         }
 
         m_TableDatas = Singleton<TableManager>.Instance.GetTables<TurntableTable>();
