@@ -36,7 +36,7 @@ public class CompoundPanel : CenterScaleOpenPanel
                 Close(() =>
                 {
                    EndTipPanel endTipPanel = Singleton<UIManager>.Instance.GetPanel<EndTipPanel>();
-                    endTipPanel.InitData((int)((m_Valuel) * 2));
+                    endTipPanel.InitData(m_Valuel * 2);
                     endTipPanel.Open() ;
                     SingleDataMgr<WordManager>.Instance.AddAds(1);
                 });

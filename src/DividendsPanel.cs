@@ -64,7 +64,7 @@ public class DividendsPanel : CenterScaleOpenPanel
 		    // leave their slot as it was.
 		    if ((int)ts.TotalSeconds > data.time)
 		    {
-			    item.SetData(data.name, GetDateTime((int) data.time).ToString("T"));
+			    item.SetData(data.name, GetDateTime(data.time).ToString("T"));
 		    }
 
 	    }

@@ -319,7 +319,7 @@ public class TaskPanel : CenterScaleOpenPanel
             temp.transform.Find("ProgressNum").GetComponent<Text>().text = table._times.ToString();
             // With _times of 0 the division gives Infinity or NaN; with nowTimes 3 of _times 5 the
             // bar fills to 0.6.
-            var progress = (float)table.nowTimes / (float)table._times;
+            var progress = (float)table.nowTimes / table._times;
             temp.transform.Find("Progress/Progress").GetComponent<Image>().fillAmount = progress;
             temp.transform.Find("UnBtn").gameObject.SetActive(progress < 1);
             temp.transform.Find("ReceivedBtn").gameObject.SetActive(table.Received >= 1);
@@ -416,7 +416,7 @@ public class TaskPanel : CenterScaleOpenPanel
             temp.transform.Find("RewardIcon").GetComponent<Image>().sprite = rewardIconList[0];
             temp.transform.Find("TaskNum").GetComponent<Text>().text = table.nowTimes.ToString();
             temp.transform.Find("ProgressNum").GetComponent<Text>().text = table.times.ToString();
-            float progress = (float)table.nowTimes / (float)table.times;
+            float progress = (float)table.nowTimes / table.times;
             temp.transform.Find("Progress/Progress").GetComponent<Image>().fillAmount = progress;
             temp.transform.Find("UnBtn").gameObject.SetActive(progress < 1);
             // received counts claimed levels; at 100 the achievement shows as finished for good.
@@ -444,7 +444,7 @@ public class TaskPanel : CenterScaleOpenPanel
                         Debug.Log("TaskPanel  table.nowTimes ==" + table.nowTimes);
                         // This recomputes the captured progress variable, so the button state
                         // shown after a claim uses the new target.
-                        progress = (float)table.nowTimes / (float)table.times;
+                        progress = (float)table.nowTimes / table.times;
                         temp.transform.Find("Progress/Progress").GetComponent<Image>().fillAmount = progress;
                         temp.transform.Find("UnBtn").gameObject.SetActive(progress < 1);
                         temp.transform.Find("ReceivedBtn").gameObject.SetActive(table.received >= 100);
@@ -509,7 +509,7 @@ public class TaskPanel : CenterScaleOpenPanel
                 nowTime = table.nowTimes;
             temp.transform.Find("TaskNum").GetComponent<Text>().text = nowTime.ToString();
             temp.transform.Find("ProgressNum").GetComponent<Text>().text = table.id == 3 ? "100%" : table.times.ToString();
-            var progress = table.id == 3 ? 0.2f : (float)nowTime / (float)table.times;
+            var progress = table.id == 3 ? 0.2f : (float)nowTime / table.times;
             temp.transform.Find("Progress/Progress").GetComponent<Image>().fillAmount = progress;
             temp.transform.Find("UnBtn").gameObject.SetActive(progress < 1);
             // Only id 1 can become permanently received, after more than 71 claims; other ids
@@ -529,7 +529,7 @@ public class TaskPanel : CenterScaleOpenPanel
                     table.UpLevelTimes();
                     temp.transform.Find("TitleTxet").GetComponent<Text>().text = table.titleStr;
                     temp.transform.Find("ProgressNum").GetComponent<Text>().text = table.times.ToString();
-                    progress = (float)table.nowTimes / (float)table.times;
+                    progress = (float)table.nowTimes / table.times;
                     temp.transform.Find("Progress/Progress").GetComponent<Image>().fillAmount = progress;
                     received = table.received > 71;
                     temp.transform.Find("ReceivedBtn").gameObject.SetActive(received);
