@@ -70,13 +70,13 @@ public class CannonKingPanel : CenterScaleOpenPanel
         // Resetting to zero makes the final angle relative to a known start rather than to the
         // last spin.
         turntable.eulerAngles=Vector3.zero;
-        Tweener rota1 = turntable.DORotate(new Vector3(0,0,360), 1,
+        turntable.DORotate(new Vector3(0,0,360), 1,
             RotateMode.LocalAxisAdd).SetEase(Ease.Linear).SetLoops(3, LoopType.Restart).OnComplete(()=>
         {
             // Adds one extra turn, so the slow-down covers 360 plus the sector offset, e.g. 360 +
             // 100 = 460 degrees in 1.5 s.
             endAngle = 360 + endAngle;
-            Tweener rota2 = turntable.DORotate(new Vector3(0,0,endAngle),1.5f,
+            turntable.DORotate(new Vector3(0,0,endAngle),1.5f,
                 RotateMode.LocalAxisAdd).SetEase(Ease.Linear).OnComplete(() =>
             {
                 TipPanel tipPanel = Singleton<UIManager>.Instance.GetPanel<TipPanel>();

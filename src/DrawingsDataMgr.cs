@@ -157,7 +157,6 @@ public class DrawingsDataMgr : SingleDataMgr<DrawingsDataMgr>
 
         int IntSingIn = DrawingsTable[index].SingIn;
         int IntLevel = DrawingsTable[index].Level;
-        int IntInvite = DrawingsTable[index].Invite;
         int IntAds = DrawingsTable[index].Ads;
         if (DrawingsData.DrawingsList[index].Record!=0|| DrawingsSingle< IntSingIn)
         {

@@ -159,8 +159,7 @@ public class MentoringSystemPanel : CenterScaleOpenPanel
             UIEvent.AddListener(obj.gameObject, EventTriggerType.PointerDown, ShareWX);
         }
         // Progress fills over 100; e.g. offer 45 fills 0.45, and values above 100 clamp to full.
-        float num = (MentoringSystemDataMgr.Instance.offer) / 100f;
-        progressImage.fillAmount = num;
+        progressImage.fillAmount = MentoringSystemDataMgr.Instance.offer / 100f;
         StartCoroutine(LoadHead(MentoringSystemDataMgr.Instance.myHead, myHead));
         StartCoroutine(LoadHeadList(MentoringSystemDataMgr.Instance.headList, headList));
         // Shows the invited count out of a fixed 10.

@@ -169,8 +169,7 @@ public class TurntablePanel : CenterScaleOpenPanel
     float GetTempAngle()
     {
         Debug.Log($"RollPanel.eulerAngles.z: {RollPanel.eulerAngles.z}");
-        float tempAngle = RollPanel.eulerAngles.z;
-        return tempAngle;
+        return RollPanel.eulerAngles.z;
     }
     
     private void ClosePanel()
