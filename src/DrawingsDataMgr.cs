@@ -158,7 +158,7 @@ public class DrawingsDataMgr : SingleDataMgr<DrawingsDataMgr>
         int IntSingIn = DrawingsTable[index].SingIn;
         int IntLevel = DrawingsTable[index].Level;
         int IntAds = DrawingsTable[index].Ads;
-        if (DrawingsData.DrawingsList[index].Record!=0|| DrawingsSingle< IntSingIn)
+        if (DrawingsData.DrawingsList[index].Record!=(int)CrashState.None|| DrawingsSingle< IntSingIn)
         {
             state = false;
         }
@@ -198,22 +198,22 @@ public class DrawingsDataMgr : SingleDataMgr<DrawingsDataMgr>
         {
             Tools.Notify(OnCrashErroTipNotify, "提现失败！");
         }
-        else if (data.State == 0)
+        else if (data.State == (int)CrashState.None)
         {
             Tools.Notify(OnCrashErroTipNotify, "不符合提现条件！");
         }
-        else if (data.State == 1)
+        else if (data.State == (int)CrashState.Crashed)
         {
             Tools.Notify(OnCrashErroTipNotify, "提现成功!");
-            DrawingsData.DrawingsList[data.Id - 1].Record = 1;
+            DrawingsData.DrawingsList[data.Id - 1].Record = (int)CrashState.Crashed;
             Tools.Notify(OnCrashDataChangeNotify, DrawingsData.DrawingsList);
             SingleDataMgr<WordManager>.Instance.AddHbCount((-(DrawingsTable[data.Id - 1].RMB) * 100));
 
         }
-        else if (data.State == 2)
+        else if (data.State == (int)CrashState.Checking)
         {
             Tools.Notify(OnCrashErroTipNotify, "提现审核中！");
-            DrawingsData.DrawingsList[data.Id - 1].Record = 2;
+            DrawingsData.DrawingsList[data.Id - 1].Record = (int)CrashState.Checking;
             Tools.Notify(OnCrashDataChangeNotify, DrawingsData.DrawingsList);
             SingleDataMgr<WordManager>.Instance.AddHbCount((-(DrawingsTable[data.Id - 1].RMB) * 100));
            
