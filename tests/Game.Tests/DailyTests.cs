@@ -220,7 +220,7 @@ public class DailyTests
         Assert.DoesNotContain("sign MISMATCH", log);
     }
 
-    // Rules the jobs rest on.
+    // Rules the daily systems rest on.
 
     [Fact]
     public void SignInCountsOneDayPerClaimAndCapsAtTheLastRow() => GameRun.Play(nameof(SignDays));
