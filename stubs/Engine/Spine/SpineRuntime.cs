@@ -27,8 +27,6 @@ namespace Spine
 
     public class Attachment
     {
-        public string Name { get; private set; }
-        public Attachment(string name) { Name = name; }
         public virtual Attachment Copy() { return (Attachment)MemberwiseClone(); }
     }
 

@@ -14,16 +14,15 @@ namespace UnityEngine
         private bool m_Loop;
         private float m_Volume = 1f;
         private bool m_PlayOnAwake = true;
-        private bool m_Playing;
 
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-        public void Play() { m_Playing = true; }
-        public void Pause() { m_Playing = false; }
-        public void UnPause() { m_Playing = true; }
-        public void Stop() { m_Playing = false; }
+        public void Play() { }
+        public void Pause() { }
+        public void UnPause() { }
+        public void Stop() { }
     }
 
     public class ParticleSystem : Component

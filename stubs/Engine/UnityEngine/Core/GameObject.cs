@@ -104,14 +104,12 @@ namespace UnityEngine
             foreach (var c in m_Components) if (c is T t) list.Add(t);
             return list.ToArray();
         }
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             var found = Search<T>(m_Transform, includeInactive, true, null);
             if (found == null && Addable(typeof(T))) return (T)(object)AddComponent(typeof(T));
             return found;
         }
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var list = new List<T>();
@@ -137,7 +135,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null);
         public void SendMessage(string methodName, object value)
         {
             if (m_Destroyed || !activeInHierarchy) return;

@@ -49,7 +49,6 @@ namespace UnityEngine
                     foreach (var c in go.m_Components) if (type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public static T FindObjectOfType<T>() where T : Object => FindObjectOfType(typeof(T)) as T;
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
         {

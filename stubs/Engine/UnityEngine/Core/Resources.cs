@@ -29,8 +29,6 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public RenderTexture() { }
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
     }
 
     public class Sprite : Object
@@ -57,7 +55,6 @@ namespace UnityEngine
         readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
         internal Material() { }
         public Material(Shader shader) { this.shader = shader; m_Name = shader != null ? shader.name : ""; }
-        public Material(Material source) { shader = source.shader; m_Name = source.m_Name; foreach (var kv in source.m_Props) m_Props[kv.Key] = kv.Value; }
         public Shader shader { get; set; }
         public float GetFloat(string name) => m_Props.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public void SetFloat(string name, float value) => m_Props[name] = value;
@@ -70,7 +67,6 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type type)
         {
             string key = type.FullName + ":" + path;
