@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The Login scene's jobs, played from the start as a player would.</summary>
+/// <summary>The Login scene's features, played from the start as a player would.</summary>
 public class LoginTests
 {
     [Fact]

@@ -11,7 +11,7 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_Asset;        // part of a loaded prefab: not in the scene, never woken
         internal bool m_DontDestroy;
-        public bool IsPlaceholder;    // blank stand-in for missing content (see DESIGN.md)
+        public bool IsPlaceholder;    // blank stand-in for missing content
 
         public GameObject() : this("GameObject") { }
         public GameObject(string name) : this(name, false, false) { }
