@@ -29,7 +29,7 @@ public class NetHelper {
             return default(T);
         }
         
-        if (na.code == 400) {
+        if (na.code == GameConfig.HTTPERROR) {
             Debug.LogError("网络返回错误-->" + na.msg);
             return default(T);
         }
