@@ -370,7 +370,7 @@ public class Player
     {
         // Compares the stored login day of month with today's; any difference triggers the daily
         // reset.
-        ReSetCurDayData = LoginTime == System.DateTime.Now.Day ? false : true;
+        ReSetCurDayData = LoginTime != System.DateTime.Now.Day;
     }
     /// <summary>
     /// 生成计时
