@@ -18,19 +18,19 @@ public class NetHelper {
     /// </summary>
     public static T GetObject<T>(string netJson) {
         Debug.Log("netJson == " + netJson);
-        var na = JsonUtility.FromJson<HttpData>(netJson);
+        var httpData = JsonUtility.FromJson<HttpData>(netJson);
 
         // data follows code and msg, so its value runs from "data": to the reply's last brace;
         // a reply without data reads as an empty object.
-        int data = netJson.IndexOf("\"data\":");
-        netJson = data < 0 ? "{}" : netJson.Substring(data + 7, netJson.LastIndexOf('}') - data - 7);
+        int dataIndex = netJson.IndexOf("\"data\":");
+        netJson = dataIndex < 0 ? "{}" : netJson.Substring(dataIndex + 7, netJson.LastIndexOf('}') - dataIndex - 7);
         // If the wrapper fails to parse, or code is 400, the caller gets default(T).
-        if (na == null) {
+        if (httpData == null) {
             return default(T);
         }
         
-        if (na.code == GameConfig.HTTPERROR) {
-            Debug.LogError("网络返回错误-->" + na.msg);
+        if (httpData.code == GameConfig.HTTPERROR) {
+            Debug.LogError("网络返回错误-->" + httpData.msg);
             return default(T);
         }
         

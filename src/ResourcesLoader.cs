@@ -27,10 +27,10 @@ public class ResourcesLoader : Singleton<ResourcesLoader>,IResourceMgr
             // Prefabs come back as new instances, one per call, named after the last path segment
             // and without a "(Clone)" suffix.
             case AssetType.Prefab:
-                T tt = Resources.Load<T>(path);
-                if (tt != null)
+                T prefab = Resources.Load<T>(path);
+                if (prefab != null)
                 {
-                    obj = GameObject.Instantiate(tt);
+                    obj = GameObject.Instantiate(prefab);
                     obj.name = GetName(path);
                 }
                 break;
@@ -44,8 +44,8 @@ public class ResourcesLoader : Singleton<ResourcesLoader>,IResourceMgr
             case AssetType.Atlas:
                 var strs = path.Split("/".ToCharArray());
                 var item = strs[strs.Length - 1];
-                var spa = Resources.Load<SpriteAtlas>(path.Replace("/" + item, ""));
-                if(spa!=null) obj = spa.GetSprite(item) as T;
+                var atlas = Resources.Load<SpriteAtlas>(path.Replace("/" + item, ""));
+                if(atlas!=null) obj = atlas.GetSprite(item) as T;
                 break;
         }
         // Failures are logged and return null.

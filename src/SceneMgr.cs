@@ -38,7 +38,7 @@ public class SceneMgr : Singleton<SceneMgr>
     {
         AsyncOperation = SceneManager.LoadSceneAsync(name);
         AsyncOperation.allowSceneActivation = false;
-        WaitForSeconds wff = new WaitForSeconds(0.01f);
+        WaitForSeconds wait = new WaitForSeconds(0.01f);
         int curValue = 0;
         int notifyValue = 0;
 
@@ -48,7 +48,7 @@ public class SceneMgr : Singleton<SceneMgr>
             while (notifyValue < curValue)
             {
                 Tools.Notify(ProgressValueNotify, ++notifyValue);
-                yield return wff;
+                yield return wait;
             }
             // At 95 or more the scene activates if active is true; otherwise it waits for
             // ComeInScene.

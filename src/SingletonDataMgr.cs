@@ -66,7 +66,7 @@ public class SingletonDataMgr
     /// <summary>
     /// Copies each entry into a new Task so only Type and Received are serialized.
     /// </summary>
-    public void SendTskLig(string giud, List<TaskLog.Task> tempList)
+    public void SendTaskLog(string giud, List<TaskLog.Task> tempList)
     {
         TaskLog task = new TaskLog();
         task.Guid = giud;
