@@ -11,7 +11,7 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_Asset;        // part of a loaded prefab: not in the scene, never woken
         internal bool m_DontDestroy;
-        public bool IsPlaceholder;    // blank stand-in for missing content (see DESIGN.md)
+        public bool IsPlaceholder;    // blank stand-in for missing content
 
         public GameObject() : this("GameObject") { }
         public GameObject(string name) : this(name, false, false) { }
@@ -104,14 +104,12 @@ namespace UnityEngine
             foreach (var c in m_Components) if (c is T t) list.Add(t);
             return list.ToArray();
         }
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             var found = Search<T>(m_Transform, includeInactive, true, null);
             if (found == null && Addable(typeof(T))) return (T)(object)AddComponent(typeof(T));
             return found;
         }
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var list = new List<T>();
@@ -137,7 +135,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null);
         public void SendMessage(string methodName, object value)
         {
             if (m_Destroyed || !activeInHierarchy) return;
