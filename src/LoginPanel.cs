@@ -156,7 +156,7 @@ public class LoginPanel : UIBasePanel
             // second calls ComeInScene, at a threshold of 95 percent progress.
             if (!m_SceneLoading) Singleton<SceneMgr>.Instance.LoadSceneAsync("Main",false); 
             m_SceneLoading = true;
-            Singleton<LoadMgr>.Instance.LoginGuest(new Action(() =>
+            Singleton<LoadMgr>.Instance.LoginGuest(() =>
             {
                 m_LoginState = true;
                 // If progress is still under 0.95, OnProgressBarChange will enter the scene once
@@ -165,7 +165,7 @@ public class LoginPanel : UIBasePanel
                 {
                     Singleton<SceneMgr>.Instance.ComeInScene();
                 }
-            }), this.OnLoginFailed);
+            }, this.OnLoginFailed);
         }
         else
         {
@@ -218,14 +218,14 @@ public class LoginPanel : UIBasePanel
             GlobalGameData.PlayerCode = code;
             // Here login is requested before the scene load begins, the reverse of the guest
             // order. The entry check works the same in either order.
-            Singleton<LoadMgr>.Instance.Login(new Action(() =>
+            Singleton<LoadMgr>.Instance.Login(() =>
             {
                 m_LoginState = true;
                 if (m_ProgressValue >= 0.95f)
                 {
                     Singleton<SceneMgr>.Instance.ComeInScene();
                 }
-            }), this.OnLoginFailed);
+            }, this.OnLoginFailed);
             if (!m_SceneLoading) Singleton<SceneMgr>.Instance.LoadSceneAsync("Main",false);
             m_SceneLoading = true;
         }
