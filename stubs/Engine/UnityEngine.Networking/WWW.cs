@@ -17,7 +17,6 @@ namespace UnityEngine
             m_Body.Append(WebUtility.UrlEncode(fieldName)).Append('=').Append(WebUtility.UrlEncode(value ?? ""));
         }
 
-
         // A text-only form is sent as application/x-www-form-urlencoded, as Unity does.
         public byte[] data { get { return Encoding.UTF8.GetBytes(m_Body.ToString()); } }
 
